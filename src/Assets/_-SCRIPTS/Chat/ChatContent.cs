@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ChatContent : MonoBehaviour {
+
+    public string content = string.Empty;
+}

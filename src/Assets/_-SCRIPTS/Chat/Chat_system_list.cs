@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Chat_system_list : MonoBehaviour {
+
+    public UILabel[] chatLabel;
+}

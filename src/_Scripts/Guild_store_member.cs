@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Guild_store_member : MonoBehaviour {
+    public GameObject[] obj;
+    public UILabel[] label;
+}
