@@ -1,0 +1,217 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+
+public class Manager : MonoBehaviour {
+	private static Manager inst = null;
+	public static Manager GetInst()
+	{
+		return inst;
+	}
+	void Awake()
+	{
+		inst = this;
+		DontDestroyOnLoad(gameObject);
+		for(int i = 0; i < en.Length; i++) en[i] = e(i);
+	}
+
+	public string[] ui; // 0:i1 1:i2 2:이름 3:경험치 4:현재 5:투자 6:라벨 7:색 8~11:전적 12:경험치 //
+	public string[] ui2; // 0:재판 //
+	public string[] unit = { "#0#", "#1#", "#2#" };
+	public string[] en; // en[k] = e(k) //
+	public string[] variables = { "LB", "RGB" };
+	public string di;
+	public bool lssw; // 로그인 완료 -> 포톤 접속 //
+	public bool leaveSW;
+	public bool viewSW;
+	public bool ajm;
+	public string guild;
+	public string guild_emblem;
+	public string mer;
+	public double refreshTime;
+	public int maxDay = 10;
+	public int maxLv = 60;
+	public string version = "1.0";
+
+	public GameObject messageObj; // 메시지 창 //
+	public UILabel messageLabel;
+	public GameObject playerInfoObj;
+	public GameObject guildInfoObj;
+
+	public AudioSource BGM;
+	public AudioClip[] BGM_list;
+	public AudioSource SE;
+	public AudioClip[] SE_list;
+
+	public string[] hideRoom;
+	public string[] modeName = { "일반", "랭크", "광장" };
+	public string[] modeInfo = { "일반 모드", "랭크 모드", "광장 모드" };
+	public Color[] modeColor = { Color.white, Color.yellow, Color.green };
+	public Color[] currency_color = { Color.yellow, new Color(1, 0.5f, 0.8f), Color.green };
+	public string[] currencyInfo;
+
+	// 테이블 (table.cs) //
+	public string[] jname;
+	public string[] jinfo;
+	public Color[] jcolor;
+	public string[] jxp;
+	public string[] jrw;
+	public JobLine[] jnList;
+	public string[] jt;
+
+	// 퀘스트 //
+	public string[] q_sc;
+	public string[] q_wc;
+	public string[] q_jc;
+
+	#region Encode
+	public string e(object value)
+	{
+		return Convert.ToBase64String(Encoding.UTF8.GetBytes(Convert.ToString(value, CultureInfo.InvariantCulture)));
+	}
+
+	public string d(string value)
+	{
+		return Encoding.UTF8.GetString(Convert.FromBase64String(value));
+	}
+	#endregion
+
+	#region Message
+	public void Message(string value)
+	{
+		messageLabel.text = value;
+		messageObj.SetActive(true);
+	}
+
+	public void closeMessage()
+	{
+		messageObj.SetActive(false);
+	}
+
+	public void inputMessage(UIInput input)
+	{
+		input.value = input.value.Replace("[", "［").Replace("]", "］");
+	}
+	#endregion
+
+	#region Connect
+	// 로그인 후 (lssw) 포톤 로비 접속, 끊기면 다시 접속 //
+	public IEnumerator ucLoop()
+	{
+		while(true)
+		{
+			if(lssw && PhotonNetwork.connectionStateDetailed == PeerState.Disconnected)
+				StartCoroutine(uc());
+			yield return new WaitForSeconds(1f);
+		}
+	}
+
+	public IEnumerator uc()
+	{
+		PhotonNetwork.playerName = d(ui[2]);
+		if(PhotonNetwork.connectionStateDetailed == PeerState.Disconnected)
+			PhotonNetwork.ConnectUsingSettings(version);
+		yield break;
+	}
+
+	public IEnumerator sceneLoad(string value)
+	{
+		yield return null;
+		Application.LoadLevel(value);
+	}
+	#endregion
+
+	#region Sound
+	public void soundEffectExcute(int value, float volume)
+	{
+		if(PlayerPrefs.GetInt("EffectState", 0) == 0)
+			SE.PlayOneShot(SE_list[value], volume);
+	}
+	#endregion
+
+	#region Level
+	// 레벨 L 에 필요한 경험치: 50*L*(L+1) //
+	public int lv_func(string xp)
+	{
+		int value = Convert.ToInt32(xp);
+		int lv = 0;
+		while(lv < maxLv && 50 * (lv + 1) * (lv + 2) <= value) lv++;
+		return lv;
+	}
+
+	public float expbar_func(string xp)
+	{
+		int lv = lv_func(xp);
+		if(lv >= maxLv) return 1;
+		return (Convert.ToSingle(xp) - 50 * lv * (lv + 1)) / (100f * (lv + 1));
+	}
+
+	public bool maxLvCheck(string xp)
+	{
+		return lv_func(xp) >= maxLv;
+	}
+
+	public string lvicon_func(string value)
+	{
+		return d(value);
+	}
+
+	public string numberUnit(string value)
+	{
+		return Convert.ToInt64(value).ToString("#,0");
+	}
+	#endregion
+
+	#region Room
+	public void setInfo(string key, object value)
+	{
+		ExitGames.Client.Photon.Hashtable h = new ExitGames.Client.Photon.Hashtable();
+		h.Add(key, value);
+		PhotonNetwork.room.SetCustomProperties(h);
+	}
+
+	public object getInfo(string key)
+	{
+		return PhotonNetwork.room.customProperties[key];
+	}
+	#endregion
+
+	public UILabel label_color(UILabel label, string value)
+	{
+		return label;
+	}
+
+	public void create_PlayerInfo()
+	{
+	}
+
+	public void create_GuildInfo()
+	{
+	}
+
+	public void jc(string value)
+	{
+	}
+
+	public void qu(string value)
+	{
+	}
+
+	public void qc()
+	{
+	}
+
+	public IEnumerator update_currency() { yield break; }
+	public IEnumerator update_label() { yield break; }
+	public IEnumerator update_guild() { yield break; }
+	public IEnumerator update_record() { yield break; }
+	public IEnumerator update_xp() { yield break; }
+	public IEnumerator update_xp_rank() { yield break; }
+	public IEnumerator update_trial() { yield break; }
+	public IEnumerator labelRefresh() { yield break; }
+	public IEnumerator un() { yield break; }
+	public IEnumerator pr(string value) { yield break; }
+}

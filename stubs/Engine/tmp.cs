@@ -1,1 +1,0 @@
-static class P{static void Main(){}}
