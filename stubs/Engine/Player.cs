@@ -69,13 +69,13 @@ namespace UnityEngine
 			Clock = now;
 			Frame++;
 			while (posted.TryDequeue(out Action a)) Guard(a);
-			Commands();
 			foreach (MonoBehaviour b in Behaviours()) if (!b.started && b.Running) { b.started = true; Call(b, "Start"); }
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && b.Running) Call(b, "Update");
 			foreach (Timer t in timers.Where(t => t.at <= Clock).ToList()) { timers.Remove(t); Guard(t.act); }
 			foreach (Coroutine c in routines.ToList()) if (!c.done && Ready(c)) Step(c);
 			routines.RemoveAll(c => c.done);
 			Physics();
+			Commands();
 			ShowMessages();
 			foreach (Action a in endOfFrame.ToList()) { endOfFrame.Remove(a); Guard(a); }
 			live.RemoveAll(g => g.destroyed);

@@ -40,7 +40,9 @@ public static class PhotonNetwork
 
 	// Frame-thread state.
 	static Conn conn;
-	static PeerState state = PeerState.PeerCreated;
+	// Before the first connect the state is Disconnected (Manager.uc connects from there); a connect then goes
+	// through PeerCreated.
+	static PeerState state = PeerState.Disconnected;
 	static string playerNameField = "";
 	static Room roomField;
 	static bool inLobby;
@@ -163,6 +165,7 @@ public static class PhotonNetwork
 			Post(c, () => state = PeerState.ConnectingToNameServer);
 			await Task.Delay(150);
 			Post(c, () => state = PeerState.ConnectingToMasterserver);
+			await Task.Delay(150);
 			try
 			{
 				await c.socket.Open("/photon", m => Receive(c, m), e => Post(c, () => Lost(c)));

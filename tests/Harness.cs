@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+// The stand-in server in this process on a free loopback port, shared by the tests of a collection.
+public sealed class ServerFixture : IDisposable
+{
+	public readonly WebApplication App;
+	public readonly string Url;
+
+	public ServerFixture()
+	{
+		App = StandInServer.ServerHost.Create("http://127.0.0.1:0");
+		App.StartAsync().Wait();
+		Url = App.Urls.First();
+	}
+
+	public void Dispose() { App.StopAsync().Wait(); }
+}
+
+[CollectionDefinition("server")]
+public class ServerCollection : ICollectionFixture<ServerFixture> { }
+
+// One player process (the stand-in Unity player, Game.dll) driven by typed commands, as a person runs it.
+public sealed class PlayerProcess : IDisposable
+{
+	readonly Process process;
+	readonly List<string> lines = new List<string>();
+	public readonly string Prefs;
+
+	public PlayerProcess(ServerFixture server, string prefs = null, string google = null)
+	{
+		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+		var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.dll") + "\"")
+		{
+			RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
+			StandardOutputEncoding = System.Text.Encoding.UTF8,
+		};
+		info.Environment["GAME_SERVER"] = server.Url;
+		info.Environment["GAME_PREFS"] = Prefs;
+		info.Environment.Remove("GAME_GOOGLE_ACCOUNT");
+		if (google != null) info.Environment["GAME_GOOGLE_ACCOUNT"] = google;
+		process = Process.Start(info);
+		process.StandardInput.AutoFlush = true;
+		process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) { lines.Add(e.Data); Monitor.PulseAll(lines); } };
+		process.BeginOutputReadLine();
+	}
+
+	public void Send(params string[] commands) { foreach (string c in commands) process.StandardInput.WriteLine(c); }
+
+	// Waits for the next line (after the ones already taken) that contains text; returns it.
+	int taken;
+	public string Expect(string text, int seconds = 20)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		lock (lines)
+		{
+			while (true)
+			{
+				for (; taken < lines.Count; taken++)
+					if (lines[taken].Contains(text)) return lines[taken++];
+				if (DateTime.Now > end || !Monitor.Wait(lines, end - DateTime.Now))
+					throw new Xunit.Sdk.XunitException("no line with '" + text + "' in:\n" + string.Join("\n", lines));
+			}
+		}
+	}
+
+	// Lines of one `show` command.
+	public List<string> Show(string filter = "")
+	{
+		Send("show " + filter);
+		var r = new List<string>();
+		for (string l = Expect("show: "); l != "show: end"; l = Expect("show: ")) r.Add(l.Substring(6));
+		return r;
+	}
+
+	public bool Exited(int seconds) { return process.WaitForExit(seconds * 1000); }
+
+	public void Dispose()
+	{
+		if (!process.HasExited) { try { process.Kill(true); } catch (InvalidOperationException) { } }
+		process.Dispose();
+	}
+}
