@@ -31,6 +31,7 @@ public static class Scenes
 		switch (name)
 		{
 			case "Login": return Login();
+			case "Main": return Main();
 			default: throw new ArgumentException("no scene " + name);
 		}
 	}
@@ -73,5 +74,37 @@ public static class Scenes
 		return roots;
 	}
 
-	public static GameObject Prefab(string name) { return null; }
+	// The lobby.
+	static List<GameObject> Main()
+	{
+		var roots = new List<GameObject> { Obj("Menu", typeof(Menu)) };
+		if (M_Chat.GetInst() == null)
+		{
+			GameObject messenger = Obj("M_Chat", typeof(M_Chat));
+			messenger.tag = "Messenger";
+			M_Chat mc = messenger.GetComponent<M_Chat>();
+			mc.ChannelsToJoinOnConnect = new[] { "all", "guild" };
+			mc.notice_new_chat_obj = Prefab("notice_new_chat");
+			roots.Add(messenger);
+		}
+		return roots;
+	}
+
+	static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>
+	{
+		["notice_new_chat"] = () => Obj("notice_new_chat", typeof(UIPanel)),
+	};
+	static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
+
+	// A prefab asset: built once, never live itself; Instantiate makes live copies.
+	public static GameObject Prefab(string name)
+	{
+		if (!built.TryGetValue(name, out GameObject g))
+		{
+			if (!prefabs.TryGetValue(name, out Func<GameObject> make)) return null;
+			g = built[name] = make();
+			foreach (GameObject part in g.transform.Tree()) part.asset = true;
+		}
+		return g;
+	}
 }

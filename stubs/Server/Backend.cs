@@ -21,6 +21,7 @@ namespace StandInServer
 		public string Label = "0";     // equipped name plate id
 		public string Color = "1/1/1"; // nickname colour "r/g/b"
 		public int Win7, Lose7, Win11, Lose11;
+		public List<string> Friends = new List<string>(); // friends' nicknames (their Photon Chat user ids)
 	}
 
 	// Form fields of a request (i1, i2, ...); a missing field reads as "".
@@ -52,6 +53,7 @@ namespace StandInServer
 			routes[4] = SetNick;
 			routes[36] = Badge;
 			routes[56] = EndSession;
+			routes[67] = FriendList;
 			routes[92] = EmailLogin;
 			routes[93] = Register;
 			MapTables();
@@ -97,6 +99,16 @@ namespace StandInServer
 		static Account ByEmail(string email) { return Accounts.Find(a => a.Email.Length > 0 && Same(a.Email, email)); }
 		static bool NickOk(string n) { return Regex.IsMatch(n, "^[가-힣A-Za-z0-9]+$"); }
 		static bool NickTaken(string n, Account self) { return Accounts.Exists(a => a != self && a.Nick.Length > 0 && Same(a.Nick, n)); }
+
+		// L[67] friend list: ok + e(nickname) U2 for each friend.
+		static string FriendList(Req r)
+		{
+			Account a = Session(r["i1"], r["i2"]);
+			if (a == null) return "ns";
+			var sb = new StringBuilder("ok");
+			foreach (string f in a.Friends) sb.Append(e(f)).Append(unit[2]);
+			return sb.ToString();
+		}
 
 		// L[93] register: i1 email, i2 password, i3 confirmation, i4 nickname, all raw.
 		static string Register(Req r)

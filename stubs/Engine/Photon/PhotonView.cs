@@ -67,11 +67,12 @@ public class PhotonView : UnityEngine.MonoBehaviour
 		assigned = true;
 	}
 
+	// A view first used while PhotonNetwork.Instantiate clones it takes that instantiation's id (even when the prefab's
+	// view was given a scene id before); any other view without an id is a scene view.
 	void Ensure()
 	{
-		if (assigned) return;
 		if (PhotonNetwork.ClaimPending(this)) return;
-		Assign(SceneID(), 0, false);
+		if (!assigned) Assign(SceneID(), 0, false);
 	}
 
 	int SceneID()
