@@ -117,6 +117,28 @@ public class Manager : MonoBehaviour {
 		yield break;
 	}
 
+	// 방 입장: 방 장면으로 (장면을 불러오는 동안 포톤 메시지는 멈춘다) //
+	void OnJoinedRoom()
+	{
+		PhotonNetwork.isMessageQueueRunning = false;
+		StartCoroutine(sceneLoad("Play"));
+	}
+
+	void OnLevelWasLoaded(int level)
+	{
+		PhotonNetwork.isMessageQueueRunning = true;
+	}
+
+	// 방 나가기 (Exit: leaveSW) 후 로비로 //
+	void OnLeftRoom()
+	{
+		if(leaveSW)
+		{
+			leaveSW = false;
+			StartCoroutine(sceneLoad("Main"));
+		}
+	}
+
 	public IEnumerator sceneLoad(string value)
 	{
 		yield return null;

@@ -120,6 +120,7 @@ namespace UnityEngine
 			SceneName = name;
 			List<GameObject> roots = Scenes.Load(name);
 			foreach (GameObject g in roots) g.Enter();
+			Broadcast("OnLevelWasLoaded", 0);
 			Print("scene: " + name);
 		}
 
@@ -208,21 +209,26 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
 					Type ft = f.FieldType;
-					if (f.GetValue(c) != null || f.IsInitOnly) continue;
-					if (ft == typeof(string)) f.SetValue(c, "");
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (ft.IsArray && ft.GetArrayRank() == 1)
+					if (f.IsInitOnly) continue;
+					if (ft.IsArray && ft.GetArrayRank() == 1)
 					{
+						// The scene's length wins over the code's initializer, as the inspector's does.
 						Type et = ft.GetElementType();
-						Array a = Array.CreateInstance(et, Scenes.Length(t, f.Name));
+						var old = (Array)f.GetValue(c);
+						int n = Scenes.Length(t, f.Name);
+						Array a = old != null && (n < 0 || n == old.Length) ? old : Array.CreateInstance(et, n < 0 ? DefaultArrayLength : n);
 						for (int i = 0; i < a.Length; i++)
 						{
+							if (a.GetValue(i) != null) continue;
 							if (Fillable(et)) a.SetValue(Child(c, f.Name + "[" + i + "]", et), i);
 							else if (et == typeof(string)) a.SetValue("", i);
 							else if (typeof(Object).IsAssignableFrom(et) && !typeof(Component).IsAssignableFrom(et)) a.SetValue(Activator.CreateInstance(et), i);
 						}
 						f.SetValue(c, a);
 					}
+					if (f.GetValue(c) != null) continue;
+					if (ft == typeof(string)) f.SetValue(c, "");
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
 					else if (Fillable(ft)) f.SetValue(c, Child(c, f.Name, ft));
 					else if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft)) f.SetValue(c, Activator.CreateInstance(ft));
 				}
@@ -302,7 +308,7 @@ namespace UnityEngine
 					break;
 				case "set":
 					string[] sv = rest.Split(new[] { ' ' }, 2);
-					UIInput input = Find(sv[0])?.GetComponent<UIInput>();
+					UIInput input = Find(sv[0], Live().Where(g => g.activeInHierarchy).ToList())?.GetComponent<UIInput>();
 					if (input == null) { Print("no input " + sv[0]); break; }
 					input.value = sv.Length > 1 ? sv[1] : "";
 					break;
@@ -324,9 +330,14 @@ namespace UnityEngine
 			}
 		}
 
+		// An active object first; a button may also name a hidden panel.
 		static GameObject Find(string path)
 		{
-			var all = Live().Where(g => g.activeInHierarchy).ToList();
+			return Find(path, Live().Where(g => g.activeInHierarchy).ToList()) ?? Find(path, Live().ToList());
+		}
+
+		static GameObject Find(string path, List<GameObject> all)
+		{
 			return all.FirstOrDefault(g => g.transform.Path() == path) ?? all.FirstOrDefault(g => g.transform.Path().EndsWith("/" + path))
 				?? all.FirstOrDefault(g => g.transform.Path().Contains(path));
 		}

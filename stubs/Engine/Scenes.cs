@@ -11,12 +11,21 @@ public static class Scenes
 	{
 		["connect_server.stateLabel"] = 2, ["connect_server.lObj"] = 3, ["connect_server.input_login"] = 2,
 		["connect_server.input_register"] = 4, ["connect_server.login_sprite"] = 1,
-		["Manager.ui"] = 13, ["Manager.ui2"] = 1, ["Manager.en"] = 15, ["U.L"] = 110, ["ChatCliant.brList"] = 3, ["Manager.BGM_list"] = 2, ["Manager.SE_list"] = 10, ["Manager.hideRoom"] = 0,
+		["Manager.ui"] = 13, ["Manager.ui2"] = 1, ["Manager.en"] = 15, ["Manager.BGM_list"] = 2, ["Manager.SE_list"] = 10,
+		["Manager.hideRoom"] = 0, ["U.L"] = 110, ["ChatCliant.brList"] = 3,
+		["Menu.BGM_Btn"] = 2, ["Menu.Effect_Btn"] = 2, ["Menu.obj"] = 2,
+		["roomList.roomDisplayObj"] = 1, ["roomList.list"] = 10, ["roomList.tabSprite"] = 5, ["roomList.tabLabel"] = 4,
+		["roomList.autoEnterLabel"] = 4, ["roomList.autoEnterSprite"] = 4, ["roomList.rankLabel"] = 2,
+		["roomList_list.infoLabel"] = 6, ["roomList_list.strTemp"] = 6, ["roomInfo.label"] = 6, ["roomInfo.obj"] = 2,
+		["roomMake.countSprite"] = 3, ["roomMake.limitObj"] = 2, ["roomMake.modeSprite"] = 3, ["roomMake.plazaBtn"] = 1,
+		["Chat.ChatObj"] = 2, ["Chat.chatBtnObj"] = 5, ["Chat_wait.list"] = 4, ["Chat_dead.list"] = 1,
+		["Chat_wait_list.chatLabel"] = 2, ["Chat_play_list.chatLabel"] = 2, ["Chat_system_list.chatLabel"] = 1,
+		["Chat_partner_list.chatLabel"] = 2, ["Chat_dead_list.chatLabel"] = 3,
 	};
 
 	public static int Length(Type type, string field)
 	{
-		return lengths.TryGetValue(type.Name + "." + field, out int n) ? n : Player.DefaultArrayLength;
+		return lengths.TryGetValue(type.Name + "." + field, out int n) ? n : -1;
 	}
 
 	static GameObject Obj(string name, params Type[] types)
@@ -32,6 +41,7 @@ public static class Scenes
 		{
 			case "Login": return Login();
 			case "Main": return Main();
+			case "Play": return Play();
 			default: throw new ArgumentException("no scene " + name);
 		}
 	}
@@ -87,12 +97,70 @@ public static class Scenes
 			mc.notice_new_chat_obj = Prefab("notice_new_chat");
 			roots.Add(messenger);
 		}
+
+		GameObject rooms = Obj("roomList", typeof(roomList), typeof(roomList_public));
+		roomList rl = rooms.GetComponent<roomList>();
+		rl.rObj = Prefab("roomRow");
+		roots.Add(rooms);
+
+		GameObject make = Obj("roomMake", typeof(roomMake));
+		roomMake rm = make.GetComponent<roomMake>();
+		GameObject dialog = Panel("dialog", make, rm.titleInput, rm.secretInput, rm.limitInput, rm.modeObj.transform);
+		rm.randomTitle = new[] { "늑대를 찾아라", "오늘 밤은 누구", "마을 회의" };
+		rl.roomDisplayObj[0] = dialog;
+		roots.Add(make);
+
+		GameObject info = Obj("roomInfo", typeof(roomInfo));
+		roomInfo ri = info.GetComponent<roomInfo>();
+		ri.obj[0].AddComponent<UIPanel>();
+		foreach (UILabel l in ri.label) l.transform.parent = ri.obj[0].transform;
+		ri.obj[1].transform.parent = ri.obj[0].transform;
+		ri.obj[1].AddComponent<UIInput>();
+		ri.obj[0].SetActive(false);
+		roots.Add(info);
 		return roots;
+	}
+
+	// A hidden panel under owner holding the given widgets.
+	static GameObject Panel(string name, GameObject owner, params Component[] widgets)
+	{
+		var panel = Obj(name, typeof(UIPanel));
+		panel.transform.parent = owner.transform;
+		foreach (Component w in widgets) w.transform.parent = panel.transform;
+		panel.SetActive(false);
+		return panel;
+	}
+
+	// The 2D play room (waiting room and game): the room chat.
+	static List<GameObject> Play()
+	{
+		GameObject chatObj = Obj("Chat", typeof(Chat), typeof(PhotonView));
+		Chat chat = chatObj.GetComponent<Chat>();
+		chat.stTemp = new[] { "10", "10", "3" };
+		chat.ChatObj[1].SetActive(false);
+
+		GameObject wait = Obj("Chat_wait", typeof(Chat_wait));
+		Chat_wait cw = wait.GetComponent<Chat_wait>();
+		cw.list = new[] { Prefab("Chat_wait_row"), Prefab("Chat_play_row"), Prefab("Chat_system_row"), Prefab("Chat_partner_row") };
+		cw.nullList = Prefab("Chat_null_row");
+
+		GameObject dead = Obj("Chat_dead", typeof(Chat_dead));
+		Chat_dead cd = dead.GetComponent<Chat_dead>();
+		cd.list = new[] { Prefab("Chat_dead_row") };
+		cd.nullList = Prefab("Chat_null_row");
+		return new List<GameObject> { chatObj, wait, dead };
 	}
 
 	static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>
 	{
 		["notice_new_chat"] = () => Obj("notice_new_chat", typeof(UIPanel)),
+		["roomRow"] = () => Obj("roomRow", typeof(roomList_list), typeof(UISprite), typeof(UIEventTrigger)),
+		["Chat_wait_row"] = () => Obj("Chat_wait_row", typeof(Chat_wait_list)),
+		["Chat_play_row"] = () => Obj("Chat_play_row", typeof(Chat_play_list)),
+		["Chat_system_row"] = () => Obj("Chat_system_row", typeof(Chat_system_list)),
+		["Chat_partner_row"] = () => Obj("Chat_partner_row", typeof(Chat_partner_list)),
+		["Chat_dead_row"] = () => Obj("Chat_dead_row", typeof(Chat_dead_list)),
+		["Chat_null_row"] = () => new GameObject("Chat_null_row", true),
 	};
 	static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
 
