@@ -186,6 +186,17 @@ public static class PhotonNetwork
 	{
 		Conn c = conn;
 		if (c == null) return;
+		bool wasInRoom = Drop(c);
+		UnityEngine.Player.Post(() =>
+		{
+			if (wasInRoom) UnityEngine.Player.Broadcast("OnLeftRoom");
+			UnityEngine.Player.Broadcast("OnDisconnectedFromPhoton");
+		});
+	}
+
+	// Ends the link and the room and lobby state it held; tells whether a room was left.
+	static bool Drop(Conn c)
+	{
 		conn = null;
 		c.Stop();
 		bool wasInRoom = roomField != null;
@@ -193,11 +204,7 @@ public static class PhotonNetwork
 		inLobby = false;
 		roomList = new RoomInfo[0];
 		state = PeerState.Disconnected;
-		UnityEngine.Player.Post(() =>
-		{
-			if (wasInRoom) UnityEngine.Player.Broadcast("OnLeftRoom");
-			UnityEngine.Player.Broadcast("OnDisconnectedFromPhoton");
-		});
+		return wasInRoom;
 	}
 
 	static void ConnectFailed(Conn c)
@@ -212,14 +219,7 @@ public static class PhotonNetwork
 	static void Lost(Conn c)
 	{
 		if (!c.welcomed) { ConnectFailed(c); return; }
-		conn = null;
-		c.Stop();
-		bool wasInRoom = roomField != null;
-		LeftRoomCleanup();
-		inLobby = false;
-		roomList = new RoomInfo[0];
-		state = PeerState.Disconnected;
-		if (wasInRoom) UnityEngine.Player.Broadcast("OnLeftRoom");
+		if (Drop(c)) UnityEngine.Player.Broadcast("OnLeftRoom");
 		UnityEngine.Player.Broadcast("OnConnectionFail", DisconnectCause.DisconnectByServer);
 		UnityEngine.Player.Broadcast("OnDisconnectedFromPhoton");
 	}
