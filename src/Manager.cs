@@ -206,19 +206,13 @@ public class Manager : MonoBehaviour {
 		return label;
 	}
 
-	public void create_PlayerInfo()
-	{
-	}
-
 	public void create_GuildInfo()
 	{
 	}
 
-	public void jc(string value)
-	{
-	}
+	public IEnumerator update_guild() { yield break; }
 
-	public void qu(string value)
+	public void create_PlayerInfo()
 	{
 	}
 
@@ -226,14 +220,22 @@ public class Manager : MonoBehaviour {
 	{
 	}
 
+	public void qu(string value)
+	{
+	}
+
+	public void jc(string value)
+	{
+	}
+
+	public IEnumerator pr(string value) { yield break; }
+
 	public IEnumerator update_currency() { yield break; }
 	public IEnumerator update_label() { yield break; }
-	public IEnumerator update_guild() { yield break; }
 	public IEnumerator update_record() { yield break; }
 	public IEnumerator update_xp() { yield break; }
 	public IEnumerator update_xp_rank() { yield break; }
 	public IEnumerator update_trial() { yield break; }
 	public IEnumerator labelRefresh() { yield break; }
 	public IEnumerator un() { yield break; }
-	public IEnumerator pr(string value) { yield break; }
 }

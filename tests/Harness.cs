@@ -79,6 +79,28 @@ public sealed class PlayerProcess : IDisposable
 		return r;
 	}
 
+	// A new player signed in with Google under nick and in the lobby (scene Main).
+	public static PlayerProcess ToLobby(ServerFixture server, string nick)
+	{
+		var p = new PlayerProcess(server, google: "g" + Guid.NewGuid().ToString("N"));
+		p.Expect("scene: Login");
+		p.Send("click connect_server.connectBtn", "wait 1", "click channel.select", "wait 1", "set nameSetObj/name " + nick, "click connect_server.nameSet");
+		p.Expect("scene: Main");
+		return p;
+	}
+
+	// Shows until a line with text appears (lists refresh on their own); returns it.
+	public string ShownSoon(string filter, string text)
+	{
+		for (int i = 0; i < 20; i++)
+		{
+			string line = Show(filter).FirstOrDefault(l => l.Contains(text));
+			if (line != null) return line;
+			Thread.Sleep(500);
+		}
+		throw new Xunit.Sdk.XunitException("never shown: " + text);
+	}
+
 	public bool Exited(int seconds) { return process.WaitForExit(seconds * 1000); }
 
 	public void Dispose()

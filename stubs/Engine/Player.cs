@@ -348,7 +348,11 @@ namespace UnityEngine
 			string[] p = rest.Split(new[] { ' ' }, 2);
 			int dot = p[0].LastIndexOf('.');
 			string typeName = p[0].Substring(0, dot), methodName = p[0].Substring(dot + 1);
-			MonoBehaviour b = Behaviours().FirstOrDefault(x => x.Running && x.GetType().Name == typeName);
+			// PATH/Type.method: the component on the object at PATH (one row of a list); else the first live one.
+			int slash = typeName.LastIndexOf('/');
+			GameObject on = slash < 0 ? null : Find(typeName.Substring(0, slash));
+			if (slash >= 0) typeName = typeName.Substring(slash + 1);
+			MonoBehaviour b = Behaviours().FirstOrDefault(x => x.Running && x.GetType().Name == typeName && (slash < 0 || x.gameObject == on));
 			if (b == null) { Print("no live " + typeName); return; }
 			MethodInfo m = b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == (p.Length > 1 ? 1 : 0));
 			if (m == null) { Print("no method " + p[0]); return; }

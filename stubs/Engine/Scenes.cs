@@ -5,8 +5,32 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
+	// Each area of the game adds its inspector lengths, prefabs and scene objects in its own file (stubs/Engine/Scenes/).
+	static partial void RoomsTables(Dictionary<string, int> lengths, Dictionary<string, Func<GameObject>> prefabs);
+	static partial void GameTables(Dictionary<string, int> lengths, Dictionary<string, Func<GameObject>> prefabs);
+	static partial void SocialTables(Dictionary<string, int> lengths, Dictionary<string, Func<GameObject>> prefabs);
+	static partial void ShopTables(Dictionary<string, int> lengths, Dictionary<string, Func<GameObject>> prefabs);
+	static partial void GuildTables(Dictionary<string, int> lengths, Dictionary<string, Func<GameObject>> prefabs);
+	static partial void PlazaTables(Dictionary<string, int> lengths, Dictionary<string, Func<GameObject>> prefabs);
+	static partial void Rooms(string scene, List<GameObject> roots);
+	static partial void Game(string scene, List<GameObject> roots);
+	static partial void Social(string scene, List<GameObject> roots);
+	static partial void Shop(string scene, List<GameObject> roots);
+	static partial void Guild(string scene, List<GameObject> roots);
+	static partial void Plaza(string scene, List<GameObject> roots);
+
+	static Scenes()
+	{
+		RoomsTables(lengths, prefabs);
+		GameTables(lengths, prefabs);
+		SocialTables(lengths, prefabs);
+		ShopTables(lengths, prefabs);
+		GuildTables(lengths, prefabs);
+		PlazaTables(lengths, prefabs);
+	}
+
 	static readonly Dictionary<string, int> lengths = new Dictionary<string, int>
 	{
 		["connect_server.stateLabel"] = 2, ["connect_server.lObj"] = 3, ["connect_server.input_login"] = 2,
@@ -37,13 +61,22 @@ public static class Scenes
 
 	public static List<GameObject> Load(string name)
 	{
+		List<GameObject> roots;
 		switch (name)
 		{
-			case "Login": return Login();
-			case "Main": return Main();
-			case "Play": return Play();
-			default: throw new ArgumentException("no scene " + name);
+			case "Login": roots = Login(); break;
+			case "Main": roots = Main(); break;
+			case "Play": roots = Play(); break;
+			default: roots = new List<GameObject>(); break;
 		}
+		Rooms(name, roots);
+		Game(name, roots);
+		Social(name, roots);
+		Shop(name, roots);
+		Guild(name, roots);
+		Plaza(name, roots);
+		if (roots.Count == 0) throw new ArgumentException("no scene " + name);
+		return roots;
 	}
 
 	static List<GameObject> Login()

@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Http;
 namespace StandInServer
 {
 	// One player account. Fields are plain values; replies encode them as the client expects.
-	public class Account
+	public partial class Account
 	{
 		public string Email = "";      // email accounts (L[93]); "" for Google accounts
 		public string Password = "";
@@ -57,6 +57,11 @@ namespace StandInServer
 			routes[92] = EmailLogin;
 			routes[93] = Register;
 			MapTables();
+			MapRooms();
+			MapGame();
+			MapSocial();
+			MapShop();
+			MapGuild();
 
 			app.MapMethods("/L/{n:int}", new[] { "GET", "POST" }, async (HttpContext ctx, int n) =>
 			{
@@ -71,6 +76,13 @@ namespace StandInServer
 			app.MapGet("/u", () => { lock (Lock) return Results.Text("1.0/" + Accounts.Count + "/" + Accounts.FindAll(a => a.Online).Count, "text/plain; charset=utf-8"); });
 			app.MapGet("/tu", () => Results.Text("ok" + DateTimeOffset.UtcNow.ToUnixTimeSeconds(), "text/plain; charset=utf-8"));
 		}
+
+		// Each area of the game registers its routes in its own file.
+		static partial void MapRooms();
+		static partial void MapGame();
+		static partial void MapSocial();
+		static partial void MapShop();
+		static partial void MapGuild();
 
 		public static string Join(IEnumerable<string> fields, int level) { return string.Join(unit[level], fields); }
 
