@@ -7,6 +7,9 @@ using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using Xunit;
 
+// Player processes share the two cores: one test class at a time keeps their timing honest.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // The stand-in server in this process on a free loopback port, shared by the tests of a collection.
 public sealed class ServerFixture : IDisposable
 {
