@@ -230,12 +230,73 @@ public class Manager : MonoBehaviour {
 
 	public IEnumerator pr(string value) { yield break; }
 
-	public IEnumerator update_currency() { yield break; }
-	public IEnumerator update_label() { yield break; }
-	public IEnumerator update_record() { yield break; }
-	public IEnumerator update_xp() { yield break; }
-	public IEnumerator update_xp_rank() { yield break; }
-	public IEnumerator update_trial() { yield break; }
-	public IEnumerator labelRefresh() { yield break; }
-	public IEnumerator un() { yield break; }
+	#region Update
+	// 내 정보 다시 받기 (L[3]: ui[2]~ui[12] 순서): 주어진 ui 번호만 바꾼다 //
+	IEnumerator ud(params int[] index)
+	{
+		WWWForm sendData = new WWWForm();
+		sendData.AddField("i1", ui[0]);
+		sendData.AddField("i2", ui[1]);
+		WWW webSite = new WWW(U.R().L[3], sendData);
+		yield return webSite;
+		if(webSite.error == null)
+		{
+			if(webSite.text.Trim().ToString().Substring(0, 2).Equals("ok"))
+			{
+				string[] temp = Regex.Split(webSite.text.Trim().ToString().Substring(2), unit[2]);
+				foreach(int i in index) ui[i] = temp[i - 2];
+				if(Array.IndexOf(index, 2) >= 0) PhotonNetwork.playerName = d(ui[2]);
+			}
+		}
+		else
+		{
+			StartCoroutine(ud(index));
+		}
+	}
+
+	public IEnumerator update_currency() { return ud(4, 5, 12); } // 골드, 핑크 다이아, 명성 //
+	public IEnumerator update_label() { return ud(6, 7); } // 라벨, 닉네임 색상 //
+	public IEnumerator update_record() { return ud(8, 9, 10, 11); } // 전적 //
+	public IEnumerator update_xp() { return ud(3); }
+	public IEnumerator un() { return ud(2); } // 닉네임 //
+	public IEnumerator labelRefresh() { return ud(2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12); }
+
+	// 재판 (L[17]): 내가 받은 신고 수 -> ui2[0] //
+	public IEnumerator update_trial()
+	{
+		WWWForm sendData = new WWWForm();
+		sendData.AddField("i1", ui[0]);
+		sendData.AddField("i2", ui[1]);
+		WWW webSite = new WWW(U.R().L[17], sendData);
+		yield return webSite;
+		if(webSite.error == null)
+		{
+			if(webSite.text.Trim().ToString().Substring(0, 2).Equals("ok"))
+				ui2[0] = webSite.text.Trim().ToString().Substring(2);
+		}
+		else
+		{
+			StartCoroutine(update_trial());
+		}
+	}
+
+	// 경험치 순위 (L[18]): 만렙의 공적 아이콘 -> mer (만렙이 아니면 빈 값) //
+	public IEnumerator update_xp_rank()
+	{
+		WWWForm sendData = new WWWForm();
+		sendData.AddField("i1", ui[0]);
+		sendData.AddField("i2", ui[1]);
+		WWW webSite = new WWW(U.R().L[18], sendData);
+		yield return webSite;
+		if(webSite.error == null)
+		{
+			if(webSite.text.Trim().ToString().Substring(0, 2).Equals("ok"))
+				mer = webSite.text.Trim().ToString().Substring(2);
+		}
+		else
+		{
+			StartCoroutine(update_xp_rank());
+		}
+	}
+	#endregion
 }
