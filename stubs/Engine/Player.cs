@@ -308,6 +308,8 @@ namespace UnityEngine
 					break;
 				case "set":
 					string[] sv = rest.Split(new[] { ' ' }, 2);
+					UIProgressBar bar = Find(sv[0], Live().Where(g => g.activeInHierarchy).ToList())?.GetComponent<UIProgressBar>();
+					if (bar != null && sv.Length > 1) { bar.value = float.Parse(sv[1], CultureInfo.InvariantCulture); break; } // a slider
 					UIInput input = Find(sv[0], Live().Where(g => g.activeInHierarchy).ToList())?.GetComponent<UIInput>();
 					if (input == null) { Print("no input " + sv[0]); break; }
 					input.value = sv.Length > 1 ? sv[1] : "";
