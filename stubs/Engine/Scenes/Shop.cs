@@ -225,7 +225,7 @@ public static partial class Scenes
 		Into(t.obj[2], t.input);
 		Into(t.obj[2], t.jLabel);
 		Into(t.obj[2], t.tabBtnObj);
-		Into(t.obj[2], Array.ConvertAll(t.jurorObj, j => j.transform));
+		foreach (GameObject j in t.jurorObj) { j.AddComponent<UISprite>(); j.transform.parent = t.obj[2].transform; } // juror buttons
 		for (int k = 0; k < 2; k++)
 		{
 			t.tabObj[k].transform.parent = t.obj[2].transform;
