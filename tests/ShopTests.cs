@@ -189,7 +189,8 @@ public class ShopTests
 		using var q = Lobby(second);
 		Account(top, a => { a.Xp = 2000000000; a.Gold = 5; a.Label = "7"; });
 		Account(second, a => { a.Xp = 1999999999; a.Gold = 900000000; });
-		p.Send("click Ranking.rankOpen");
+		// The guild tab pressed while the first page loads: that reply is still laid out as players (Ranking.rr's type).
+		p.Send("click Ranking.rankOpen", "click Ranking.tab_swap 4");
 		Shown(p, "Ranking/rankObj/pageInfo", "[label] 1위 - 30위");
 		Shown(p, "Ranking/rankObj/grid", "[label] " + second);
 		var rows = p.Show("Ranking/rankObj/grid/Ranking_row(Clone)/rankLabel");

@@ -125,7 +125,7 @@ public class Ranking : MonoBehaviour {
 						Ranking_list rl = listObj[i].GetComponent<Ranking_list>();
 						rl.rankLabel[0].text = (value * 30 + (i + 1)) + " 위.";
 						rl.rankLabel[1].text = Manager.GetInst().d(temp2[1]);
-						if(tab!=4){
+						if(type!=4){
 							string lvIcon = Manager.GetInst().lv_func(temp2[0]).ToString();
 							if(Manager.GetInst().maxLvCheck(temp2[0]))//if value over max, use merit's leveldata
 								lvIcon = Manager.GetInst().lvicon_func(temp2[6]);
@@ -162,7 +162,7 @@ public class Ranking : MonoBehaviour {
 							rl.rankSprite[1].enabled = false;//name plate
 						}
 						
-						if(tab!=4){//if tab is not guild type
+						if(type!=4){//if tab is not guild type
 							string[] colorTemp = Regex.Split(Manager.GetInst().d(temp2[3]), "/"); 
 							rl.rankLabel[1].color = new Color(Convert.ToSingle(colorTemp[0]),Convert.ToSingle(colorTemp[1]),Convert.ToSingle(colorTemp[2]));
 							//color effect check
