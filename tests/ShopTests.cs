@@ -24,14 +24,18 @@ public class ShopTests
 	PlayerProcess Lobby(string nick)
 	{
 		var p = new PlayerProcess(server, google: "g" + Guid.NewGuid().ToString("N"));
-		p.Expect("scene: Login");
-		p.Send("click connect_server.connectBtn");
-		p.ShownSoon("channelObj", "channelObj");
-		p.Send("click channel.select");
-		p.ShownSoon("nameSetObj/name", "[input]");
-		p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
-		p.Expect("scene: Main", 40);
-		return p;
+		try
+		{
+			p.Expect("scene: Login");
+			p.Send("click connect_server.connectBtn");
+			p.ShownSoon("channelObj", "channelObj");
+			p.Send("click channel.select");
+			p.ShownSoon("nameSetObj/name", "[input]");
+			p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+			p.Expect("scene: Main", 40);
+			return p;
+		}
+		catch { p.Dispose(); throw; }
 	}
 
 	static void Shown(PlayerProcess p, string filter, string text) { p.ShownSoon(filter, text); }
