@@ -135,7 +135,8 @@ public class ShopTests
 		p.Send("set name_Color_Change/obj[0]/slider[0] 0.5", "click name_Color_Change.colorChange");
 		p.Expect("Message: 색상 변경 완료.");
 		Shown(p, "myInfo/infoLabel[2]", "[label] 200");
-		p.Send("wait 0.5", "click name_Color_Change.open");
+		for (int i = 0; i < 20 && !p.Show("name_Color_Change/obj[0]/label[1]").Any(l => l.EndsWith("[label] 128")); i++)
+			p.Send("click name_Color_Change.open", "wait 0.3");   // the window takes the colour the header has reloaded
 		Shown(p, "name_Color_Change/obj[0]/label[1]", "[label] 128");
 		p.Send("set name_Color_Change/obj[0]/slider[1] 0.5", "click name_Color_Change.colorChange");
 		p.Expect("Message: 골드가 부족 합니다.");
