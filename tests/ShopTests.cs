@@ -108,7 +108,10 @@ public class ShopTests
 		p.Send("wait 0.5", "click row0/Label_store_list.requestBtn", "click Label_store_answer.change_label");
 		p.Expect("Message: 보관함에 있는 라벨은 구입할 수 없습니다.");
 
-		Account(nick, a => a.Pink = 0);
+		Account(nick, a => a.LabelSlots = 2);   // the basic label and the one bought fill two slots
+		p.Send("wait 0.5", "click row1/Label_store_list.requestBtn", "click Label_store_answer.change_label");
+		p.Expect("Message: 보관함이 가득 찼습니다.");
+		Account(nick, a => { a.LabelSlots = 5; a.Pink = 0; });
 		p.Send("wait 0.5", "click row1/Label_store_list.requestBtn", "click Label_store_answer.change_label");
 		p.Expect("Message: 핑크 다이아가 부족합니다.");
 	}
