@@ -82,14 +82,22 @@ public sealed class PlayerProcess : IDisposable
 		return r;
 	}
 
-	// A new player signed in with Google under nick and in the lobby (scene Main).
+	// A new player signed in with Google under nick and in the lobby (scene Main); waits for each window, not a fixed time.
 	public static PlayerProcess ToLobby(ServerFixture server, string nick)
 	{
 		var p = new PlayerProcess(server, google: "g" + Guid.NewGuid().ToString("N"));
-		p.Expect("scene: Login");
-		p.Send("click connect_server.connectBtn", "wait 1", "click channel.select", "wait 1", "set nameSetObj/name " + nick, "click connect_server.nameSet");
-		p.Expect("scene: Main");
-		return p;
+		try
+		{
+			p.Expect("scene: Login");
+			p.Send("click connect_server.connectBtn");
+			p.ShownSoon("channelObj", "channelObj");
+			p.Send("click channel.select");
+			p.ShownSoon("nameSetObj/name", "[input]");
+			p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+			p.Expect("scene: Main", 40);
+			return p;
+		}
+		catch { p.Dispose(); throw; }
 	}
 
 	// Shows until a line with text appears (lists refresh on their own); returns it.

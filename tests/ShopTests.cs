@@ -20,31 +20,13 @@ public class ShopTests
 		lock (Backend.Lock) change(Backend.Accounts.Find(a => a.Nick == nick));
 	}
 
-	// PlayerProcess.ToLobby, waiting for the name window rather than a fixed second (sign-in is slow on a loaded machine).
-	PlayerProcess Lobby(string nick)
-	{
-		var p = new PlayerProcess(server, google: "g" + Guid.NewGuid().ToString("N"));
-		try
-		{
-			p.Expect("scene: Login");
-			p.Send("click connect_server.connectBtn");
-			p.ShownSoon("channelObj", "channelObj");
-			p.Send("click channel.select");
-			p.ShownSoon("nameSetObj/name", "[input]");
-			p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
-			p.Expect("scene: Main", 40);
-			return p;
-		}
-		catch { p.Dispose(); throw; }
-	}
-
 	static void Shown(PlayerProcess p, string filter, string text) { p.ShownSoon(filter, text); }
 
 	[Fact]
 	public void ExchangeBuysAndSellsPinkDiamonds()
 	{
 		string nick = "ex" + Tag();
-		using var p = Lobby(nick);
+		using var p = PlayerProcess.ToLobby(server, nick);
 		p.Send("click Gem.open", "wait 1", "click Currency_buy.currencyOpen");
 		Assert.EndsWith("[label] 100", p.ShownSoon("Currency_buy/obj[0]/label[1]", "label"));
 		Shown(p, "Currency_buy/obj[0]/label[2]", "10%");
@@ -72,7 +54,7 @@ public class ShopTests
 	[Fact]
 	public void ItemStoreListsItemsAndShowsDetail()
 	{
-		using var p = Lobby("is" + Tag());
+		using var p = PlayerProcess.ToLobby(server, "is" + Tag());
 		p.Send("click Gem.open", "click Item_store.open");
 		Shown(p, "Item_store/obj[2]/obj[0]/slot0", "[sprite] it1");
 		Shown(p, "Item_store/obj[2]/obj[0]/slot0", "[label] 확성기");
@@ -92,7 +74,7 @@ public class ShopTests
 	public void LabelStoreSellsALabelOnce()
 	{
 		string nick = "ls" + Tag();
-		using var p = Lobby(nick);
+		using var p = PlayerProcess.ToLobby(server, nick);
 		Account(nick, a => a.Pink = 20);
 		p.Send("click Gem.open", "click Label_store.label_list_Open");
 		string plate = p.ShownSoon("Label_store/listObj[2]/listObj[0]/row0/listSprite[0]", "label_");
@@ -120,8 +102,8 @@ public class ShopTests
 	public void NicknameAndColourChangeArePaidInGold()
 	{
 		string tag = Tag(), nick = "nc" + tag, other = "nd" + tag;
-		using var q = Lobby(other);
-		using var p = Lobby(nick);
+		using var q = PlayerProcess.ToLobby(server, other);
+		using var p = PlayerProcess.ToLobby(server, nick);
 		p.Send("click Gem.open", "click name_Change.open");
 		Shown(p, "name_Change/obj[0]/label[0]", "[label] 500");
 		p.Send("set name_Change/obj[0]/input[0] " + other, "click name_Change.nameChange");
@@ -149,7 +131,7 @@ public class ShopTests
 	public void InventoryShowsItemsAndLabelsExpandsEquipsAndDiscards()
 	{
 		string nick = "iv" + Tag();
-		using var p = Lobby(nick);
+		using var p = PlayerProcess.ToLobby(server, nick);
 		Account(nick, a => a.Labels.AddRange(new[] { "5", "8" }));
 		p.Send("click Inventory.open Gem/obj");
 		Shown(p, "inven_item/obj[1]/slot0/sprite[0]", "[sprite] it1");
@@ -193,8 +175,8 @@ public class ShopTests
 	public void RankingTabsPagesAndSearch()
 	{
 		string tag = Tag(), top = "rt" + tag, second = "rs" + tag;
-		using var p = Lobby(top);
-		using var q = Lobby(second);
+		using var p = PlayerProcess.ToLobby(server, top);
+		using var q = PlayerProcess.ToLobby(server, second);
 		Account(top, a => { a.Xp = 2000000000; a.Gold = 5; a.Label = "7"; });
 		Account(second, a => { a.Xp = 1999999999; a.Gold = 900000000; });
 		// The guild tab pressed while the first page loads: that reply is still laid out as players (Ranking.rr's type).
@@ -229,8 +211,8 @@ public class ShopTests
 	public void TrialJudgedOnceFromLevel30AfterTheWait()
 	{
 		string tag = Tag(), judge = "tj" + tag, young = "ty" + tag, accused = "ta" + tag;
-		using var p = Lobby(judge);
-		using var q = Lobby(young);
+		using var p = PlayerProcess.ToLobby(server, judge);
+		using var q = PlayerProcess.ToLobby(server, young);
 		lock (Backend.Lock)
 		{
 			Backend.Reports.Add(new Report { From = "r1" + tag, To = accused, Kind = 1, Text = "밤마다 욕설을 합니다. 계속해서 방해합니다." });
@@ -273,7 +255,7 @@ public class ShopTests
 	public void MyInfoHeaderShowsAndRefreshesEachPart()
 	{
 		string nick = "mi" + Tag();
-		using var p = Lobby(nick);
+		using var p = PlayerProcess.ToLobby(server, nick);
 		Shown(p, "myInfo/infoLabel[0]", "[label] " + nick);
 		Shown(p, "myInfo/infoLabel[1]", "[label] 0 XP [sub](0%)[-]");
 		Shown(p, "myInfo/infoLabel[2]", "[label] 1,000");
