@@ -201,16 +201,52 @@ public class Manager : MonoBehaviour {
 	}
 	#endregion
 
+	// 이름 색 (e("r/g/b")) //
 	public UILabel label_color(UILabel label, string value)
 	{
+		string[] c = Regex.Split(d(value), "/");
+		label.color = new Color(Convert.ToSingle(c[0]), Convert.ToSingle(c[1]), Convert.ToSingle(c[2]));
 		return label;
 	}
 
+	// 길드 창 (GuildInfo) 이 없는 장면에 만든다 //
 	public void create_GuildInfo()
 	{
+		if(GuildInfo.GetInst() == null)
+			Instantiate(guildInfoObj, Vector3.zero, Quaternion.identity);
 	}
 
-	public IEnumerator update_guild() { yield break; }
+	// 내 길드 이름과 엠블렘 //
+	public IEnumerator update_guild()
+	{
+		WWWForm sendData = new WWWForm();
+		sendData.AddField("i1", ui[0]);
+		sendData.AddField("i2", ui[1]);
+		WWW webSite = new WWW(U.R().L[75], sendData);
+		yield return webSite;
+		if(webSite.error == null)
+		{
+			if(webSite.text.Trim().ToString().Substring(0, 2).Equals("ok"))
+			{
+				string[] temp = Regex.Split(webSite.text.Trim().ToString().Substring(2), unit[2]);
+				guild = d(temp[0]);
+				guild_emblem = d(temp[1]);
+			}
+			else if(webSite.text.Trim().ToString().Substring(0, 2).Equals("ex"))
+			{
+				guild = "";
+				guild_emblem = "";
+			}
+			else
+			{
+				Message("Error(update_guild)");
+			}
+		}
+		else
+		{
+			StartCoroutine(update_guild());
+		}
+	}
 
 	public void create_PlayerInfo()
 	{

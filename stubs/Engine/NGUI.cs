@@ -1,5 +1,6 @@
 // Stand-in for the NGUI widgets src/ uses (no NGUI can be had here): they hold their state; nothing is drawn.
 // The player's `show`, `set` and `click` commands read and drive them.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour, IEngineWidget
@@ -72,11 +73,30 @@ public class UIFollowTarget : MonoBehaviour, IEngineWidget
 	public Camera gameCamera, uiCamera;
 }
 
-// Tweens play when enabled; with nothing drawn they only keep their flags.
+// Tweens play when enabled; with nothing drawn they only keep their flags. A tween that has played for delay+duration
+// stops (enabled = false) and calls its onFinished callbacks, as wired in the prefab.
 public class UITweener : MonoBehaviour, IEngineWidget
 {
 	public float duration = 1, delay;
-	public void ResetToBeginning() { }
+	public List<EventDelegate> onFinished = new List<EventDelegate>();
+	float played;
+	public void ResetToBeginning() { played = 0; }
+	void Update()
+	{
+		played += Time.deltaTime;
+		if (played < delay + duration) return;
+		enabled = false;
+		foreach (EventDelegate d in onFinished.ToArray()) d.Execute();
+	}
+}
+
+// A callback set in the inspector: a method of a component, called by name.
+public class EventDelegate
+{
+	public MonoBehaviour target;
+	public string methodName;
+	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+	public void Execute() { if (target != null) Player.Call(target, methodName); }
 }
 
 public class TweenColor : UITweener { public Color from, to; }
