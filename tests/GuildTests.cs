@@ -14,6 +14,23 @@ public class GuildTests
 
 	static string Tag() { return Guid.NewGuid().ToString("N").Substring(0, 6); }
 
+	// Signs in the Google account google and reaches the lobby, waiting for each panel (the name window only the first time).
+	static PlayerProcess Lobby(ServerFixture server, string nick, string google = null)
+	{
+		var p = new PlayerProcess(server, google: google ?? "g" + Guid.NewGuid().ToString("N"));
+		p.Expect("scene: Login");
+		p.Send("click connect_server.connectBtn");
+		p.ShownSoon("channelObj", "[panel]");
+		p.Send("click channel.select");
+		if (google == null)
+		{
+			p.ShownSoon("nameSetObj/name", "[input]");
+			p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+		}
+		p.Expect("scene: Main");
+		return p;
+	}
+
 	static void OnAccount(string nick, Action<Account> change)
 	{
 		lock (Backend.Lock) change(Backend.Accounts.Find(x => x.Nick == nick));
@@ -57,8 +74,8 @@ public class GuildTests
 	public void CreateAGuildFromLevel50WithAFreeName()
 	{
 		string tag = Tag(), name = "길드" + tag;
-		using var a = PlayerProcess.ToLobby(server, "a" + tag);
-		using var b = PlayerProcess.ToLobby(server, "b" + tag);
+		using var a = Lobby(server, "a" + tag);
+		using var b = Lobby(server, "b" + tag);
 		a.Send("click Guild.open");
 		a.ShownSoon("obj[2]", "input[0]");
 		a.Send("set obj[2]/input[0] " + name, "click Guild.create_check_open", "click Guild.create");
@@ -81,8 +98,8 @@ public class GuildTests
 	public void ApplyCancelAndTheMasterRejectsOrAccepts()
 	{
 		string tag = Tag(), name = "길드" + tag;
-		using var a = PlayerProcess.ToLobby(server, "a" + tag);
-		using var b = PlayerProcess.ToLobby(server, "b" + tag);
+		using var a = Lobby(server, "a" + tag);
+		using var b = Lobby(server, "b" + tag);
 		MakeGuild(a, "a" + tag, name);
 
 		b.Send("click Guild.open");
@@ -116,15 +133,15 @@ public class GuildTests
 	public void InviteKickHandOverAndLeave()
 	{
 		string tag = Tag(), name = "길드" + tag, bn = "b" + tag;
-		using var a = PlayerProcess.ToLobby(server, "a" + tag);
-		using var b = PlayerProcess.ToLobby(server, bn);
+		using var a = Lobby(server, "a" + tag);
+		using var b = Lobby(server, bn);
 		MakeGuild(a, "a" + tag, name);
-		a.Send("click Guild.tabSwap 3", "set admin/input[1] 없는사람" + tag, "click Guild_admin.admin_invite");
+		a.Send("click Guild.tabSwap 3", "set tabObj[3]/input[1] 없는사람" + tag, "click Guild_admin.admin_invite");
 		a.Expect("Message: 플레이어를 찾을 수 없습니다.");
 
 		Action invite = () =>
 		{
-			a.Send("click Manager.closeMessage", "set admin/input[1] " + bn, "click Guild_admin.admin_invite");
+			a.Send("click Manager.closeMessage", "click Guild.tabSwap 3", "set tabObj[3]/input[1] " + bn, "click Guild_admin.admin_invite");
 			a.Expect("Message: 초대장을 보냈습니다.");
 			b.Send("click Manager.closeMessage", "click Guild.open");
 			b.ShownSoon("grid2", name);
@@ -138,11 +155,11 @@ public class GuildTests
 		b.Expect("Message: 길드 가입 완료.");
 		b.ShownSoon("obj[3]/label[0]", name);
 
-		a.Send("set admin/input[1] " + bn, "click Guild_admin.admin_invite");
+		a.Send("set tabObj[3]/input[1] " + bn, "click Guild_admin.admin_invite");
 		a.Expect("Message: 길드가 있는 플레이어 입니다.");
-		a.Send("set admin/input[2] a" + tag, "click Guild_admin.admin_out");
+		a.Send("set tabObj[3]/input[2] a" + tag, "click Guild_admin.admin_out");
 		a.Expect("Message: 길드장을 강퇴할 수 없습니다.");
-		a.Send("set admin/input[2] " + bn, "click Guild_admin.admin_out");
+		a.Send("set tabObj[3]/input[2] " + bn, "click Guild_admin.admin_out");
 		a.Expect("Message: 길드원을 강퇴하였습니다.");
 		a.Send("click Guild.tabSwap 0");
 		a.ShownSoon("member_count", "1명");
@@ -150,7 +167,7 @@ public class GuildTests
 		invite();
 		b.Send("click Guild_invite_list.accept");
 		b.Expect("Message: 길드 가입 완료.");
-		a.Send("click Guild.tabSwap 3", "set admin/input[3] " + bn, "click Guild_admin.admin_delegate_comfirm_open",
+		a.Send("click Guild.tabSwap 3", "set tabObj[3]/input[3] " + bn, "click Guild_admin.admin_delegate_comfirm_open",
 			"set comfirmObj[0]/comfirmInput[0] 길드장위임", "click Guild_admin.admin_delegate");
 		a.Expect("Message: 길드장을 위임하였습니다.");
 		Assert.EndsWith("[label] " + bn, a.ShownSoon("obj[3]/label[2]", bn));
@@ -169,12 +186,12 @@ public class GuildTests
 	public void NoticeDonateEmblemAndMemberSlots()
 	{
 		string tag = Tag(), name = "길드" + tag, an = "a" + tag;
-		using var a = PlayerProcess.ToLobby(server, an);
+		using var a = Lobby(server, an);
 		MakeGuild(a, an, name);
 
 		a.Send("click Guild.tabSwap 3", "click Guild_admin.noticeModify");
 		a.Expect("Message: 수정된 내용이 없습니다.");
-		a.Send("set admin/input[0] 매주 토요일 모임", "click Guild_admin.noticeModify");
+		a.Send("set tabObj[3]/input[0] 매주 토요일 모임", "click Guild_admin.noticeModify");
 		a.Expect("Message: 길드 공지가 수정되었습니다.");
 		a.ShownSoon("obj[3]/label[1]", "매주 토요일 모임");
 
@@ -193,6 +210,7 @@ public class GuildTests
 		a.Send("click Guild_donate.open", "set donateObj/input[1] 10", "click Guild_donate.donate_gem");
 		a.Expect("Message: 기부가 완료되었습니다.");
 		a.ShownSoon("obj[3]/label[4]", "10");
+		a.Send("click Guild.tabSwap 0");
 		a.ShownSoon("grid/a/label[1]", "1,000");
 		OnAccount(an, x => { Assert.Equal(0, x.Gold); Assert.Equal(0, x.Pink); });
 
@@ -225,14 +243,12 @@ public class GuildTests
 	[Fact]
 	public void GuildChatReachesTheOtherMemberAndStaysInTheHistory()
 	{
-		string tag = Tag(), name = "길드" + tag, bg = "g" + Guid.NewGuid().ToString("N");
-		using var a = PlayerProcess.ToLobby(server, "a" + tag);
-		var b = new PlayerProcess(server, google: bg);
+		string tag = Tag(), name = "길드" + tag, bg;
+		using var a = Lobby(server, "a" + tag);
+		var b = Lobby(server, "b" + tag);
 		try
 		{
-			b.Expect("scene: Login");
-			b.Send("click connect_server.connectBtn", "wait 1", "click channel.select", "wait 1", "set nameSetObj/name b" + tag, "click connect_server.nameSet");
-			b.Expect("scene: Main");
+			lock (Backend.Lock) bg = Backend.Accounts.Find(x => x.Nick == "b" + tag).GoogleId;
 			MakeGuild(a, "a" + tag, name);
 			Apply(b, name);
 			Decide(a, "b" + tag, "accept");
@@ -250,10 +266,7 @@ public class GuildTests
 		finally { b.Dispose(); }
 
 		// The same account signs in again: the board brings the line back.
-		using var b2 = new PlayerProcess(server, google: bg);
-		b2.Expect("scene: Login");
-		b2.Send("click connect_server.connectBtn", "wait 1", "click channel.select");
-		b2.Expect("scene: Main");
+		using var b2 = Lobby(server, "b" + tag, bg);
 		b2.Send("click Guild.open", "wait 1", "click Guild.tabSwap 1");
 		Assert.Contains("모두 안녕 [sub]", b2.ShownSoon("grid4", "모두 안녕"));
 	}
@@ -262,7 +275,7 @@ public class GuildTests
 	public void InfoWindowShowsJobStatsAndEnchantSucceedsFailsOrLacksDiamonds()
 	{
 		string tag = Tag(), an = "a" + tag;
-		using var a = PlayerProcess.ToLobby(server, an);
+		using var a = Lobby(server, an);
 		OnAccount(an, x => { x.JobRecs[4].Xp = 350; x.JobRecs[4].Win = 3; x.JobRecs[4].Lose = 2; x.JobRecs[1].Gem = 9; });
 		a.Send("click info.infoOpen");
 		Assert.EndsWith("[label] Lv.2", a.ShownSoon("iobj[2]/4/label[0]", "Lv."));

@@ -102,8 +102,10 @@ public static partial class Scenes
 		g.emblem_comfirm_obj.SetActive(false);
 		g.member_comfirm_obj.SetActive(false);
 
+		// Guild_admin stays live while open() hides the guild panel (its answers call open() and then admin_applicant_list).
 		GameObject admin = Obj("admin", typeof(Guild_admin));
-		Put(g.tabObj[3], admin);
+		Put(root, admin);
+		Put(g.tabObj[3], admin.GetComponent<Guild_admin>().input);
 		GameObject donate = Obj("donate", typeof(Guild_donate));
 		Put(mine, donate);
 		Guild_donate gd = donate.GetComponent<Guild_donate>();
