@@ -18,17 +18,21 @@ public class GuildTests
 	static PlayerProcess Lobby(ServerFixture server, string nick, string google = null)
 	{
 		var p = new PlayerProcess(server, google: google ?? "g" + Guid.NewGuid().ToString("N"));
-		p.Expect("scene: Login");
-		p.Send("click connect_server.connectBtn");
-		p.ShownSoon("channelObj", "[panel]");
-		p.Send("click channel.select");
-		if (google == null)
+		try
 		{
-			p.ShownSoon("nameSetObj/name", "[input]");
-			p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+			p.Expect("scene: Login");
+			p.Send("click connect_server.connectBtn");
+			p.ShownSoon("channelObj", "[panel]");
+			p.Send("click channel.select");
+			if (google == null)
+			{
+				p.ShownSoon("nameSetObj/name", "[input]");
+				p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+			}
+			p.Expect("scene: Main");
+			return p;
 		}
-		p.Expect("scene: Main");
-		return p;
+		catch { p.Dispose(); throw; }
 	}
 
 	static void OnAccount(string nick, Action<Account> change)
