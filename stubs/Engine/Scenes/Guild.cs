@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	const int JobRows = 15;
+	const int GuildJobRows = 15;
 
 	static partial void GuildTables(Dictionary<string, int> lengths, Dictionary<string, Func<GameObject>> prefabs)
 	{
@@ -21,13 +21,13 @@ public static partial class Scenes
 			("Guild_applicant_list.label", 1), ("Admin_guild_applicant_list.label", 1), ("Guild_chat_list.label", 2),
 			("Guild_chat_list.sprite", 2), ("Guild_admin.input", 4), ("Guild_donate.label", 2), ("Guild_donate.input", 2),
 			("Guild_store_member_count.list", 10), ("Guild_store_member_count_list.sprite", 2),
-			("info.iobj", 4), ("info.jobj", JobRows), ("info.sprite", 2), ("info.label", 3),
+			("info.iobj", 4), ("info.jobj", GuildJobRows), ("info.sprite", 2), ("info.label", 3),
 			("job_master.label", 5), ("job_master.sprite", 3), ("job_enchant.label", 3), ("job_enchant.sprite", 2) })
 			lengths[l.Item1] = l.Item2;
 
 		prefabs["GuildInfo"] = GuildWindow;
-		prefabs["guild_member_row"] = () => Labelled(Obj("guild_member_row", typeof(Guild_member_list)).GetComponent<Guild_member_list>().sprite[1]);
-		prefabs["guild_chat_row"] = () => Labelled(Obj("guild_chat_row", typeof(Guild_chat_list)).GetComponent<Guild_chat_list>().sprite[0]);
+		prefabs["guild_member_row"] = () => GuildLabelled(Obj("guild_member_row", typeof(Guild_member_list)).GetComponent<Guild_member_list>().sprite[1]);
+		prefabs["guild_chat_row"] = () => GuildLabelled(Obj("guild_chat_row", typeof(Guild_chat_list)).GetComponent<Guild_chat_list>().sprite[0]);
 		prefabs["guild_invite_row"] = () => Obj("guild_invite_row", typeof(Guild_invite_list));
 		prefabs["guild_applicant_row"] = () => Obj("guild_applicant_row", typeof(Guild_applicant_list));
 		prefabs["guild_admin_applicant_row"] = () => Obj("guild_admin_applicant_row", typeof(Admin_guild_applicant_list));
@@ -53,17 +53,17 @@ public static partial class Scenes
 				if (g.GetComponent<Manager>() != null) g.GetComponent<Manager>().guildInfoObj = Prefab("GuildInfo");
 		if (scene != "Main") return;
 		roots.Add(GuildWindow());
-		roots.Add(InfoWindow());
+		roots.Add(JobInfoWindow());
 	}
 
 	// A row's name plate sprite carries the nameLabel the rows set.
-	static GameObject Labelled(UISprite plate)
+	static GameObject GuildLabelled(UISprite plate)
 	{
 		plate.gameObject.AddComponent<nameLabel>();
 		return plate.transform.root.gameObject;
 	}
 
-	static void Put(GameObject parent, params object[] parts)
+	static void GuildPut(GameObject parent, params object[] parts)
 	{
 		foreach (object p in parts) (p is Component c ? c.transform : ((GameObject)p).transform).parent = parent.transform;
 	}
@@ -84,32 +84,32 @@ public static partial class Scenes
 		g.memberObj = Prefab("guild_member_slots");
 
 		GameObject window = g.obj[0], none = g.obj[2], mine = g.obj[3];
-		Put(window, g.obj[1], none, mine);
-		Put(none, g.input[0], g.input[1], g.gcObj, g.grid2, g.grid3);
-		Put(mine, g.label[0], g.label[1], g.label[2], g.label[3], g.label[4]);
-		Put(mine, g.tabSprite);
-		Put(mine, g.tabObj);
-		Put(mine, g.comfirmObj);
-		Put(g.tabObj[0], g.member_count, g.grid);
-		Put(g.tabObj[1], g.grid4, g.chatInput);
-		Put(g.tabObj[2], g.storeObj);
-		Put(g.storeObj[1], g.grid6, g.emblem_comfirm_obj);
-		Put(g.emblem_comfirm_obj, g.emblem_sprite, g.emblem_price);
-		Put(g.storeObj[2], g.member_count_label, g.member_comfirm_obj);
-		Put(g.member_comfirm_obj, g.membersprite, g.member_price);
-		for (int i = 0; i < 2; i++) { Put(g.comfirmObj[i], g.comfirmInput[i]); g.comfirmObj[i].SetActive(false); }
+		GuildPut(window, g.obj[1], none, mine);
+		GuildPut(none, g.input[0], g.input[1], g.gcObj, g.grid2, g.grid3);
+		GuildPut(mine, g.label[0], g.label[1], g.label[2], g.label[3], g.label[4]);
+		GuildPut(mine, g.tabSprite);
+		GuildPut(mine, g.tabObj);
+		GuildPut(mine, g.comfirmObj);
+		GuildPut(g.tabObj[0], g.member_count, g.grid);
+		GuildPut(g.tabObj[1], g.grid4, g.chatInput);
+		GuildPut(g.tabObj[2], g.storeObj);
+		GuildPut(g.storeObj[1], g.grid6, g.emblem_comfirm_obj);
+		GuildPut(g.emblem_comfirm_obj, g.emblem_sprite, g.emblem_price);
+		GuildPut(g.storeObj[2], g.member_count_label, g.member_comfirm_obj);
+		GuildPut(g.member_comfirm_obj, g.membersprite, g.member_price);
+		for (int i = 0; i < 2; i++) { GuildPut(g.comfirmObj[i], g.comfirmInput[i]); g.comfirmObj[i].SetActive(false); }
 		g.gcObj.SetActive(false);
 		g.emblem_comfirm_obj.SetActive(false);
 		g.member_comfirm_obj.SetActive(false);
 
 		// Guild_admin stays live while open() hides the guild panel (its answers call open() and then admin_applicant_list).
 		GameObject admin = Obj("admin", typeof(Guild_admin));
-		Put(root, admin);
-		Put(g.tabObj[3], admin.GetComponent<Guild_admin>().input);
+		GuildPut(root, admin);
+		GuildPut(g.tabObj[3], admin.GetComponent<Guild_admin>().input);
 		GameObject donate = Obj("donate", typeof(Guild_donate));
-		Put(mine, donate);
+		GuildPut(mine, donate);
 		Guild_donate gd = donate.GetComponent<Guild_donate>();
-		Put(gd.donateObj, gd.input[0], gd.input[1], gd.label[0], gd.label[1]);
+		GuildPut(gd.donateObj, gd.input[0], gd.input[1], gd.label[0], gd.label[1]);
 		gd.donateObj.SetActive(false);
 
 		window.AddComponent<UIPanel>();
@@ -117,30 +117,30 @@ public static partial class Scenes
 		return root;
 	}
 
-	static GameObject InfoWindow()
+	static GameObject JobInfoWindow()
 	{
 		GameObject root = Obj("info", typeof(info));
 		info inf = root.GetComponent<info>();
 		GameObject window = inf.iobj[0];
-		Put(window, inf.iobj[1], inf.iobj[2], inf.iobj[3], inf.sprite[0], inf.sprite[1], inf.label[0], inf.label[1], inf.label[2]);
+		GuildPut(window, inf.iobj[1], inf.iobj[2], inf.iobj[3], inf.sprite[0], inf.sprite[1], inf.label[0], inf.label[1], inf.label[2]);
 		inf.sprite[1].gameObject.AddComponent<nameLabel>();
 		for (int i = 0; i < inf.jobj.Length; i++)
 		{
 			GameObject row = Obj(i.ToString(), typeof(job_master));
-			Put(inf.iobj[2], row);
+			GuildPut(inf.iobj[2], row);
 			inf.jobj[i] = row.GetComponent<job_master>();
 		}
 
 		// The enchant popup: the gem grows then shrinks (anim0 at the end of each), then the result pops (anim1), the
 		// request goes out when the pop ends (je_excute), and the buttons come back when the result has shown (show_eBtn).
 		job_enchant je = inf.iobj[3].AddComponent<job_enchant>();
-		Tween<TweenScale>(je.gemObj, 0.3f, je, "anim0");
-		Tween<TweenAlpha>(je.gemObj, 0.6f, je, "anim1");
-		Tween<TweenPosition>(je.gemObj, 0.6f, null, null);
+		GuildTween<TweenScale>(je.gemObj, 0.3f, je, "anim0");
+		GuildTween<TweenAlpha>(je.gemObj, 0.6f, je, "anim1");
+		GuildTween<TweenPosition>(je.gemObj, 0.6f, null, null);
 		je.resultObj.AddComponent<UISprite>();
-		Tween<TweenScale>(je.resultObj, 0.2f, je, "je_excute");
+		GuildTween<TweenScale>(je.resultObj, 0.2f, je, "je_excute");
 		je.Result.AddComponent<UISprite>();
-		Tween<TweenScale>(je.Result, 0.2f, je, "show_eBtn");
+		GuildTween<TweenScale>(je.Result, 0.2f, je, "show_eBtn");
 		je.loadingObj.AddComponent<UISprite>();
 		je.eBtn.AddComponent<UISprite>();
 		je.exitBtn.AddComponent<UISprite>();
@@ -152,7 +152,7 @@ public static partial class Scenes
 	}
 
 	// A tween that waits to be started by the code (disabled in the prefab), calling method on target when it ends.
-	static T Tween<T>(GameObject on, float duration, MonoBehaviour target, string method) where T : UITweener
+	static T GuildTween<T>(GameObject on, float duration, MonoBehaviour target, string method) where T : UITweener
 	{
 		T t = on.AddComponent<T>();
 		t.duration = duration;
