@@ -40,9 +40,7 @@ namespace StandInServer
 			new[] { "it0", "", "", "0", "0", "gold" }, // empty slot
 		};
 
-		// Guild data lives in the guild area: these fill in a player's guild emblem and the guild ranking when it is there.
-		static partial void GuildEmblem(Account a, ref string emblem);
-		static partial void GuildRanks(List<string[]> rows); // emblem, name, value (highest first)
+		// Mail lives in the social area: it says whether a player has unread mail.
 		static partial void NewMail(Account a, ref bool has);
 
 		static partial void MapShop()
@@ -166,7 +164,7 @@ namespace StandInServer
 			return Accounts.Where(a => a.Nick.Length > 0).OrderByDescending(RankValue[type]).ToList();
 		}
 
-		static string Emblem(Account a) { string s = "0"; GuildEmblem(a, ref s); return s; }
+		static string Emblem(Account a) { return a.Guild != null && a.Guild.Emblem.Length > 0 ? a.Guild.Emblem : "0"; }
 
 		// Max-level players show a merit icon by their place among max-level players (encoded sprite name).
 		static string Merit(Account a)
@@ -183,10 +181,9 @@ namespace StandInServer
 			var sb = new System.Text.StringBuilder("ok");
 			if (type == 4)
 			{
-				var rows = new List<string[]>();
-				GuildRanks(rows);
-				foreach (string[] g in rows.Skip(page * 30).Take(30))
-					sb.Append(Join(new[] { e(g[0]), e(g[1]), e("0"), e("0"), Raw(long.Parse(g[2])) }, 1)).Append(unit[2]);
+				// Guilds by their funds.
+				foreach (GuildRec g in Guilds.OrderByDescending(g => g.Gold).Skip(page * 30).Take(30))
+					sb.Append(Join(new[] { e(g.Emblem.Length > 0 ? g.Emblem : "0"), e(g.Name), e("0"), e("0"), Raw(g.Gold) }, 1)).Append(unit[2]);
 				return sb.ToString();
 			}
 			foreach (Account a in Ranked(type).Skip(page * 30).Take(30))
