@@ -212,16 +212,33 @@ public class Manager : MonoBehaviour {
 
 	public IEnumerator update_guild() { yield break; }
 
+	// 플레이어 정보창 (Player_detail) 생성: 로비 (myInfo) 와 게임방 (Manager_play) 에서 //
 	public void create_PlayerInfo()
 	{
+		Instantiate(playerInfoObj, Vector3.zero, Quaternion.identity);
 	}
 
+	// 퀘스트 첫 로딩 (Quest.Start) //
 	public void qc()
 	{
+		Quest.GetInst().quest_list();
 	}
 
+	// 퀘스트 진행: 조건 코드 (q_sc, q_wc, q_jc) 를 서버에 알린다 //
 	public void qu(string value)
 	{
+		StartCoroutine(qup(value));
+	}
+
+	IEnumerator qup(string value)
+	{
+		WWWForm sendData = new WWWForm();
+		sendData.AddField("i1", ui[0]);
+		sendData.AddField("i2", ui[1]);
+		sendData.AddField("i3", value);
+		WWW webSite = new WWW(U.R().L[102], sendData);
+		yield return webSite;
+		if(webSite.error != null) StartCoroutine(qup(value));
 	}
 
 	public void jc(string value)

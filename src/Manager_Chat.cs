@@ -109,6 +109,7 @@ public class M_Chat : MonoBehaviour, IChatClientListener
                 {
                     notice_new_chat_objTemp = (GameObject)Instantiate(notice_new_chat_obj, Vector3.zero, Quaternion.identity);
                     notice_new_chat_objTemp.GetComponent<UIPanel>().alpha = 0;
+                    break;
                 }
             }
         }
