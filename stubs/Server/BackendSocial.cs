@@ -160,7 +160,7 @@ namespace StandInServer
 			a.Mails.Add(new Mail { Id = ++mailSeq, Type = type, From = from, Thing = thing, Amount = amount, Text = text });
 		}
 
-		// ok + header U2 + records U2: from, e(type), thing, amount, text, -, id (raw).
+		// ok + header U2 + records U2: from, type, thing, amount, text, -, id; all encoded (the client sends the id back as is).
 		public static string MailList(Req r)
 		{
 			Account a = Me(r);
@@ -168,7 +168,7 @@ namespace StandInServer
 			List<Mail> box = Box(a);
 			var rows = new List<string> { e(box.Count) };
 			foreach (Mail m in box.Take(MailShown))
-				rows.Add(Backend.Join(new[] { e(m.From), e(m.Type), e(m.Thing), e(m.Amount), e(m.Text), e(""), m.Id.ToString() }, 1));
+				rows.Add(Backend.Join(new[] { e(m.From), e(m.Type), e(m.Thing), e(m.Amount), e(m.Text), e(""), e(m.Id) }, 1));
 			return Rows(rows);
 		}
 
@@ -176,7 +176,7 @@ namespace StandInServer
 		{
 			Account a = Me(r);
 			if (a == null) return "ns";
-			Mail m = Box(a).Find(x => x.Id.ToString() == r["i3"]);
+			Mail m = Box(a).Find(x => x.Id.ToString() == d(r["i3"]));
 			if (m == null) return "ex";
 			a.Mails.Remove(m);
 			switch (m.Type)

@@ -140,6 +140,7 @@ public static partial class Scenes
 		cm.regObj.SetActive(false);
 
 		Attend at = SocialAdd<Attend>(roots, "Attend");
+		at.obj[0].AddComponent<UISprite>().spriteName = "attend";
 		at.obj[0].SetActive(false);
 
 		// E-mail: [0 menu button] [1 panel [2 register form] [3 registered view]]
@@ -155,6 +156,7 @@ public static partial class Scenes
 		SocialWithin(ps.obj[0], ps.obj[1], ps.obj[2]);
 		SocialWithin(ps.obj[2], ps.grid);
 		ps.obj[0].SetActive(false);
+		ps.obj[3].AddComponent<UISprite>().spriteName = "new";
 		ps.obj[3].SetActive(false);
 
 		// Quests: [0 panel [1 loading] [2 list of slots]]; slot i shows infoObj[i] or waitObj[i] (empty slot).
