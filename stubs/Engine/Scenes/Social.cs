@@ -17,7 +17,7 @@ public static partial class Scenes
 			("Messenger.removeSprite", 2), ("Messenger.chatLabel", 1), ("Messenger.chatSprite", 2), ("Messenger.tabObj", 2),
 			("Messenger_list.label", 2), ("Messenger_list.sprite", 4), ("Messenger_request_list.label", 2),
 			("Messenger_request_list.sprite", 2), ("Messenger_chat_list.label", 2), ("Messenger_chat_list.sprite", 2),
-			("Community.Community_list", 20), ("Community.limitObj", 4), ("Community_list.label", 2), ("Community_list.sprite", 3),
+			("Community.Community_list", 5), ("Community.limitObj", 4), ("Community_list.label", 2), ("Community_list.sprite", 3),
 			("Attend.obj", 1), ("Email_Manager.label", 1), ("Email_Manager.input", 2), ("Email_Manager.obj", 4),
 			("Post.obj", 5), ("Post.postList", 10), ("post_list.typeList", 6), ("post_list_type.label", 3), ("post_list_type.sprite", 1),
 			("Quest.obj", 3), ("Quest.infoObj", 3), ("Quest.waitObj", 3), ("Quest.titleLabel", 3), ("Quest.contentLabel", 3),
