@@ -18,11 +18,20 @@ public class SocialTests
 	{
 		var p = new PlayerProcess(server, google: google);
 		p.Expect("scene: Login");
-		p.Send("click connect_server.connectBtn", "wait 1", "click channel.select");
-		if (nick != null) p.Send("wait 1", "set nameSetObj/name " + nick, "click connect_server.nameSet");
+		p.Send("click connect_server.connectBtn");
+		p.ShownSoon("connect_server/channelObj", "[panel]");
+		p.Send("click channel.select");
+		if (nick != null)
+		{
+			p.ShownSoon("nameSetObj", "[input]");
+			p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+		}
 		p.Expect("scene: Main");
 		return p;
 	}
+
+	// A new player in the lobby.
+	PlayerProcess Lobby(string nick) { return Device(server, "g" + Guid.NewGuid().ToString("N"), nick); }
 
 	static void Ask(PlayerProcess from, string to, string text = "같이 해요")
 	{
@@ -54,8 +63,8 @@ public class SocialTests
 	public void FriendRequestAcceptListAndRemove()
 	{
 		string t = Tag(), an = "fa" + t, bn = "fb" + t;
-		using var a = PlayerProcess.ToLobby(server, an);
-		using var b = PlayerProcess.ToLobby(server, bn);
+		using var a = Lobby(an);
+		using var b = Lobby(bn);
 		Ask(a, "nobody" + t);
 		a.Expect("Message: 해당 플레이어를 찾을 수 없습니다.");
 		Ask(a, bn, "친구 해요");
@@ -83,8 +92,8 @@ public class SocialTests
 	public void FriendRequestRulesAndReject()
 	{
 		string t = Tag(), an = "ra" + t, bn = "rb" + t;
-		using var a = PlayerProcess.ToLobby(server, an);
-		using var b = PlayerProcess.ToLobby(server, bn);
+		using var a = Lobby(an);
+		using var b = Lobby(bn);
 		Ask(a, an);
 		a.Expect("Message: 본인을 친구 추가 요청하실 수 없습니다.");
 		Ask(a, bn);
@@ -111,8 +120,8 @@ public class SocialTests
 	public void DirectChatReachesTheFriendAndStaysInHistory()
 	{
 		string t = Tag(), an = "ca" + t, bn = "cb" + t;
-		using var a = PlayerProcess.ToLobby(server, an);
-		using var b = PlayerProcess.ToLobby(server, bn);
+		using var a = Lobby(an);
+		using var b = Lobby(bn);
 		Befriend(a, b, bn, an);
 		b.Send("click Messenger.tabSwap 0");
 		b.ShownSoon("grid3", "[label] " + an);
@@ -132,9 +141,9 @@ public class SocialTests
 	public void OneNewChatBadgeForManyUnreadFriends()
 	{
 		string t = Tag(), an = "na" + t, bn = "nb" + t, cn = "nc" + t;
-		using var a = PlayerProcess.ToLobby(server, an);
-		using var b = PlayerProcess.ToLobby(server, bn);
-		using var c = PlayerProcess.ToLobby(server, cn);
+		using var a = Lobby(an);
+		using var b = Lobby(bn);
+		using var c = Lobby(cn);
 		Befriend(a, b, bn, an);
 		Befriend(c, b, bn, cn);
 		b.Send("click Messenger.tabSwap 0");
@@ -159,7 +168,7 @@ public class SocialTests
 	public void BoardPostReachesOthersAndStaysAfterRestart()
 	{
 		string t = Tag(), bg = "g" + Guid.NewGuid().ToString("N");
-		using var a = PlayerProcess.ToLobby(server, "ba" + t);
+		using var a = Lobby("ba" + t);
 		using (var b = Device(server, bg, "bb" + t))
 		{
 			Connected(b);
@@ -177,7 +186,7 @@ public class SocialTests
 	public void BoardPostsCostPinkDiamonds()
 	{
 		string t = Tag();
-		using var a = PlayerProcess.ToLobby(server, "pa" + t);
+		using var a = Lobby("pa" + t);
 		for (int i = 0; i < 10; i++) Post(a, "글" + i + t);
 		a.Send("click Community.reg_check", "set Community/obj/limitObj[0]/chatInput 하나 더", "click Community.ok");
 		a.Expect("Message: 핑크 다이아가 부족합니다.");
@@ -187,8 +196,8 @@ public class SocialTests
 	public void ProfileFromABoardRowWithAddFriend()
 	{
 		string t = Tag(), an = "da" + t, bn = "db" + t;
-		using var a = PlayerProcess.ToLobby(server, an);
-		using var b = PlayerProcess.ToLobby(server, bn);
+		using var a = Lobby(an);
+		using var b = Lobby(bn);
 		Connected(b);
 		for (int i = 0; i < 5; i++) Post(a, "프로필" + i + t);
 		b.ShownSoon("Community/obj/grid", "[label] 프로필4" + t);
@@ -277,7 +286,7 @@ public class SocialTests
 	public void AttendanceEmailAndNotices()
 	{
 		string t = Tag();
-		using var a = PlayerProcess.ToLobby(server, "aa" + t);
+		using var a = Lobby("aa" + t);
 		a.ShownSoon("Notice", "nLabel[0] [label] 신규 직업 추적자 등장");
 		a.Send("click Notice.noticeClick 1");
 		a.Expect("log: OpenURL http://community.example/notice/2");
