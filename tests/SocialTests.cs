@@ -17,17 +17,21 @@ public class SocialTests
 	static PlayerProcess Device(ServerFixture server, string google, string nick = null)
 	{
 		var p = new PlayerProcess(server, google: google);
-		p.Expect("scene: Login");
-		p.Send("click connect_server.connectBtn");
-		p.ShownSoon("connect_server/channelObj", "[panel]");
-		p.Send("click channel.select");
-		if (nick != null)
+		try
 		{
-			p.ShownSoon("nameSetObj", "[input]");
-			p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+			p.Expect("scene: Login");
+			p.Send("click connect_server.connectBtn");
+			p.ShownSoon("connect_server/channelObj", "[panel]");
+			p.Send("click channel.select");
+			if (nick != null)
+			{
+				p.ShownSoon("nameSetObj", "[input]");
+				p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+			}
+			p.Expect("scene: Main");
+			return p;
 		}
-		p.Expect("scene: Main");
-		return p;
+		catch { p.Dispose(); throw; }
 	}
 
 	// A new player in the lobby.
