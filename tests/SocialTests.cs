@@ -279,11 +279,17 @@ public class SocialTests
 		back.Send("wait 1");
 		Assert.Single(back.Show("Post/obj[0]"), l => l.EndsWith("늑대의 밤 완료 보상"));
 
+		using var stale = Device(server, g);
+		stale.Send("wait 1", "click Quest.open");
+		stale.ShownSoon("Quest", "titleLabel[0] [label] 늑대의 밤");
 		back.Send("click Quest.quest_remove 0");
 		back.Expect("Message: 퀘스트를 제거하였습니다.");
 		back.Send("wait 1");
 		Assert.Empty(back.Show("Quest/obj[0]/obj[2]/infoObj[0]"));
 		Assert.EndsWith("[label] 마을의 평화", back.ShownSoon("Quest", "titleLabel[1]"));
+		// A list shown before the removal names a quest the slot no longer holds.
+		stale.Send("click Quest.quest_remove 0");
+		stale.Expect("Message: 해당 퀘스트가 없습니다.");
 	}
 
 	[Fact]
