@@ -14,27 +14,6 @@ public class GuildTests
 
 	static string Tag() { return Guid.NewGuid().ToString("N").Substring(0, 6); }
 
-	// Signs in the Google account google and reaches the lobby, waiting for each panel (the name window only the first time).
-	static PlayerProcess Lobby(ServerFixture server, string nick, string google = null)
-	{
-		var p = new PlayerProcess(server, google: google ?? "g" + Guid.NewGuid().ToString("N"));
-		try
-		{
-			p.Expect("scene: Login");
-			p.Send("click connect_server.connectBtn");
-			p.ShownSoon("channelObj", "[panel]");
-			p.Send("click channel.select");
-			if (google == null)
-			{
-				p.ShownSoon("nameSetObj/name", "[input]");
-				p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
-			}
-			p.Expect("scene: Main");
-			return p;
-		}
-		catch { p.Dispose(); throw; }
-	}
-
 	static void OnAccount(string nick, Action<Account> change)
 	{
 		lock (Backend.Lock) change(Backend.Accounts.Find(x => x.Nick == nick));
@@ -78,8 +57,8 @@ public class GuildTests
 	public void CreateAGuildFromLevel50WithAFreeName()
 	{
 		string tag = Tag(), name = "길드" + tag;
-		using var a = Lobby(server, "a" + tag);
-		using var b = Lobby(server, "b" + tag);
+		using var a = PlayerProcess.ToLobby(server, "a" + tag);
+		using var b = PlayerProcess.ToLobby(server, "b" + tag);
 		a.Send("click Guild.open");
 		a.ShownSoon("obj[2]", "input[0]");
 		a.Send("set obj[2]/input[0] " + name, "click Guild.create_check_open", "click Guild.create");
@@ -102,8 +81,8 @@ public class GuildTests
 	public void ApplyCancelAndTheMasterRejectsOrAccepts()
 	{
 		string tag = Tag(), name = "길드" + tag;
-		using var a = Lobby(server, "a" + tag);
-		using var b = Lobby(server, "b" + tag);
+		using var a = PlayerProcess.ToLobby(server, "a" + tag);
+		using var b = PlayerProcess.ToLobby(server, "b" + tag);
 		MakeGuild(a, "a" + tag, name);
 
 		b.Send("click Guild.open");
@@ -137,8 +116,8 @@ public class GuildTests
 	public void InviteKickHandOverAndLeave()
 	{
 		string tag = Tag(), name = "길드" + tag, bn = "b" + tag;
-		using var a = Lobby(server, "a" + tag);
-		using var b = Lobby(server, bn);
+		using var a = PlayerProcess.ToLobby(server, "a" + tag);
+		using var b = PlayerProcess.ToLobby(server, bn);
 		MakeGuild(a, "a" + tag, name);
 		a.Send("click Guild.tabSwap 3", "set tabObj[3]/input[1] 없는사람" + tag, "click Guild_admin.admin_invite");
 		a.Expect("Message: 플레이어를 찾을 수 없습니다.");
@@ -190,7 +169,7 @@ public class GuildTests
 	public void NoticeDonateEmblemAndMemberSlots()
 	{
 		string tag = Tag(), name = "길드" + tag, an = "a" + tag;
-		using var a = Lobby(server, an);
+		using var a = PlayerProcess.ToLobby(server, an);
 		MakeGuild(a, an, name);
 
 		a.Send("click Guild.tabSwap 3", "click Guild_admin.noticeModify");
@@ -248,8 +227,8 @@ public class GuildTests
 	public void GuildChatReachesTheOtherMemberAndStaysInTheHistory()
 	{
 		string tag = Tag(), name = "길드" + tag, bg;
-		using var a = Lobby(server, "a" + tag);
-		var b = Lobby(server, "b" + tag);
+		using var a = PlayerProcess.ToLobby(server, "a" + tag);
+		var b = PlayerProcess.ToLobby(server, "b" + tag);
 		try
 		{
 			lock (Backend.Lock) bg = Backend.Accounts.Find(x => x.Nick == "b" + tag).GoogleId;
@@ -270,7 +249,7 @@ public class GuildTests
 		finally { b.Dispose(); }
 
 		// The same account signs in again: the board brings the line back.
-		using var b2 = Lobby(server, "b" + tag, bg);
+		using var b2 = PlayerProcess.ToLobby(server, null, bg);
 		b2.Send("click Guild.open", "wait 1", "click Guild.tabSwap 1");
 		Assert.Contains("모두 안녕 [sub]", b2.ShownSoon("grid4", "모두 안녕"));
 	}
@@ -279,7 +258,7 @@ public class GuildTests
 	public void InfoWindowShowsJobStatsAndEnchantSucceedsFailsOrLacksDiamonds()
 	{
 		string tag = Tag(), an = "a" + tag;
-		using var a = Lobby(server, an);
+		using var a = PlayerProcess.ToLobby(server, an);
 		OnAccount(an, x => { x.JobRecs[4].Xp = 350; x.JobRecs[4].Win = 3; x.JobRecs[4].Lose = 2; x.JobRecs[1].Gem = 9; });
 		a.Send("click info.infoOpen");
 		Assert.EndsWith("[label] Lv.2", a.ShownSoon("iobj[2]/4/label[0]", "Lv."));

@@ -82,18 +82,22 @@ public sealed class PlayerProcess : IDisposable
 		return r;
 	}
 
-	// A new player signed in with Google under nick and in the lobby (scene Main); waits for each window, not a fixed time.
-	public static PlayerProcess ToLobby(ServerFixture server, string nick)
+	// A player signed in with Google and in the lobby (scene Main), waiting for each window, not a fixed time. A new
+	// account (nick given) sets its nickname; google names the account (a new one by default).
+	public static PlayerProcess ToLobby(ServerFixture server, string nick, string google = null)
 	{
-		var p = new PlayerProcess(server, google: "g" + Guid.NewGuid().ToString("N"));
+		var p = new PlayerProcess(server, google: google ?? "g" + Guid.NewGuid().ToString("N"));
 		try
 		{
 			p.Expect("scene: Login");
 			p.Send("click connect_server.connectBtn");
-			p.ShownSoon("channelObj", "channelObj");
+			p.ShownSoon("channelObj", "[panel]");
 			p.Send("click channel.select");
-			p.ShownSoon("nameSetObj/name", "[input]");
-			p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+			if (nick != null)
+			{
+				p.ShownSoon("nameSetObj/name", "[input]");
+				p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
+			}
 			p.Expect("scene: Main", 40);
 			return p;
 		}

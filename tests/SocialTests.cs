@@ -13,30 +13,6 @@ public class SocialTests
 
 	static string Tag() { return Guid.NewGuid().ToString("N").Substring(0, 6); }
 
-	// A Google account's device in the lobby (a new account also sets its nickname).
-	static PlayerProcess Device(ServerFixture server, string google, string nick = null)
-	{
-		var p = new PlayerProcess(server, google: google);
-		try
-		{
-			p.Expect("scene: Login");
-			p.Send("click connect_server.connectBtn");
-			p.ShownSoon("connect_server/channelObj", "[panel]");
-			p.Send("click channel.select");
-			if (nick != null)
-			{
-				p.ShownSoon("nameSetObj", "[input]");
-				p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
-			}
-			p.Expect("scene: Main");
-			return p;
-		}
-		catch { p.Dispose(); throw; }
-	}
-
-	// A new player in the lobby.
-	PlayerProcess Lobby(string nick) { return Device(server, "g" + Guid.NewGuid().ToString("N"), nick); }
-
 	static void Ask(PlayerProcess from, string to, string text = "같이 해요")
 	{
 		from.Send("click Messenger.open", "click Messenger.addOpen", "set requestInput[0] " + to, "set requestInput[1] " + text, "click Messenger.addRequest");
@@ -67,8 +43,8 @@ public class SocialTests
 	public void FriendRequestAcceptListAndRemove()
 	{
 		string t = Tag(), an = "fa" + t, bn = "fb" + t;
-		using var a = Lobby(an);
-		using var b = Lobby(bn);
+		using var a = PlayerProcess.ToLobby(server, an);
+		using var b = PlayerProcess.ToLobby(server, bn);
 		Ask(a, "nobody" + t);
 		a.Expect("Message: 해당 플레이어를 찾을 수 없습니다.");
 		Ask(a, bn, "친구 해요");
@@ -96,8 +72,8 @@ public class SocialTests
 	public void FriendRequestRulesAndReject()
 	{
 		string t = Tag(), an = "ra" + t, bn = "rb" + t;
-		using var a = Lobby(an);
-		using var b = Lobby(bn);
+		using var a = PlayerProcess.ToLobby(server, an);
+		using var b = PlayerProcess.ToLobby(server, bn);
 		Ask(a, an);
 		a.Expect("Message: 본인을 친구 추가 요청하실 수 없습니다.");
 		Ask(a, bn);
@@ -124,8 +100,8 @@ public class SocialTests
 	public void DirectChatReachesTheFriendAndStaysInHistory()
 	{
 		string t = Tag(), an = "ca" + t, bn = "cb" + t;
-		using var a = Lobby(an);
-		using var b = Lobby(bn);
+		using var a = PlayerProcess.ToLobby(server, an);
+		using var b = PlayerProcess.ToLobby(server, bn);
 		Befriend(a, b, bn, an);
 		b.Send("click Messenger.tabSwap 0");
 		b.ShownSoon("grid3", "[label] " + an);
@@ -145,9 +121,9 @@ public class SocialTests
 	public void OneNewChatBadgeForManyUnreadFriends()
 	{
 		string t = Tag(), an = "na" + t, bn = "nb" + t, cn = "nc" + t;
-		using var a = Lobby(an);
-		using var b = Lobby(bn);
-		using var c = Lobby(cn);
+		using var a = PlayerProcess.ToLobby(server, an);
+		using var b = PlayerProcess.ToLobby(server, bn);
+		using var c = PlayerProcess.ToLobby(server, cn);
 		Befriend(a, b, bn, an);
 		Befriend(c, b, bn, cn);
 		b.Send("click Messenger.tabSwap 0");
@@ -172,8 +148,8 @@ public class SocialTests
 	public void BoardPostReachesOthersAndStaysAfterRestart()
 	{
 		string t = Tag(), bg = "g" + Guid.NewGuid().ToString("N");
-		using var a = Lobby("ba" + t);
-		using (var b = Device(server, bg, "bb" + t))
+		using var a = PlayerProcess.ToLobby(server, "ba" + t);
+		using (var b = PlayerProcess.ToLobby(server, "bb" + t, bg))
 		{
 			Connected(b);
 			Post(a, "게시판" + t);
@@ -182,7 +158,7 @@ public class SocialTests
 			b.Send("quit");
 			Assert.True(b.Exited(10));
 		}
-		using var again = Device(server, bg);
+		using var again = PlayerProcess.ToLobby(server, null, bg);
 		again.ShownSoon("Community/obj/grid", "[label] 게시판" + t + " [sub]");
 	}
 
@@ -190,7 +166,7 @@ public class SocialTests
 	public void BoardPostsCostPinkDiamonds()
 	{
 		string t = Tag();
-		using var a = Lobby("pa" + t);
+		using var a = PlayerProcess.ToLobby(server, "pa" + t);
 		for (int i = 0; i < 10; i++) Post(a, "글" + i + t);
 		a.Send("click Community.reg_check", "set Community/obj/limitObj[0]/chatInput 하나 더", "click Community.ok");
 		a.Expect("Message: 핑크 다이아가 부족합니다.");
@@ -200,8 +176,8 @@ public class SocialTests
 	public void ProfileFromABoardRowWithAddFriend()
 	{
 		string t = Tag(), an = "da" + t, bn = "db" + t;
-		using var a = Lobby(an);
-		using var b = Lobby(bn);
+		using var a = PlayerProcess.ToLobby(server, an);
+		using var b = PlayerProcess.ToLobby(server, bn);
 		Connected(b);
 		for (int i = 0; i < 5; i++) Post(a, "프로필" + i + t);
 		b.ShownSoon("Community/obj/grid", "[label] 프로필4" + t);
@@ -219,7 +195,7 @@ public class SocialTests
 	public void MailOfEachKindIsReceivedOnce()
 	{
 		string t = Tag(), g = "g" + Guid.NewGuid().ToString("N");
-		using var a = Device(server, g, "ma" + t);
+		using var a = PlayerProcess.ToLobby(server, "ma" + t, g);
 		a.ShownSoon("Post/obj[3]", "[sprite] new");
 		a.Send("click Post.open");
 		string[] got = { "골드를 받았습니다.", "핑크 다이아를 받았습니다.", "명성을 받았습니다.", "아이템을 받았습니다." };
@@ -230,7 +206,7 @@ public class SocialTests
 			a.Expect("Message: " + got[k]);
 		}
 		FirstMail(a, 4);
-		using var other = Device(server, g);
+		using var other = PlayerProcess.ToLobby(server, null, g);
 		other.Send("click Post.open");
 		FirstMail(other, 4);
 		a.Send("click post_list.receive 4");
@@ -239,7 +215,7 @@ public class SocialTests
 		other.Expect("Message: 이미 확인한 우편 입니다.");
 		other.Send("wait 1");
 		Assert.Empty(other.Show("Post/obj[0]/obj[2]/grid"));
-		using var later = Device(server, g);
+		using var later = PlayerProcess.ToLobby(server, null, g);
 		later.Send("wait 2");
 		Assert.Empty(later.Show("Post/obj[3]"));
 	}
@@ -261,7 +237,7 @@ public class SocialTests
 	public void QuestListProgressRewardAndRemove()
 	{
 		string t = Tag(), g = "g" + Guid.NewGuid().ToString("N");
-		using (var a = Device(server, g, "qa" + t))
+		using (var a = PlayerProcess.ToLobby(server, "qa" + t, g))
 		{
 			a.Send("wait 1", "click Quest.open");
 			a.ShownSoon("Quest", "titleLabel[0] [label] 늑대의 밤");
@@ -270,7 +246,7 @@ public class SocialTests
 			a.Send("click Manager.qu wc0", "click Manager.qu wc0", "click Manager.qu wc0", "wait 2", "quit");
 			Assert.True(a.Exited(10));
 		}
-		using var back = Device(server, g);
+		using var back = PlayerProcess.ToLobby(server, null, g);
 		back.Send("wait 1", "click Quest.open");
 		Assert.EndsWith("[label] (2/2)", back.ShownSoon("Quest", "countLabel[0]"));
 		Assert.EndsWith("[label] (0/3)", back.ShownSoon("Quest", "countLabel[1]"));
@@ -279,7 +255,7 @@ public class SocialTests
 		back.Send("wait 1");
 		Assert.Single(back.Show("Post/obj[0]"), l => l.EndsWith("늑대의 밤 완료 보상"));
 
-		using var stale = Device(server, g);
+		using var stale = PlayerProcess.ToLobby(server, null, g);
 		stale.Send("wait 1", "click Quest.open");
 		stale.ShownSoon("Quest", "titleLabel[0] [label] 늑대의 밤");
 		back.Send("click Quest.quest_remove 0");
@@ -296,7 +272,7 @@ public class SocialTests
 	public void AttendanceEmailAndNotices()
 	{
 		string t = Tag();
-		using var a = Lobby("aa" + t);
+		using var a = PlayerProcess.ToLobby(server, "aa" + t);
 		a.ShownSoon("Notice", "nLabel[0] [label] 신규 직업 추적자 등장");
 		a.Send("click Notice.noticeClick 1");
 		a.Expect("log: OpenURL http://community.example/notice/2");

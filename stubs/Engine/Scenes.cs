@@ -121,15 +121,7 @@ public static partial class Scenes
 	static List<GameObject> Main()
 	{
 		var roots = new List<GameObject> { Obj("Menu", typeof(Menu)) };
-		if (M_Chat.GetInst() == null)
-		{
-			GameObject messenger = Obj("M_Chat", typeof(M_Chat));
-			messenger.tag = "Messenger";
-			M_Chat mc = messenger.GetComponent<M_Chat>();
-			mc.ChannelsToJoinOnConnect = new[] { "all", "guild" };
-			mc.notice_new_chat_obj = Prefab("notice_new_chat");
-			roots.Add(messenger);
-		}
+		if (M_Chat.GetInst() == null) roots.Add(MChat());
 
 		GameObject rooms = Obj("roomList", typeof(roomList), typeof(roomList_public));
 		roomList rl = rooms.GetComponent<roomList>();
@@ -152,6 +144,17 @@ public static partial class Scenes
 		ri.obj[0].SetActive(false);
 		roots.Add(info);
 		return roots;
+	}
+
+	// Photon Chat's friends and channels (kept across scenes); Messenger also makes it from a prefab when none lives.
+	static GameObject MChat()
+	{
+		GameObject messenger = Obj("M_Chat", typeof(M_Chat));
+		messenger.tag = "Messenger";
+		M_Chat mc = messenger.GetComponent<M_Chat>();
+		mc.ChannelsToJoinOnConnect = new[] { "all", "guild" };
+		mc.notice_new_chat_obj = Prefab("notice_new_chat");
+		return messenger;
 	}
 
 	// A hidden panel under owner holding the given widgets.

@@ -100,10 +100,6 @@ namespace StandInServer
 		// Same rule as Manager.lv_func: level L needs 50*L*(L+1) xp, at most 60.
 		public static int GuildLevel(long xp) { int lv = 0; while (lv < 60 && 50L * (lv + 1) * (lv + 2) <= xp) lv++; return lv; }
 
-		// A number the client reads raw (numberUnit, lv_func): at least two digits, so that a lone 0, 1 or 2 next to the
-		// separators never reads as one ("#0#1#0#" holds "#1#"); Convert.ToInt64 reads "01" as 1.
-		static string GuildRaw(long v) { return v.ToString("00"); }
-
 		static Account GuildByNick(string nick) { return Accounts.Find(x => x.Nick.Length > 0 && string.Equals(x.Nick, nick.Trim(), StringComparison.OrdinalIgnoreCase)); }
 
 		static void GuildJoin(GuildRec g, Account a)
@@ -171,10 +167,10 @@ namespace StandInServer
 			foreach (Account m in g.Members)
 			{
 				long seen = m.Online ? 0 : (long)(now - m.GuildSeen).TotalSeconds;
-				members.Append(string.Join(unit[0], GuildRaw(m.Xp), e(m.Nick), e(m.Label), e(m.Color), GuildRaw(m.GuildGold), GuildRaw(m.GuildPink),
+				members.Append(string.Join(unit[0], Raw(m.Xp), e(m.Nick), e(m.Label), e(m.Color), Raw(m.GuildGold), Raw(m.GuildPink),
 					e(GuildLevel(m.Xp)), e(seen))).Append(unit[1]);
 			}
-			return "ok" + string.Join(unit[2], e(g.Name), e(g.Notice), e(g.Master.Nick), GuildRaw(g.Gold), GuildRaw(g.Pink), e(g.Max), members.ToString()) + unit[2];
+			return "ok" + string.Join(unit[2], e(g.Name), e(g.Notice), e(g.Master.Nick), Raw(g.Gold), Raw(g.Pink), e(g.Max), members.ToString()) + unit[2];
 		}
 
 		// L[71] donate: i3 1 gold / 2 pink diamonds, i4 amount.

@@ -40,9 +40,6 @@ namespace StandInServer
 			new[] { "it0", "", "", "0", "0", "gold" }, // empty slot
 		};
 
-		// Mail lives in the social area: it says whether a player has unread mail.
-		static partial void NewMail(Account a, ref bool has);
-
 		static partial void MapShop()
 		{
 			routes[11] = Rank;
@@ -97,7 +94,6 @@ namespace StandInServer
 			routes[51] = Case;
 			routes[52] = Judge;
 			routes[53] = r => Me(r, a => a.Judged.Contains(d(r["i3"]) ?? "") ? "al" : "ok");
-			routes[59] = r => Me(r, a => { bool has = false; NewMail(a, ref has); return has ? "ok" : "no"; });
 			routes[61] = Search;
 		}
 
@@ -157,17 +153,17 @@ namespace StandInServer
 		static readonly Func<Account, long>[] RankValue = { a => a.Xp, a => a.Gold, a => a.Pink, a => a.Fame };
 
 		// A bare number sent raw: never a lone digit, which would run into a separator ("#1#2#2#").
-		static string Raw(long n) { return n >= 0 && n < 10 ? "0" + n : n.ToString(); }
+		public static string Raw(long n) { return n >= 0 && n < 10 ? "0" + n : n.ToString(); }
 
 		static List<Account> Ranked(int type)
 		{
 			return Accounts.Where(a => a.Nick.Length > 0).OrderByDescending(RankValue[type]).ToList();
 		}
 
-		static string Emblem(Account a) { return a.Guild != null && a.Guild.Emblem.Length > 0 ? a.Guild.Emblem : "0"; }
+		public static string Emblem(Account a) { return a.Guild != null && a.Guild.Emblem.Length > 0 ? a.Guild.Emblem : "0"; }
 
 		// Max-level players show a merit icon by their place among max-level players (encoded sprite name).
-		static string Merit(Account a)
+		public static string Merit(Account a)
 		{
 			int place = Ranked(0).Where(x => x.Xp >= MaxLvXp).ToList().IndexOf(a) + 1;
 			return e(place == 1 ? "merit1" : place <= 10 ? "merit2" : "merit3");

@@ -15,7 +15,6 @@ namespace StandInServer
 		public DateTime Seen = DateTime.UtcNow;                // last request of a session ("last seen" of a friend)
 		public List<string[]> Requests = new List<string[]>(); // incoming friend requests: { from nick, message }
 		public List<Mail> Mails;                               // null until the first look: then the welcome mail
-		public List<string> MailItems = new List<string>(), MailLabels = new List<string>(); // received by mail
 		public QuestSlot[] Quests;                             // the quest slots, null until the first look
 		public string QuestDay = "", AttendDay = "", PasswordMailDay = "";
 	}
@@ -69,7 +68,7 @@ namespace StandInServer
 		// Type (0 gold, 1 pink, 2 fame, 3 item, 4 label, 5 notice), thing (item sprite / label id), amount, text.
 		static readonly object[][] welcome = {
 			new object[] { 0, "", 500L, "가입 축하 골드" }, new object[] { 1, "", 5L, "가입 축하 핑크 다이아" },
-			new object[] { 2, "", 10L, "가입 축하 명성" }, new object[] { 3, "item_1", 1L, "가입 축하 아이템" },
+			new object[] { 2, "", 10L, "가입 축하 명성" }, new object[] { 3, "it1", 1L, "가입 축하 아이템" },
 			new object[] { 4, "3", 1L, "가입 축하 라벨" },
 		};
 		class QuestDef { public int Id, Goal, RewardType; public long Reward; public string Title, Content, Rank, Code; }
@@ -96,8 +95,7 @@ namespace StandInServer
 
 		static Account ByNick(string nick) { return Backend.Accounts.Find(a => a.Nick.Length > 0 && string.Equals(a.Nick, nick, StringComparison.OrdinalIgnoreCase)); }
 		static long Ago(DateTime t) { return Math.Max(0, (long)(DateTime.UtcNow - t).TotalSeconds); }
-		static int Level(long xp) { int lv = 0; while (lv < 60 && 50L * (lv + 1) * (lv + 2) <= xp) lv++; return lv; }
-		static string Merit(Account a) { return e(Level(a.Xp)); }
+		static string Merit(Account a) { return Backend.Merit(a); }
 		static bool Friends(Account a, Account b) { return a.Friends.Exists(f => string.Equals(f, b.Nick, StringComparison.OrdinalIgnoreCase)); }
 		static string Rows(IEnumerable<string> rows) { var sb = new StringBuilder("ok"); foreach (string x in rows) sb.Append(x).Append(U2); return sb.ToString(); }
 
@@ -135,9 +133,9 @@ namespace StandInServer
 		{
 			Account a = ByNick(d(r["i1"]));
 			if (a == null) return "ex";
-			var rows = new List<string> { Backend.Join(new[] { e(a.Label), e(a.Win7), e(a.Lose7), e(a.Win11), e(a.Lose11), a.Xp.ToString(), e(""), e("0"), Merit(a) }, 1) };
-			// Job lines "xp/wins,losses/enchant/" per job, encoded whole: no job records are kept here yet.
-			for (int j = 0; j < Backend.Jobs.GetLength(0); j++) rows.Add(e("0/0,0/0/"));
+			var rows = new List<string> { Backend.Join(new[] { e(a.Label), e(a.Win7), e(a.Lose7), e(a.Win11), e(a.Lose11), Backend.Raw(a.Xp), e(a.Guild == null ? "" : a.Guild.Name), e(Backend.Emblem(a)), Merit(a) }, 1) };
+			// Job lines "xp/wins,losses/enchant/" per job, encoded whole.
+			foreach (JobRec j in a.JobRecs) rows.Add(e(j.Xp + "/" + j.Win + "," + j.Lose + "/" + j.Gem + "/"));
 			return Rows(rows);
 		}
 
@@ -184,8 +182,12 @@ namespace StandInServer
 				case 0: a.Gold += m.Amount; break;
 				case 1: a.Pink += m.Amount; break;
 				case 2: a.Fame += m.Amount; break;
-				case 3: for (long i = 0; i < m.Amount; i++) a.MailItems.Add(m.Thing); break;
-				case 4: a.MailLabels.Add(m.Thing); break;
+				case 3:
+					string[] item = a.Items.Find(x => x[0] == m.Thing);
+					if (item == null) a.Items.Add(new[] { m.Thing, m.Amount.ToString() });
+					else item[1] = (long.Parse(item[1]) + m.Amount).ToString();
+					break;
+				case 4: if (!a.Labels.Contains(m.Thing)) a.Labels.Add(m.Thing); break;
 			}
 			return "ok";
 		}
@@ -208,7 +210,7 @@ namespace StandInServer
 			foreach (string n in a.Friends.Take(FriendMax))
 			{
 				Account f = ByNick(n);
-				if (f != null) rows.Add(Backend.Join(new[] { f.Xp.ToString(), e(f.Nick), e(f.Label), e(f.Color), Merit(f), e(f.Online ? 0 : Ago(f.Seen)) }, 1));
+				if (f != null) rows.Add(Backend.Join(new[] { Backend.Raw(f.Xp), e(f.Nick), e(f.Label), e(f.Color), Merit(f), e(f.Online ? 0 : Ago(f.Seen)) }, 1));
 			}
 			return Rows(rows);
 		}
@@ -222,7 +224,7 @@ namespace StandInServer
 			foreach (string[] q in a.Requests.Take(RequestMax))
 			{
 				Account f = ByNick(q[0]);
-				if (f != null) rows.Add(Backend.Join(new[] { f.Xp.ToString(), e(f.Nick), e(f.Label), e(f.Color), e(q[1]) }, 1));
+				if (f != null) rows.Add(Backend.Join(new[] { Backend.Raw(f.Xp), e(f.Nick), e(f.Label), e(f.Color), e(q[1]) }, 1));
 			}
 			return Rows(rows);
 		}
@@ -278,7 +280,7 @@ namespace StandInServer
 		// Record: xp, e(nick), e(label), -, e(text), merit, e(seconds ago).
 		static string Record(Line l)
 		{
-			return Backend.Join(new[] { l.From.Xp.ToString(), e(l.From.Nick), e(l.From.Label), e(""), e(l.Text), Merit(l.From), e(Ago(l.At)) }, 1);
+			return Backend.Join(new[] { Backend.Raw(l.From.Xp), e(l.From.Nick), e(l.From.Label), e(""), e(l.Text), Merit(l.From), e(Ago(l.At)) }, 1);
 		}
 
 		// Newest first.

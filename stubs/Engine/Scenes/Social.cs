@@ -1,7 +1,7 @@
 // The scene table's part for the lobby's social panels (issue 9), standing in for their part of the Unity scenes
 // "Login" (the Manager's profile-window prefab and quest codes) and "Main": friends messenger (Messenger, with the
-// M_Chat prefab it makes when none lives), community board, attendance, e-mail, mail (Post), quests, notices, the
-// lobby header myInfo (new-mail badge) and the player profile prefab (Player_detail, made by Manager.create_PlayerInfo).
+// M_Chat prefab it makes when none lives), community board, attendance, e-mail, mail (Post), quests, notices and the
+// player profile prefab (Player_detail, made by Manager.create_PlayerInfo).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,19 +24,10 @@ public static partial class Scenes
 			("Quest.countLabel", 3), ("Quest.rewardLabel", 3), ("Quest.rankLabel", 3), ("Quest.levelColor", 5),
 			("Player_detail.iobj", 3), ("Player_detail.jobj", 15), ("Player_detail.label", 5), ("Player_detail.sprite", 3),
 			("Player_detail.requestMessage", 3), ("job_master.label", 5), ("job_master.sprite", 3),
-			("Notice.nObj", 5), ("Notice.nLabel", 5), ("Notice.nURL", 5), ("Notice.showBtn", 2), ("Notice.showBG", 2),
-			("myInfo.infoLabel", 7), ("myInfo.infoSprite", 5), ("myInfo.infoBar", 1) })
+			("Notice.nObj", 5), ("Notice.nLabel", 5), ("Notice.nURL", 5), ("Notice.showBtn", 2), ("Notice.showBG", 2) })
 			lengths[k] = n;
 
-		prefabs["M_Chat"] = () =>
-		{
-			GameObject g = Obj("M_Chat", typeof(M_Chat));
-			g.tag = "Messenger";
-			M_Chat mc = g.GetComponent<M_Chat>();
-			mc.ChannelsToJoinOnConnect = new[] { "all", "guild" };
-			mc.notice_new_chat_obj = Prefab("notice_new_chat");
-			return g;
-		};
+		prefabs["M_Chat"] = MChat;
 		prefabs["Messenger_row"] = () => SocialRow("Messenger_row", typeof(Messenger_list), typeof(UISprite));
 		prefabs["Messenger_request_row"] = () => SocialRow("Messenger_request_row", typeof(Messenger_request_list));
 		prefabs["Messenger_chat_row"] = () => SocialRow("Messenger_chat_row", typeof(Messenger_chat_list));
@@ -180,8 +171,5 @@ public static partial class Scenes
 			nt.nObj[i].SetActive(false);
 		}
 
-		// The lobby header (its new-mail check and the profile window it makes), unless another part placed it.
-		if (!roots.Exists(g => g.GetComponent<myInfo>() != null))
-			SocialAdd<myInfo>(roots, "myInfo").infoSprite[2].gameObject.AddComponent<nameLabel>();
 	}
 }
