@@ -121,7 +121,7 @@ public class Manager : MonoBehaviour {
 	void OnJoinedRoom()
 	{
 		PhotonNetwork.isMessageQueueRunning = false;
-		StartCoroutine(sceneLoad("Play"));
+		StartCoroutine(sceneLoad((int)PhotonNetwork.room.customProperties["roomMax"] == 10 ? "Plaza" : "Play")); // 광장 방 (로비처럼 roomMax 10) //
 	}
 
 	void OnLevelWasLoaded(int level)

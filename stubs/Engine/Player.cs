@@ -259,7 +259,7 @@ namespace UnityEngine
 					p.y = 0;
 					if (r.velocity.y < 0) r.velocity = new Vector3(r.velocity.x, 0, r.velocity.z);
 				}
-				g.transform.position = p;
+				Collisions.Move(g, p);
 			}
 		}
 
@@ -302,6 +302,8 @@ namespace UnityEngine
 							else if (c is UILabel l) Print("show: " + path + " [label] " + l.text);
 							else if (c is UISprite s) Print("show: " + path + " [sprite] " + s.spriteName);
 							else if (c is UIPanel) Print("show: " + path + " [panel]");
+							else if (c is Rigidbody rb) Print("show: " + path + " [rigidbody] " + g.transform.position + " v " + rb.velocity);
+							else if (c is Animator an) Print("show: " + path + " [animator] " + an.Shown());
 						}
 					}
 					Print("show: end");

@@ -138,10 +138,15 @@ namespace UnityEngine
 
 	public class Texture : Object { }
 	public class Material { public Texture mainTexture; }
-	public class Renderer : Component { public Material material = new Material(); }
+	public class Renderer : Component
+	{
+		public Material material = new Material();
+		// A copy (Instantiate) draws with its own material, as Unity's renderer.material is per renderer.
+		internal override Component CloneComponent() { var r = (Renderer)base.CloneComponent(); r.material = new Material { mainTexture = material.mainTexture }; return r; }
+	}
 	public class Camera : Behaviour { }
 	public class Collider : Behaviour { }
-	public class BoxCollider : Collider { }
+	public class BoxCollider : Collider { public Vector3 center; public Vector3 size = Vector3.one; }
 	public class Collision { public GameObject gameObject; public Transform transform { get { return gameObject.transform; } } }
 
 	// Plain physics stand-in for the plaza: velocity, gravity and a ground plane at y = 0, stepped by the player.
@@ -157,11 +162,13 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
-		readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+		Dictionary<string, float> parameters = new Dictionary<string, float>();
+		internal override Component CloneComponent() { var a = (Animator)base.CloneComponent(); a.parameters = new Dictionary<string, float>(parameters); return a; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public bool IsInTransition(int layer) { return false; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
+		internal string Shown() { return string.Join(" ", parameters.Select(p => p.Key + "=" + p.Value)); }
 	}
 }
