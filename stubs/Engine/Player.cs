@@ -33,6 +33,7 @@ namespace UnityEngine
 		static string pendingScene;
 		static float waitUntil;
 		static bool quitting;
+		static int frameThread = -1;
 
 		class Timer { public float at; public Action act; public object owner; public string name; }
 
@@ -40,6 +41,7 @@ namespace UnityEngine
 		public static float Clock { get; private set; }
 		public static float Delta { get; private set; }
 		public static int Frame { get; private set; }
+		internal static bool OnFrameThread { get { return Thread.CurrentThread.ManagedThreadId == frameThread; } }
 		public static string ServerUrl { get { return (Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:5080").TrimEnd('/'); } }
 
 		public static void Main(string[] args)
@@ -49,6 +51,7 @@ namespace UnityEngine
 			Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 			var reader = new Thread(() => { string line; while ((line = Console.ReadLine()) != null) commands.Enqueue(line); }) { IsBackground = true };
 			reader.Start();
+			frameThread = Thread.CurrentThread.ManagedThreadId;
 			LoadNow(args.Length > 0 ? args[0] : "Login");
 			while (!quitting)
 			{

@@ -21,10 +21,11 @@ namespace StandInServer
 	//
 	// /photon, client -> server: hello{name} lobby name{name} create{room,visible,open,max,props,lobby[]} join{room}
 	//   leave props{set} vis{v} master{actor} rpc{view,method,args,to:"others"|"master",buffered}
-	//   inst{prefab,view,pos,rot} ser{view,data} ping{c}
+	//   inst{prefab,view,pos,rot} ser{view,data} ping{c} batch{list[messages]}
 	// server -> client: welcome{time,players,rooms} lobby rooms{list,players,rooms} joined{room,props,max,visible,open,
 	//   players[{actor,name}],actor,master,created} createFailed/joinFailed{code,msg} left pjoin{actor,name}
 	//   pleft{actor,master} pname{actor,name} props{actor,set} master{actor} rpc/inst/ser{...,actor,time} pong{c,s}
+	//   batch{list[messages]} (what one client batch made for this client)
 	public static class PhotonRelay
 	{
 		public static void Map(WebApplication app)
@@ -49,7 +50,17 @@ namespace StandInServer
 		public WsLink(WebSocket ws) { this.ws = ws; }
 
 		public void Send(JsonObject o) { Send(o.ToJsonString()); }
-		public void Send(string json) { outq.Writer.TryWrite(json); }
+		public void Send(string json) { if (held != null) held.Add(json); else outq.Writer.TryWrite(json); }
+
+		// While a client's batch is handled, what it makes for this link is held and goes out as one batch.
+		List<string> held;
+		public void Hold() { held = held ?? new List<string>(); }
+		public void Release()
+		{
+			List<string> h = held;
+			held = null;
+			if (h != null && h.Count > 0) Send(h.Count == 1 ? h[0] : "{\"op\":\"batch\",\"list\":[" + string.Join(",", h) + "]}");
+		}
 		public void Abort() { outq.Writer.TryComplete(); try { ws.Abort(); } catch { } }
 
 		public async Task Run(Action<JsonObject> onMessage)
@@ -153,6 +164,12 @@ namespace StandInServer
 					p.name = Str(m, "name") ?? "";
 					p.link.Send(new JsonObject { ["op"] = "welcome", ["time"] = Now, ["players"] = PlayerCount(), ["rooms"] = rooms.Count });
 					lobbyDirty = true;
+					break;
+				case "batch":
+					List<WsLink> links = peers.Select(x => x.link).ToList();
+					foreach (WsLink l in links) l.Hold();
+					foreach (JsonNode n in (JsonArray)m["list"]) if (n is JsonObject sub) Handle(p, sub);
+					foreach (WsLink l in links) l.Release();
 					break;
 				case "ping":
 					p.link.Send(new JsonObject { ["op"] = "pong", ["c"] = m["c"]?.DeepClone(), ["s"] = Now });

@@ -25,8 +25,23 @@ public static class PhotonNetwork
 		public int ticks, tickQueued;
 		public double bestRtt = double.MaxValue;
 
-		public void Send(JsonObject m) { socket.Send(m); }
-		public void Stop() { if (timer != null) timer.Dispose(); socket.Close(); }
+		// What the frame thread sends in one frame goes out together at its end and reaches the others together (as
+		// PUN sends one package and dispatches all that came): a remote Instantiate comes with the properties its
+		// Awake set.
+		List<JsonObject> outbox;
+		public void Send(JsonObject m)
+		{
+			if (!UnityEngine.Player.OnFrameThread) { socket.Send(m); return; }
+			if (outbox == null) { outbox = new List<JsonObject>(); UnityEngine.Player.EndOfFrame(Flush); }
+			outbox.Add(m);
+		}
+		void Flush()
+		{
+			List<JsonObject> list = outbox;
+			outbox = null;
+			if (list != null) socket.Send(list.Count == 1 ? list[0] : new JsonObject { ["op"] = "batch", ["list"] = new JsonArray(list.ToArray()) });
+		}
+		public void Stop() { if (timer != null) timer.Dispose(); Flush(); socket.Close(); }
 	}
 
 	sealed class Pending
@@ -470,7 +485,17 @@ public static class PhotonNetwork
 			}
 			return;
 		}
-		Post(c, () => Handle(c, m));
+		if ((string)m["op"] != "batch") { Post(c, () => Handle(c, m)); return; }
+		JsonObject[] list = ((JsonArray)m["list"]).Select(n => (JsonObject)n).ToArray();
+		UnityEngine.Player.Post(() =>
+		{
+			foreach (JsonObject x in list)
+			{
+				if (conn != c) return;
+				if (!queueRunning) held.Add(() => { if (conn == c) Handle(c, x); });
+				else Handle(c, x);
+			}
+		});
 	}
 
 	static void Post(Conn c, Action a)
