@@ -38,19 +38,20 @@ public class PlazaTests
 		a.Send("click roomMake.countSet 10", "click roomMake.roomMakeOpen roomMake/dialog", "set titleInput 광장" + tag, "click roomMake.roomMakeBtn");
 		a.Expect("scene: Plaza");
 		Assert.EndsWith("[label] 10인 광장", b.ShownSoon("roomRow", "10인"));
+		b.ShownSoon("tabLabel[3]", "광 장 (1)");
 		b.Send("click roomList_public.publicRoomEnter plaza");
 		b.Expect("scene: Plaza");
 		return (a, b, an, bn);
 	}
 
-	// The avatars' bodies as the player shows them: (x, y, z) each.
+	// The avatars' bodies as the player shows them: (x, y, z, vertical speed) each.
 	static List<float[]> Bodies(PlayerProcess p)
 	{
 		var r = new List<float[]>();
 		foreach (string l in p.Show("player_3D"))
 		{
-			Match m = Regex.Match(l, @"\[rigidbody\] \(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
-			if (m.Success) r.Add(new[] { 1, 2, 3 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray());
+			Match m = Regex.Match(l, @"\[rigidbody\] \(([-\d.]+), ([-\d.]+), ([-\d.]+)\) v \([-\d.]+, ([-\d.]+),");
+			if (m.Success) r.Add(new[] { 1, 2, 3, 4 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray());
 		}
 		return r;
 	}
@@ -108,8 +109,11 @@ public class PlazaTests
 		{
 			// Both avatars fall from their spawn height onto the ground.
 			BodiesSoon(a, l => l.Count == 2 && l.All(x => x[1] == 0), "both avatars on the ground");
-			a.Send("click Manager_3D.Jump");
-			float[] up = BodiesSoon(a, l => l.Any(x => x[1] > 1), "a rising").Single(x => x[1] > 1);
+			// A second Jump while rising does nothing: the speed keeps falling from 10.
+			a.Send("click Manager_3D.Jump", "wait 0.3", "click Manager_3D.Jump");
+			float[] up = Bodies(a).Single(x => x[3] != 0);
+			Assert.InRange(up[3], 1, 9);
+			BodiesSoon(a, l => l.Any(x => x[1] > 1), "a rising");
 			Assert.Contains("State=1", a.ShownSoon("player_3D", "State=1"));
 			// b sees a's avatar (the same x, z) rise through the stream, and both see it land.
 			BodiesSoon(b, l => l.Any(x => x[0] == up[0] && x[2] == up[2] && x[1] > 1), "a's avatar rising on b");
