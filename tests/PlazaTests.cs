@@ -16,25 +16,11 @@ public class PlazaTests
 	readonly ServerFixture server;
 	public PlazaTests(ServerFixture server) { this.server = server; }
 
-	// Signs in with Google as a new account and names it, each step once its panel shows (a loaded machine is slow).
-	static PlayerProcess ToLobby(ServerFixture server, string nick)
-	{
-		var p = new PlayerProcess(server, google: "g" + Guid.NewGuid().ToString("N"));
-		p.Expect("scene: Login");
-		p.Send("click connect_server.connectBtn");
-		p.ShownSoon("connect_server/channelObj", "[panel]");
-		p.Send("click channel.select");
-		p.ShownSoon("connect_server/nameSetObj/name", "[input]");
-		p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
-		p.Expect("scene: Main", 40);
-		return p;
-	}
-
 	// Two players in one plaza: a makes it at the plaza size, b quick-joins it from the lobby.
 	static (PlayerProcess a, PlayerProcess b, string an, string bn) Plaza(ServerFixture server)
 	{
 		string tag = Guid.NewGuid().ToString("N").Substring(0, 6), an = "a" + tag, bn = "b" + tag;
-		PlayerProcess a = ToLobby(server, an), b = ToLobby(server, bn);
+		PlayerProcess a = PlayerProcess.ToLobby(server, an), b = PlayerProcess.ToLobby(server, bn);
 		a.Send("click roomMake.countSet 10", "click roomMake.roomMakeOpen roomMake/dialog", "set titleInput 광장" + tag, "click roomMake.roomMakeBtn");
 		a.Expect("scene: Plaza");
 		Assert.EndsWith("[label] 10인 광장", b.ShownSoon("roomRow", "10인"));
@@ -90,11 +76,13 @@ public class PlazaTests
 		var (a, b, an, bn) = Plaza(server);
 		using (a) using (b)
 		{
-			// Each avatar's name tag (Manager_3D/names) and the plaza list (playerList_3D) show both names on both.
+			// Each avatar's name tag (Manager_3D/names) and the plaza list (playerList_3D) show both names and both
+			// name plates (a new account's label 0) on both.
 			foreach (PlayerProcess p in new[] { a, b })
 			{
 				TextsSoon(p, "Manager_3D/names/", an, bn);
 				TextsSoon(p, "playerList_3D/grid/", an, bn);
+				Assert.Equal(4, p.Show("/sprite[0]").Count(l => l.EndsWith("[sprite] label_0")));
 				Assert.Equal(2, BodiesSoon(p, l => l.Count == 2, "two avatars").Count);
 				Assert.EndsWith(" fps", p.ShownSoon("FPS/fpsLabel", "fps"));
 			}
