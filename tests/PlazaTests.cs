@@ -20,14 +20,19 @@ public class PlazaTests
 	static (PlayerProcess a, PlayerProcess b, string an, string bn) Plaza(ServerFixture server)
 	{
 		string tag = Guid.NewGuid().ToString("N").Substring(0, 6), an = "a" + tag, bn = "b" + tag;
-		PlayerProcess a = PlayerProcess.ToLobby(server, an), b = PlayerProcess.ToLobby(server, bn);
-		a.Send("click roomMake.countSet 10", "click roomMake.roomMakeOpen roomMake/dialog", "set titleInput 광장" + tag, "click roomMake.roomMakeBtn");
-		a.Expect("scene: Plaza");
-		Assert.EndsWith("[label] 10인 광장", b.ShownSoon("roomRow", "10인"));
-		b.ShownSoon("tabLabel[3]", "광 장 (1)");
-		b.Send("click roomList_public.publicRoomEnter plaza");
-		b.Expect("scene: Plaza");
-		return (a, b, an, bn);
+		PlayerProcess a = PlayerProcess.ToLobby(server, an), b = null;
+		try
+		{
+			b = PlayerProcess.ToLobby(server, bn);
+			a.Send("click roomMake.countSet 10", "click roomMake.roomMakeOpen roomMake/dialog", "set titleInput 광장" + tag, "click roomMake.roomMakeBtn");
+			a.Expect("scene: Plaza");
+			Assert.EndsWith("[label] 10인 광장", b.ShownSoon("roomRow", "10인"));
+			b.ShownSoon("tabLabel[3]", "광 장 (1)");
+			b.Send("click roomList_public.publicRoomEnter plaza");
+			b.Expect("scene: Plaza");
+			return (a, b, an, bn);
+		}
+		catch { a.Dispose(); b?.Dispose(); throw; }
 	}
 
 	// The avatars' bodies as the player shows them: (x, y, z, vertical speed) each.
