@@ -241,7 +241,7 @@ public class GuildTests
 			b.Send("click Guild.tabSwap 1");
 			b.ShownSoon("tabObj[1]", "chatInput");
 
-			a.Send("click Guild.tabSwap 1", "set chatInput 모두 안녕", "click Guild.ok");
+			a.Send("click Guild.tabSwap 1", "set tabObj[1]/chatInput 모두 안녕", "click Guild.ok");
 			Assert.EndsWith("[label] 모두 안녕", b.ShownSoon("grid4", "모두 안녕"));
 			Assert.Contains(b.Show("grid4"), l => l.EndsWith("label[0] [label] a" + tag));
 			a.ShownSoon("grid4", "모두 안녕");
