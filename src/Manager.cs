@@ -16,6 +16,7 @@ public class Manager : MonoBehaviour {
 		inst = this;
 		DontDestroyOnLoad(gameObject);
 		for(int i = 0; i < en.Length; i++) en[i] = e(i);
+		ui2[0] = e(0); // 재판 횟수 //
 	}
 
 	public string[] ui; // 0:i1 1:i2 2:이름 3:경험치 4:현재 5:투자 6:라벨 7:색 8~11:전적 12:경험치 //
@@ -191,7 +192,7 @@ public class Manager : MonoBehaviour {
 	public void setInfo(string key, object value)
 	{
 		ExitGames.Client.Photon.Hashtable h = new ExitGames.Client.Photon.Hashtable();
-		h.Add(key, value);
+		h.Add(key, value is Enum ? (object)Convert.ToInt32(value) : value); // enum 값은 int 로 //
 		PhotonNetwork.room.SetCustomProperties(h);
 	}
 

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using StandInServer;
+using Xunit;
+
+// Sign-in through the game's own login (Google sign-in of an account the server already knows, so no name
+// window), for tests that need many players or a player of a given level.
+public static class Lobby
+{
+	public static PlayerProcess Enter(ServerFixture server, string nick, long xp = 0)
+	{
+		string google = "g" + Guid.NewGuid().ToString("N");
+		lock (Backend.Lock) Backend.Accounts.Add(new Account { GoogleId = google, Nick = nick, Xp = xp });
+		var p = new PlayerProcess(server, google: google);
+		p.Expect("scene: Login", 60);
+		p.Send("click connect_server.connectBtn");
+		p.ShownSoon("channelObj", "[panel]");
+		p.Send("click channel.select");
+		p.Expect("scene: Main", 60);
+		return p;
+	}
+
+	// The seat number (list_7 row) whose job sprite this player sees filled: its own seat once the game started.
+	public static (int seat, int job) OwnSeat(PlayerProcess p)
+	{
+		for (int i = 0; i < 40; i++)
+		{
+			foreach (string l in p.Show("/playSprite[0]"))
+			{
+				// playerList/list_7/N/playSprite[0] [sprite] JOB
+				string[] parts = l.Split(new[] { " [sprite] " }, StringSplitOptions.None);
+				if (parts.Length == 2 && parts[1].Length > 0)
+					return (int.Parse(parts[0].Split('/')[^2]), int.Parse(parts[1]));
+			}
+			Thread.Sleep(500);
+		}
+		throw new Xunit.Sdk.XunitException("no seat shown");
+	}
+}
+
+// One game of 7 for the whole test run: its own server, 7 signed-in players; Players[0] makes a 7-seat room, the
+// others join it from the lobby, Players[0] (the master) starts. Seats[i]/Jobs[i]: what player i saw as its own
+// seat and job when the game started.
+public sealed class GameFixture : IDisposable
+{
+	public readonly ServerFixture Server = new ServerFixture();
+	public readonly List<PlayerProcess> Players = new List<PlayerProcess>();
+	public readonly List<string> Nicks = new List<string>();
+	public readonly int[] Seats = new int[7], Jobs = new int[7];
+	public readonly string Room;
+
+	public GameFixture()
+	{
+		string tag = Guid.NewGuid().ToString("N").Substring(0, 5);
+		Room = "게임" + tag;
+		try
+		{
+			for (int i = 0; i < 7; i++)
+			{
+				Nicks.Add("p" + i + tag);
+				Players.Add(Lobby.Enter(Server, Nicks[i]));
+			}
+			PlayerProcess master = Players[0];
+			master.Send("click roomMake.roomMakeOpen roomMake/dialog", "set titleInput " + Room, "click roomMake.roomMakeBtn");
+			master.Expect("scene: Play", 60);
+			foreach (PlayerProcess p in Players.Skip(1))
+			{
+				p.ShownSoon("roomRow", "[label] " + Room);
+				p.Send("click roomList_public.publicRoomEnter 7_0");
+				p.Expect("scene: Play", 60);
+			}
+			master.ShownSoon("list_7/7/", Nicks[6]);
+			master.Send("click play_exit_button.startBtn");
+			for (int i = 0; i < 7; i++)
+			{
+				Players[i].ShownSoon("Chat_wait/grid", "곧 게임이 시작됩니다.");
+				(Seats[i], Jobs[i]) = Lobby.OwnSeat(Players[i]);
+			}
+		}
+		catch
+		{
+			Dispose();
+			throw;
+		}
+	}
+
+	public void Dispose()
+	{
+		foreach (PlayerProcess p in Players) p.Dispose();
+		Server.Dispose();
+	}
+}
+
+[CollectionDefinition("game")]
+public class GameCollection : ICollectionFixture<GameFixture> { }
