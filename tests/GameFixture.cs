@@ -36,7 +36,8 @@ public static class Lobby
 			}
 			Thread.Sleep(500);
 		}
-		throw new Xunit.Sdk.XunitException("no seat shown");
+		p.Expect("\u0001", 1); // fails with everything the player printed
+		return (0, 0);
 	}
 }
 
@@ -71,7 +72,7 @@ public sealed class GameFixture : IDisposable
 				p.Send("click roomList_public.publicRoomEnter 7_0");
 				p.Expect("scene: Play", 60);
 			}
-			master.ShownSoon("list_7/7/", Nicks[6]);
+			foreach (string n in Nicks) master.ShownSoon("waitLabel[0]", n); // every player in a seat row
 			master.Send("click play_exit_button.startBtn");
 			for (int i = 0; i < 7; i++)
 			{
