@@ -59,7 +59,7 @@ public class play_exit_button : MonoBehaviour {
 			}
 		}
 		
-		if((int)(PhotonNetwork.room.customProperties["startBtn"]) == 1)
+		if((int)(PhotonNetwork.room.customProperties["startBtn"]) == 1 && (int)(PhotonNetwork.room.customProperties["roomMode"]) != 2)
 		{
 			bool fp = true;
 			

@@ -1,4 +1,4 @@
-// The stand-in scene table, rooms part: the 2D play room's waiting-room objects (Manager_play, playerList with its
+// The stand-in scene table, rooms part: the lobby's auto-enter buttons; the 2D play room's waiting-room objects (Manager_play, playerList with its
 // 11 seat rows and the "player"-tagged PhotonView prefab, play_exit_button, TopBar, EM, Exit, serverCheck).
 using System;
 using System.Collections.Generic;
@@ -34,6 +34,17 @@ public static partial class Scenes
 
 	static partial void Rooms(string scene, List<GameObject> roots)
 	{
+		if (scene == "Main")
+		{
+			// Auto-enter buttons (roomList.imme_enter): a button named by the room size under each tab's sprite, named by the tab.
+			roomList rl = roots.Find(g => g.name == "roomList").GetComponent<roomList>();
+			string[] sizes = { "7", "11", "11", "10" };
+			for (int i = 0; i < rl.autoEnterSprite.Length; i++)
+			{
+				rl.autoEnterSprite[i].gameObject.name = i.ToString();
+				new GameObject(sizes[i], true).transform.parent = rl.autoEnterSprite[i].transform;
+			}
+		}
 		if (scene != "Play") return;
 		GameObject mpObj = Obj("Manager_play", typeof(Manager_play));
 		mpObj.GetComponent<Manager_play>().rcObjTemp = null; // 재접속 안내 창: 재접속할 때만 있다

@@ -251,6 +251,7 @@ public class roomMake : MonoBehaviour {
 	}
 	
 	public void rankMakeBtn(){
+		int countState = 11; // 랭크 방은 11인 //
 		
 		if(Manager.GetInst().lv_func(Manager.GetInst().ui[3]) <=30)
 		{
@@ -275,6 +276,8 @@ public class roomMake : MonoBehaviour {
 		
 		p.Add("roomSecret",string.Empty);
 		md.Add("roomSecret");
+		p.Add("roomLimit","0");
+		md.Add("roomLimit");
 		p.Add("roomMax",11);
 		md.Add("roomMax");
 		p.Add("roomMode",2);
