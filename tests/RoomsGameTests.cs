@@ -29,11 +29,14 @@ public class RoomsGameTests
 	{
 		PlayerProcess p1 = game.Players[1], p2 = game.Players[2];
 		string target = game.Nicks[3], poor = game.Nicks[2];
-		Account t;
+		Account t, n;
+		long pink;
 		lock (Backend.Lock)
 		{
 			t = Backend.Accounts.Find(a => a.Nick == target);
-			Backend.Accounts.Find(a => a.Nick == poor).Pink = 0;
+			n = Backend.Accounts.Find(a => a.Nick == poor);
+			pink = n.Pink;
+			n.Pink = 0;
 		}
 		long fame = t.Fame;
 		string row = "list_7/" + game.Seats[3] + "/";
@@ -54,6 +57,7 @@ public class RoomsGameTests
 		p2.ShownSoon(row + "playerStateObj[2]/playLabel[1]", target);
 		p2.Send("click " + row + "playerList_list.pmOpen", "click EM.cOpen", "click EM.commend");
 		p2.Expect("Message: 핑크 다이아가 부족합니다.");
+		lock (Backend.Lock) n.Pink = pink;
 		p1.Send("click " + row + "playerList_list.pmOpen", "click EM.cOpen", "click EM.commend");
 		p1.Expect("Message: ［" + target + "］ 칭찬 완료.");
 		lock (Backend.Lock) Assert.Equal(fame + 1, t.Fame);
