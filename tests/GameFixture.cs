@@ -72,7 +72,9 @@ public sealed class GameFixture : IDisposable
 				p.Send("click roomList_public.publicRoomEnter 7_0");
 				p.Expect("scene: Play", 60);
 			}
-			foreach (string n in Nicks) master.ShownSoon("waitLabel[0]", n); // every player in a seat row
+			// Everyone sees everyone in a seat row (a player still missing a row would cancel the start).
+			foreach (PlayerProcess p in Players)
+				foreach (string n in Nicks) p.ShownSoon("waitLabel[0]", "[label] " + n);
 			master.Send("click play_exit_button.startBtn");
 			for (int i = 0; i < 7; i++)
 			{
