@@ -76,9 +76,8 @@ public sealed class GameFixture : IDisposable
 				p.Send("click roomList_public.publicRoomEnter 7_0");
 				p.Expect("scene: Play", 60);
 			}
-			// Everyone sees everyone in a seat row (a player still missing a row would cancel the start).
-			foreach (PlayerProcess p in Players)
-				foreach (string n in Nicks) p.ShownSoon("waitLabel[0]", "[label] " + n);
+			// Every player sees every player in a seat row (a client that still shows an empty seat cancels the start).
+			foreach (PlayerProcess p in Players) foreach (string n in Nicks) p.ShownSoon("waitLabel[0]", n);
 			master.Send("click play_exit_button.startBtn");
 			for (int i = 0; i < 7; i++)
 			{
