@@ -13,17 +13,7 @@ public static class Lobby
 	{
 		string google = "g" + Guid.NewGuid().ToString("N");
 		lock (Backend.Lock) Backend.Accounts.Add(new Account { GoogleId = google, Nick = nick, Xp = xp });
-		var p = new PlayerProcess(server, google: google);
-		try
-		{
-			p.Expect("scene: Login", 60);
-			p.Send("click connect_server.connectBtn");
-			p.ShownSoon("channelObj", "[panel]");
-			p.Send("click channel.select");
-			p.Expect("scene: Main", 60);
-			return p;
-		}
-		catch { p.Dispose(); throw; }
+		return PlayerProcess.ToLobby(server, null, google);
 	}
 
 	// The seat number (list_7 row) whose job sprite this player sees filled: its own seat once the game started.

@@ -89,7 +89,7 @@ public sealed class PlayerProcess : IDisposable
 		var p = new PlayerProcess(server, google: google ?? "g" + Guid.NewGuid().ToString("N"));
 		try
 		{
-			p.Expect("scene: Login");
+			p.Expect("scene: Login", 60);
 			p.Send("click connect_server.connectBtn");
 			p.ShownSoon("channelObj", "[panel]");
 			p.Send("click channel.select");
@@ -98,7 +98,7 @@ public sealed class PlayerProcess : IDisposable
 				p.ShownSoon("nameSetObj/name", "[input]");
 				p.Send("set nameSetObj/name " + nick, "click connect_server.nameSet");
 			}
-			p.Expect("scene: Main", 40);
+			p.Expect("scene: Main", 60);
 			return p;
 		}
 		catch { p.Dispose(); throw; }

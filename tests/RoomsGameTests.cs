@@ -51,7 +51,11 @@ public class RoomsGameTests
 		p1.Expect("Message: ［" + target + "］ 신고 완료.");
 		p1.Send("click " + row + "playerList_list.pmOpen", "click EM.rOpen", "set EM/obj[6]/obj[8]/input[0] 밤마다 채팅으로 욕설을 합니다", "click EM.report");
 		p1.Expect("Message: ［" + target + "］ 이미 신고한 플레이어 입니다.");
-		lock (Backend.Lock) Assert.Equal(new[] { game.Nicks[1], "2", t.Reports[0][2], "밤마다 채팅으로 욕설을 합니다" }, t.Reports[0]);
+		lock (Backend.Lock)
+		{
+			Report rep = Backend.Reports.Find(x => x.To == target);
+			Assert.Equal((game.Nicks[1], 2, "밤마다 채팅으로 욕설을 합니다"), (rep.From, rep.Kind, rep.Text));
+		}
 
 		// Commend: costs a pink diamond (none: refused), gives the player fame; the button then greys out.
 		p2.ShownSoon(row + "playerStateObj[2]/playLabel[1]", target);

@@ -7,7 +7,6 @@ namespace StandInServer
 	{
 		public List<string> Commended = new List<string>(); // nicknames this player commended
 		public List<string> Reported = new List<string>();  // nicknames this player reported
-		public List<string[]> Reports = new List<string[]>(); // reports against this player: from, type, job, text
 	}
 
 	public static partial class Backend
@@ -38,6 +37,7 @@ namespace StandInServer
 		}
 
 		// L[50] report: i3 e(nickname), i4 e(text), i5 e(type), i6 e(job sprite). ok / al already / me oneself.
+		// The reports make the trial's cases (L[51]).
 		static string Report(Req r)
 		{
 			Account a = Session(r["i1"], r["i2"]);
@@ -48,7 +48,9 @@ namespace StandInServer
 			if (t == a) return "me";
 			if (a.Reported.Exists(n => Same(n, nick))) return "al";
 			a.Reported.Add(t.Nick);
-			t.Reports.Add(new[] { a.Nick, d(r["i5"]) ?? "", d(r["i6"]) ?? "", d(r["i4"]) ?? "" });
+			int kind;
+			int.TryParse(d(r["i5"]), out kind);
+			Reports.Add(new Report { From = a.Nick, To = t.Nick, Kind = kind, Text = d(r["i4"]) ?? "" });
 			return "ok";
 		}
 	}
