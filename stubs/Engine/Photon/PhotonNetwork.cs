@@ -342,11 +342,8 @@ public static class PhotonNetwork
 		int id;
 		do { lastViewNumber = lastViewNumber % 999 + 1; id = localPlayer.ID * 1000 + lastViewNumber; }
 		while (instantiated.TryGetValue(id, out PhotonView used) && used != null);
-		// Sent at the end of the frame, after the room properties set in the same frame: PUN delivers what one frame
-		// sent together, so the code sets an object's properties right after making it and others read them with it.
-		var inst = new JsonObject { ["op"] = "inst", ["prefab"] = prefabName, ["view"] = id, ["pos"] = Typed.Encode(position), ["rot"] = Typed.Encode(rotation) };
-		Conn sender = conn;
-		UnityEngine.Player.EndOfFrame(() => sender.Send(inst));
+		// Goes out in this frame's batch with the room properties set right after it (see Conn.Send).
+		conn.Send(new JsonObject { ["op"] = "inst", ["prefab"] = prefabName, ["view"] = id, ["pos"] = Typed.Encode(position), ["rot"] = Typed.Encode(rotation) });
 		GameObject go = Make(prefabName, position, rotation, id, localPlayer.ID);
 		if (go == null) Debug.LogError("PhotonNetwork.Instantiate(): no prefab named " + prefabName);
 		return go;
