@@ -157,6 +157,17 @@ public static partial class Scenes
 		return messenger;
 	}
 
+	// Puts objects and widgets (or arrays of them) under parent.
+	static void Put(GameObject parent, params object[] parts)
+	{
+		foreach (object p in parts)
+		{
+			if (p is Array a) foreach (object x in a) Put(parent, x);
+			else if (p is GameObject g) g.transform.parent = parent.transform;
+			else if (p is Component c) c.transform.parent = parent.transform;
+		}
+	}
+
 	// A hidden panel under owner holding the given widgets.
 	static GameObject Panel(string name, GameObject owner, params Component[] widgets)
 	{

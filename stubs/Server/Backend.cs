@@ -110,6 +110,7 @@ namespace StandInServer
 		static bool Same(string x, string y) { return string.Equals(x, y, StringComparison.OrdinalIgnoreCase); }
 		static Account ByEmail(string email) { return Accounts.Find(a => a.Email.Length > 0 && Same(a.Email, email)); }
 		static bool NickOk(string n) { return Regex.IsMatch(n, "^[가-힣A-Za-z0-9]+$"); }
+		public static Account ByNick(string nick) { return Accounts.Find(a => a.Nick.Length > 0 && Same(a.Nick, nick.Trim())); }
 		static bool NickTaken(string n, Account self) { return Accounts.Exists(a => a != self && a.Nick.Length > 0 && Same(a.Nick, n)); }
 
 		// L[67] friend list: ok + e(nickname) U2 for each friend.

@@ -100,7 +100,6 @@ namespace StandInServer
 		// Same rule as Manager.lv_func: level L needs 50*L*(L+1) xp, at most 60.
 		public static int GuildLevel(long xp) { int lv = 0; while (lv < 60 && 50L * (lv + 1) * (lv + 2) <= xp) lv++; return lv; }
 
-		static Account GuildByNick(string nick) { return Accounts.Find(x => x.Nick.Length > 0 && string.Equals(x.Nick, nick.Trim(), StringComparison.OrdinalIgnoreCase)); }
 
 		static void GuildJoin(GuildRec g, Account a)
 		{
@@ -229,7 +228,7 @@ namespace StandInServer
 		// L[78] invite the player named i3.
 		static string GuildInvite(Account a, GuildRec g, Req r)
 		{
-			Account t = GuildByNick(r["i3"]);
+			Account t = ByNick(r["i3"]);
 			if (t == null) return "ex";
 			if (t.Guild != null) return "al";
 			if (!GuildAsks.Exists(x => x.Who == t && x.Guild == g && x.Invite))
@@ -240,7 +239,7 @@ namespace StandInServer
 		// L[79] kick the member named i3.
 		static string GuildKick(Account a, GuildRec g, Req r)
 		{
-			Account t = GuildByNick(r["i3"]);
+			Account t = ByNick(r["i3"]);
 			if (t == null || t.Guild != g) return "ex";
 			if (t == g.Master) return "mm";
 			GuildPart(g, t);
@@ -250,7 +249,7 @@ namespace StandInServer
 		// L[80] hand the master's role to the member named i3.
 		static string GuildHandOver(Account a, GuildRec g, Req r)
 		{
-			Account t = GuildByNick(r["i3"]);
+			Account t = ByNick(r["i3"]);
 			if (t == null || t.Guild != g || t == a) return "ex";
 			g.Master = t;
 			return "ok";

@@ -25,7 +25,7 @@ namespace StandInServer
 			Account a = Session(r["i1"], r["i2"]);
 			if (a == null) return "ns";
 			string nick = d(r["i3"]) ?? "";
-			Account t = Accounts.Find(x => x.Nick.Length > 0 && Same(x.Nick, nick));
+			Account t = ByNick(nick);
 			if (t == null) return "nu";
 			if (t == a) return "me";
 			if (a.Commended.Exists(n => Same(n, nick))) return "al";
@@ -43,7 +43,7 @@ namespace StandInServer
 			Account a = Session(r["i1"], r["i2"]);
 			if (a == null) return "ns";
 			string nick = d(r["i3"]) ?? "";
-			Account t = Accounts.Find(x => x.Nick.Length > 0 && Same(x.Nick, nick));
+			Account t = ByNick(nick);
 			if (t == null) return "nu";
 			if (t == a) return "me";
 			if (a.Reported.Exists(n => Same(n, nick))) return "al";

@@ -93,7 +93,6 @@ namespace StandInServer
 			return a;
 		}
 
-		static Account ByNick(string nick) { return Backend.Accounts.Find(a => a.Nick.Length > 0 && string.Equals(a.Nick, nick, StringComparison.OrdinalIgnoreCase)); }
 		static long Ago(DateTime t) { return Math.Max(0, (long)(DateTime.UtcNow - t).TotalSeconds); }
 		static string Merit(Account a) { return Backend.Merit(a); }
 		static bool Friends(Account a, Account b) { return a.Friends.Exists(f => string.Equals(f, b.Nick, StringComparison.OrdinalIgnoreCase)); }
@@ -131,7 +130,7 @@ namespace StandInServer
 
 		public static string Profile(Req r)
 		{
-			Account a = ByNick(d(r["i1"]));
+			Account a = Backend.ByNick(d(r["i1"]));
 			if (a == null) return "ex";
 			var rows = new List<string> { Backend.Join(new[] { e(a.Label), e(a.Win7), e(a.Lose7), e(a.Win11), e(a.Lose11), Backend.Raw(a.Xp), e(a.Guild == null ? "" : a.Guild.Name), e(Backend.Emblem(a)), Merit(a) }, 1) };
 			// Job lines "xp/wins,losses/enchant/" per job, encoded whole.
@@ -209,7 +208,7 @@ namespace StandInServer
 			var rows = new List<string>();
 			foreach (string n in a.Friends.Take(FriendMax))
 			{
-				Account f = ByNick(n);
+				Account f = Backend.ByNick(n);
 				if (f != null) rows.Add(Backend.Join(new[] { Backend.Raw(f.Xp), e(f.Nick), e(f.Label), e(f.Color), Merit(f), e(f.Online ? 0 : Ago(f.Seen)) }, 1));
 			}
 			return Rows(rows);
@@ -223,7 +222,7 @@ namespace StandInServer
 			var rows = new List<string>();
 			foreach (string[] q in a.Requests.Take(RequestMax))
 			{
-				Account f = ByNick(q[0]);
+				Account f = Backend.ByNick(q[0]);
 				if (f != null) rows.Add(Backend.Join(new[] { Backend.Raw(f.Xp), e(f.Nick), e(f.Label), e(f.Color), e(q[1]) }, 1));
 			}
 			return Rows(rows);
@@ -234,7 +233,7 @@ namespace StandInServer
 		{
 			Account a = Me(r);
 			if (a == null) return "ns";
-			Account t = ByNick(r["i3"].Trim());
+			Account t = Backend.ByNick(r["i3"].Trim());
 			if (t == null) return "ex";
 			if (t == a) return "me";
 			if (Friends(a, t) || t.Requests.Exists(q => q[0] == a.Nick)) return "al";
@@ -249,7 +248,7 @@ namespace StandInServer
 			Account a = Me(r);
 			if (a == null) return "ns";
 			string[] q = a.Requests.Find(x => x[0] == r["i3"]);
-			Account f = q == null ? null : ByNick(q[0]);
+			Account f = q == null ? null : Backend.ByNick(q[0]);
 			if (f == null) return "ex";
 			if (r["i4"] == "1")
 			{
@@ -268,7 +267,7 @@ namespace StandInServer
 		{
 			Account a = Me(r);
 			if (a == null) return "ns";
-			Account f = ByNick(r["i3"]);
+			Account f = Backend.ByNick(r["i3"]);
 			if (f == null || !Friends(a, f)) return "ex";
 			a.Friends.RemoveAll(n => string.Equals(n, f.Nick, StringComparison.OrdinalIgnoreCase));
 			f.Friends.RemoveAll(n => string.Equals(n, a.Nick, StringComparison.OrdinalIgnoreCase));
@@ -291,7 +290,7 @@ namespace StandInServer
 		{
 			Account a = Me(r);
 			if (a == null) return "ns";
-			Account f = ByNick(r["i3"]);
+			Account f = Backend.ByNick(r["i3"]);
 			if (f == null || !Friends(a, f)) return "ex";
 			direct.Add(new Line { From = a, To = f, Text = r["i4"], At = DateTime.UtcNow });
 			return "ok";
@@ -301,7 +300,7 @@ namespace StandInServer
 		{
 			Account a = Me(r);
 			if (a == null) return "ns";
-			Account f = ByNick(r["i3"]);
+			Account f = Backend.ByNick(r["i3"]);
 			if (f == null) return "ex";
 			return Newest(direct.Where(l => (l.From == a && l.To == f) || (l.From == f && l.To == a)).ToList());
 		}

@@ -63,11 +63,6 @@ public static partial class Scenes
 		return plate.transform.root.gameObject;
 	}
 
-	static void GuildPut(GameObject parent, params object[] parts)
-	{
-		foreach (object p in parts) (p is Component c ? c.transform : ((GameObject)p).transform).parent = parent.transform;
-	}
-
 	static GameObject GuildWindow()
 	{
 		GameObject root = Obj("Guild", typeof(global::Guild), typeof(GuildInfo));
@@ -84,32 +79,32 @@ public static partial class Scenes
 		g.memberObj = Prefab("guild_member_slots");
 
 		GameObject window = g.obj[0], none = g.obj[2], mine = g.obj[3];
-		GuildPut(window, g.obj[1], none, mine);
-		GuildPut(none, g.input[0], g.input[1], g.gcObj, g.grid2, g.grid3);
-		GuildPut(mine, g.label[0], g.label[1], g.label[2], g.label[3], g.label[4]);
-		GuildPut(mine, g.tabSprite);
-		GuildPut(mine, g.tabObj);
-		GuildPut(mine, g.comfirmObj);
-		GuildPut(g.tabObj[0], g.member_count, g.grid);
-		GuildPut(g.tabObj[1], g.grid4, g.chatInput);
-		GuildPut(g.tabObj[2], g.storeObj);
-		GuildPut(g.storeObj[1], g.grid6, g.emblem_comfirm_obj);
-		GuildPut(g.emblem_comfirm_obj, g.emblem_sprite, g.emblem_price);
-		GuildPut(g.storeObj[2], g.member_count_label, g.member_comfirm_obj);
-		GuildPut(g.member_comfirm_obj, g.membersprite, g.member_price);
-		for (int i = 0; i < 2; i++) { GuildPut(g.comfirmObj[i], g.comfirmInput[i]); g.comfirmObj[i].SetActive(false); }
+		Put(window, g.obj[1], none, mine);
+		Put(none, g.input[0], g.input[1], g.gcObj, g.grid2, g.grid3);
+		Put(mine, g.label[0], g.label[1], g.label[2], g.label[3], g.label[4]);
+		Put(mine, g.tabSprite);
+		Put(mine, g.tabObj);
+		Put(mine, g.comfirmObj);
+		Put(g.tabObj[0], g.member_count, g.grid);
+		Put(g.tabObj[1], g.grid4, g.chatInput);
+		Put(g.tabObj[2], g.storeObj);
+		Put(g.storeObj[1], g.grid6, g.emblem_comfirm_obj);
+		Put(g.emblem_comfirm_obj, g.emblem_sprite, g.emblem_price);
+		Put(g.storeObj[2], g.member_count_label, g.member_comfirm_obj);
+		Put(g.member_comfirm_obj, g.membersprite, g.member_price);
+		for (int i = 0; i < 2; i++) { Put(g.comfirmObj[i], g.comfirmInput[i]); g.comfirmObj[i].SetActive(false); }
 		g.gcObj.SetActive(false);
 		g.emblem_comfirm_obj.SetActive(false);
 		g.member_comfirm_obj.SetActive(false);
 
 		// Guild_admin stays live while open() hides the guild panel (its answers call open() and then admin_applicant_list).
 		GameObject admin = Obj("admin", typeof(Guild_admin));
-		GuildPut(root, admin);
-		GuildPut(g.tabObj[3], admin.GetComponent<Guild_admin>().input);
+		Put(root, admin);
+		Put(g.tabObj[3], admin.GetComponent<Guild_admin>().input);
 		GameObject donate = Obj("donate", typeof(Guild_donate));
-		GuildPut(mine, donate);
+		Put(mine, donate);
 		Guild_donate gd = donate.GetComponent<Guild_donate>();
-		GuildPut(gd.donateObj, gd.input[0], gd.input[1], gd.label[0], gd.label[1]);
+		Put(gd.donateObj, gd.input[0], gd.input[1], gd.label[0], gd.label[1]);
 		gd.donateObj.SetActive(false);
 
 		window.AddComponent<UIPanel>();
@@ -122,12 +117,12 @@ public static partial class Scenes
 		GameObject root = Obj("info", typeof(info));
 		info inf = root.GetComponent<info>();
 		GameObject window = inf.iobj[0];
-		GuildPut(window, inf.iobj[1], inf.iobj[2], inf.iobj[3], inf.sprite[0], inf.sprite[1], inf.label[0], inf.label[1], inf.label[2]);
+		Put(window, inf.iobj[1], inf.iobj[2], inf.iobj[3], inf.sprite[0], inf.sprite[1], inf.label[0], inf.label[1], inf.label[2]);
 		inf.sprite[1].gameObject.AddComponent<nameLabel>();
 		for (int i = 0; i < inf.jobj.Length; i++)
 		{
 			GameObject row = Obj(i.ToString(), typeof(job_master));
-			GuildPut(inf.iobj[2], row);
+			Put(inf.iobj[2], row);
 			inf.jobj[i] = row.GetComponent<job_master>();
 		}
 

@@ -76,11 +76,6 @@ public static partial class Scenes
 		return o;
 	}
 
-	static void Into(GameObject parent, params Component[] widgets)
-	{
-		foreach (Component w in widgets) w.transform.parent = parent.transform;
-	}
-
 	static GameObject MyInfo()
 	{
 		GameObject o = Obj("myInfo", typeof(myInfo));
@@ -94,12 +89,12 @@ public static partial class Scenes
 		Currency_buy c = Under(shop, "Currency_buy", typeof(Currency_buy)).GetComponent<Currency_buy>();
 		GameObject panel = c.obj[0];
 		panel.AddComponent<UIPanel>();
-		Into(panel, c.label);
-		Into(panel, c.input);
-		Into(panel, c.answerObj[0].transform);
-		Into(c.answerObj[0], c.answerObj[1].transform, c.answerObj[2].transform);
-		Into(c.answerObj[1], c.answer_buy);
-		Into(c.answerObj[2], c.answer_sell);
+		Put(panel, c.label);
+		Put(panel, c.input);
+		Put(panel, c.answerObj[0].transform);
+		Put(c.answerObj[0], c.answerObj[1].transform, c.answerObj[2].transform);
+		Put(c.answerObj[1], c.answer_buy);
+		Put(c.answerObj[2], c.answer_sell);
 		foreach (GameObject a in c.answerObj) a.SetActive(false);
 		panel.SetActive(false);
 		return panel;
@@ -110,7 +105,7 @@ public static partial class Scenes
 		Item_store s = Under(shop, "Item_store", typeof(Item_store)).GetComponent<Item_store>();
 		GameObject panel = s.obj[2];
 		panel.AddComponent<UIPanel>();
-		Into(panel, s.obj[0].transform, s.obj[1].transform, s.obj[3].transform);
+		Put(panel, s.obj[0].transform, s.obj[1].transform, s.obj[3].transform);
 		s.isl = new Item_store_list[8];
 		for (int i = 0; i < s.isl.Length; i++) s.isl[i] = Under(s.obj[0], "slot" + i, typeof(Item_store_list)).GetComponent<Item_store_list>();
 		s.obj[3].AddComponent<Item_store_answer>();
@@ -124,7 +119,7 @@ public static partial class Scenes
 		Label_store s = Under(shop, "Label_store", typeof(Label_store)).GetComponent<Label_store>();
 		GameObject panel = s.listObj[2];
 		panel.AddComponent<UIPanel>();
-		Into(panel, s.listObj[0].transform, s.listObj[1].transform, s.updateLabel);
+		Put(panel, s.listObj[0].transform, s.listObj[1].transform, s.updateLabel);
 		GameObject answer = Under(panel, "answer", typeof(Label_store_answer));
 		answer.GetComponent<Label_store_answer>().sprite[0].gameObject.AddComponent<nameLabel>();
 		answer.SetActive(false);
@@ -144,8 +139,8 @@ public static partial class Scenes
 	{
 		name_Change c = Under(shop, "name_Change", typeof(name_Change)).GetComponent<name_Change>();
 		c.obj[0].AddComponent<UIPanel>();
-		Into(c.obj[0], c.label);
-		Into(c.obj[0], c.input);
+		Put(c.obj[0], c.label);
+		Put(c.obj[0], c.input);
 		c.obj[0].SetActive(false);
 		return c.obj[0];
 	}
@@ -154,9 +149,9 @@ public static partial class Scenes
 	{
 		name_Color_Change c = Under(shop, "name_Color_Change", typeof(name_Color_Change)).GetComponent<name_Color_Change>();
 		c.obj[0].AddComponent<UIPanel>();
-		Into(c.obj[0], c.label);
-		Into(c.obj[0], c.sprite);
-		Into(c.obj[0], c.slider);
+		Put(c.obj[0], c.label);
+		Put(c.obj[0], c.sprite);
+		Put(c.obj[0], c.slider);
 		c.sprite[0].gameObject.AddComponent<nameLabel>();
 		c.obj[0].SetActive(false);
 		return c.obj[0];
@@ -170,14 +165,14 @@ public static partial class Scenes
 		panel.AddComponent<UIPanel>();
 
 		inven_item it = Under(panel, "inven_item", typeof(inven_item)).GetComponent<inven_item>();
-		Into(it.obj[2], it.e_label);
+		Put(it.obj[2], it.e_label);
 		it.obj[2].SetActive(false);
 		it.iil = new inven_item_list[12];
 		for (int i = 0; i < it.iil.Length; i++) it.iil[i] = Under(it.obj[1], "slot" + i, typeof(inven_item_list)).GetComponent<inven_item_list>();
 
 		inven_label lb = Under(panel, "inven_label", typeof(inven_label)).GetComponent<inven_label>();
-		Into(lb.obj[1], lb.label);
-		Into(lb.e_obj[0], lb.e_label);
+		Put(lb.obj[1], lb.label);
+		Put(lb.e_obj[0], lb.e_label);
 		lb.e_obj[0].SetActive(false);
 		lb.myLabel = LabelRow(lb.gameObject, "myLabel");
 		lb.s_label = LabelRow(lb.s_obj[0], "s_label");
@@ -203,10 +198,10 @@ public static partial class Scenes
 		r.listObj = new GameObject[30];
 		r.rObj = Prefab("Ranking_row");
 		r.rankObj.AddComponent<UIPanel>();
-		Into(r.rankObj, r.loadingObj.transform, r.pageInfo, r.pageSlider, r.grid, r.searchObj.transform);
-		Into(r.rankObj, Array.ConvertAll(r.pageBtn, b => b.transform));
+		Put(r.rankObj, r.loadingObj.transform, r.pageInfo, r.pageSlider, r.grid, r.searchObj.transform);
+		Put(r.rankObj, Array.ConvertAll(r.pageBtn, b => b.transform));
 		foreach (GameObject t in r.tabObj) { t.AddComponent<UISprite>(); t.transform.parent = r.rankObj.transform; }
-		Into(r.searchObj, r.searchInput);
+		Put(r.searchObj, r.searchInput);
 		r.searchObj.SetActive(false);
 		r.rankObj.SetActive(false);
 		return o;
@@ -219,12 +214,12 @@ public static partial class Scenes
 		Trial t = o.GetComponent<Trial>();
 		GameObject panel = t.obj[0];
 		panel.AddComponent<UIPanel>();
-		Into(panel, t.obj[1].transform, t.obj[2].transform);
-		Into(t.obj[2], t.label);
-		Into(t.obj[2], t.sprite);
-		Into(t.obj[2], t.input);
-		Into(t.obj[2], t.jLabel);
-		Into(t.obj[2], t.tabBtnObj);
+		Put(panel, t.obj[1].transform, t.obj[2].transform);
+		Put(t.obj[2], t.label);
+		Put(t.obj[2], t.sprite);
+		Put(t.obj[2], t.input);
+		Put(t.obj[2], t.jLabel);
+		Put(t.obj[2], t.tabBtnObj);
 		foreach (GameObject j in t.jurorObj) { j.AddComponent<UISprite>(); j.transform.parent = t.obj[2].transform; } // juror buttons
 		for (int k = 0; k < 2; k++)
 		{

@@ -58,8 +58,8 @@ public static partial class Scenes
 				j.transform.parent = pd.iobj[2].transform;
 				pd.jobj[i] = j.GetComponent<job_master>();
 			}
-			SocialWithin(pd.iobj[0], pd.iobj[1], pd.iobj[2]);
-			SocialWithin(pd.iobj[2], pd.label, pd.sprite);
+			Put(pd.iobj[0], pd.iobj[1], pd.iobj[2]);
+			Put(pd.iobj[2], pd.label, pd.sprite);
 			pd.iobj[0].SetActive(false);
 			return g;
 		};
@@ -72,17 +72,6 @@ public static partial class Scenes
 		foreach (Component c in g.components)
 			if (c.GetType().GetField("sprite")?.GetValue(c) is UISprite[] s) foreach (UISprite x in s) x.gameObject.AddComponent<nameLabel>();
 		return g;
-	}
-
-	// Puts objects and widgets under a panel object.
-	static void SocialWithin(GameObject panel, params object[] parts)
-	{
-		foreach (object p in parts)
-		{
-			if (p is Array a) foreach (object x in a) SocialWithin(panel, x);
-			else if (p is GameObject g) g.transform.parent = panel.transform;
-			else if (p is Component c) c.transform.parent = panel.transform;
-		}
 	}
 
 	static T SocialAdd<T>(List<GameObject> roots, string name) where T : Component
@@ -115,19 +104,19 @@ public static partial class Scenes
 		ms.titleName = new[] { "친구 목록", "친구 요청", "1:1 대화" };
 		ms.removeSprite[0].gameObject.AddComponent<nameLabel>();
 		ms.chatSprite[0].gameObject.AddComponent<nameLabel>();
-		SocialWithin(ms.obj[0], ms.obj[1], ms.obj[2], ms.obj[3], ms.obj[4], ms.obj[5], ms.obj[6], ms.title, ms.tabObj);
-		SocialWithin(ms.obj[1], ms.grid3);
-		SocialWithin(ms.obj[2], ms.grid2);
-		SocialWithin(ms.obj[3], ms.grid, ms.chatInput, ms.chatLabel, ms.chatSprite);
-		SocialWithin(ms.obj[5], ms.requestInput);
-		SocialWithin(ms.obj[6], ms.removeLabel, ms.removeSprite);
+		Put(ms.obj[0], ms.obj[1], ms.obj[2], ms.obj[3], ms.obj[4], ms.obj[5], ms.obj[6], ms.title, ms.tabObj);
+		Put(ms.obj[1], ms.grid3);
+		Put(ms.obj[2], ms.grid2);
+		Put(ms.obj[3], ms.grid, ms.chatInput, ms.chatLabel, ms.chatSprite);
+		Put(ms.obj[5], ms.requestInput);
+		Put(ms.obj[6], ms.removeLabel, ms.removeSprite);
 		foreach (GameObject o in ms.obj) o.SetActive(false);
 
 		// Community board: obj is the board, limitObj [0 input] [1 post button] [2 level too low] [3 not connected].
 		Community cm = SocialAdd<Community>(roots, "Community");
 		cm.Community_list_obj = Prefab("Community_row");
-		SocialWithin(cm.obj, cm.grid, cm.limitObj, cm.regObj);
-		SocialWithin(cm.limitObj[0], cm.chatInput);
+		Put(cm.obj, cm.grid, cm.limitObj, cm.regObj);
+		Put(cm.limitObj[0], cm.chatInput);
 		cm.regObj.SetActive(false);
 
 		Attend at = SocialAdd<Attend>(roots, "Attend");
@@ -136,16 +125,16 @@ public static partial class Scenes
 
 		// E-mail: [0 menu button] [1 panel [2 register form] [3 registered view]]
 		Email_Manager em = SocialAdd<Email_Manager>(roots, "Email_Manager");
-		SocialWithin(em.obj[1], em.obj[2], em.obj[3]);
-		SocialWithin(em.obj[2], em.input);
-		SocialWithin(em.obj[3], em.label);
+		Put(em.obj[1], em.obj[2], em.obj[3]);
+		Put(em.obj[2], em.input);
+		Put(em.obj[3], em.label);
 		em.obj[1].SetActive(false);
 
 		// Mail: [0 panel [1 loading] [2 list]] [3 new-mail badge], obj[4] the row prefab.
 		Post ps = SocialAdd<Post>(roots, "Post");
 		ps.obj[4] = Prefab("post_row");
-		SocialWithin(ps.obj[0], ps.obj[1], ps.obj[2]);
-		SocialWithin(ps.obj[2], ps.grid);
+		Put(ps.obj[0], ps.obj[1], ps.obj[2]);
+		Put(ps.obj[2], ps.grid);
 		ps.obj[0].SetActive(false);
 		ps.obj[3].AddComponent<UISprite>().spriteName = "new";
 		ps.obj[3].SetActive(false);
@@ -153,21 +142,21 @@ public static partial class Scenes
 		// Quests: [0 panel [1 loading] [2 list of slots]]; slot i shows infoObj[i] or waitObj[i] (empty slot).
 		Quest q = SocialAdd<Quest>(roots, "Quest");
 		q.levelColor = new[] { Color.white, Color.green, new Color(0.3f, 0.6f, 1), new Color(1, 0.3f, 1), Color.yellow };
-		SocialWithin(q.obj[0], q.obj[1], q.obj[2]);
+		Put(q.obj[0], q.obj[1], q.obj[2]);
 		for (int i = 0; i < q.titleLabel.Length; i++)
 		{
-			SocialWithin(q.obj[2], q.infoObj[i], q.waitObj[i]);
-			SocialWithin(q.infoObj[i], q.titleLabel[i], q.contentLabel[i], q.countLabel[i], q.rewardLabel[i], q.rankLabel[i]);
+			Put(q.obj[2], q.infoObj[i], q.waitObj[i]);
+			Put(q.infoObj[i], q.titleLabel[i], q.contentLabel[i], q.countLabel[i], q.rewardLabel[i], q.rankLabel[i]);
 		}
 		q.obj[0].SetActive(false);
 
 		// Notices: obj the notice box, view its list of rows nObj[i] (label nLabel[i]).
 		Notice nt = SocialAdd<Notice>(roots, "Notice");
-		SocialWithin(nt.obj, nt.view.gameObject, nt.showBtn, nt.showBG);
+		Put(nt.obj, nt.view.gameObject, nt.showBtn, nt.showBG);
 		for (int i = 0; i < nt.nObj.Length; i++)
 		{
-			SocialWithin(nt.view.gameObject, nt.nObj[i]);
-			SocialWithin(nt.nObj[i], nt.nLabel[i]);
+			Put(nt.view.gameObject, nt.nObj[i]);
+			Put(nt.nObj[i], nt.nLabel[i]);
 			nt.nObj[i].SetActive(false);
 		}
 
