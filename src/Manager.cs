@@ -224,11 +224,36 @@ public class Manager : MonoBehaviour {
 	{
 	}
 
+	// 직업 스킬 사용 기록 (value: jt[직업-1] = e(직업)) //
 	public void jc(string value)
 	{
+		StartCoroutine(jcs(value));
 	}
 
-	public IEnumerator pr(string value) { yield break; }
+	IEnumerator jcs(string value)
+	{
+		WWWForm sendData = new WWWForm();
+		sendData.AddField("i1", ui[0]);
+		sendData.AddField("i2", ui[1]);
+		sendData.AddField("i3", value);
+		WWW webSite = new WWW(U.R().L[41], sendData);
+		yield return webSite;
+		if(webSite.error != null)
+			StartCoroutine(jcs(value));
+	}
+
+	// 진행중인 게임을 나감 (value: 방 인원): 패배로 기록 //
+	public IEnumerator pr(string value)
+	{
+		WWWForm sendData = new WWWForm();
+		sendData.AddField("i1", ui[0]);
+		sendData.AddField("i2", ui[1]);
+		sendData.AddField("i3", e(value));
+		WWW webSite = new WWW(U.R().L[43], sendData);
+		yield return webSite;
+		if(webSite.error != null)
+			StartCoroutine(pr(value));
+	}
 
 	public IEnumerator update_currency() { yield break; }
 	public IEnumerator update_label() { yield break; }

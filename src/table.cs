@@ -57,6 +57,9 @@ public class table : MonoBehaviour {
 						string[] c = Regex.Split(Manager.GetInst().d(temp2[2]), "/");
 						Manager.GetInst().jcolor[i] = new Color(Convert.ToSingle(c[0]), Convert.ToSingle(c[1]), Convert.ToSingle(c[2]));
 					}
+					// 스킬 사용 기록 키: jt[직업-1] = e(직업) (Manager.jc) //
+					Manager.GetInst().jt = new string[count - 1];
+					for(int i = 1; i < count; i++) Manager.GetInst().jt[i - 1] = Manager.GetInst().e(i);
 				}
 				else if(n == 1)
 				{
