@@ -100,7 +100,7 @@ public class Vote : MonoBehaviour {
 		int day = Manager_play.GetInst().day;
 		if(Manager_play.GetInst().time != 2 || !alive(myPos()) || cp(day + "Vote" + myPos()) != 0) return;
 
-		voteObj.active = false;
+		for(int i = 0; i < targetBtn.GetLength(0); i++) targetBtn[i].gameObject.active = false;
 		Manager.GetInst().setInfo(day + "Vote" + myPos(), System.Convert.ToInt32(target));
 		Chat_wait.GetInst().system_sync("[ff0000]" + target + "번[-] 플레이어에게 투표하였습니다.");
 	}
@@ -143,7 +143,7 @@ public class Vote : MonoBehaviour {
 		if(vr == 0 || !alive(myPos())) return;
 
 		yesornoTarget.text = vr + "번 플레이어";
-		yesornoObj.active = vr != myPos() && ynDay != Manager_play.GetInst().day;
+		yesornoObj.active = vr != myPos();
 	}
 
 	public void yesornoDisplay()
@@ -169,7 +169,6 @@ public class Vote : MonoBehaviour {
 		if(Manager_play.GetInst().time != 5 || ynDay == day || !alive(myPos()) || cp(day + "VR") == myPos()) return;
 
 		ynDay = day;
-		yesornoObj.active = false;
 		Manager.GetInst().setInfo(day + key, cp(day + key) + 1);
 		yesornoDisplay();
 	}

@@ -94,4 +94,5 @@ public sealed class GameFixture : IDisposable
 }
 
 [CollectionDefinition("game")]
+[TestCaseOrderer("GameStepOrderer", "Tests")]
 public class GameCollection : ICollectionFixture<GameFixture> { }

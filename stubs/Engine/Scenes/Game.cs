@@ -9,7 +9,7 @@ public static partial class Scenes
 {
 	// Phase lengths in seconds on days >= 1 (Manager_play.day_unit): morning, vote soon, vote, vote result, last words,
 	// yes/no vote, yes/no result, night soon, night, morning soon. Day 0 is fixed by the code (night 3..23 s).
-	public static readonly int[] DayUnit = { 25, 3, 12, 4, 8, 10, 4, 4, 18, 3 };
+	public static readonly int[] DayUnit = { 40, 3, 12, 4, 8, 10, 4, 4, 18, 3 };
 	// Skill.info0: HP by job; job 3 dodges one attack (HP 2 -> 1).
 	static readonly int[] Hp = { 0, 1, 1, 2, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 	static readonly Type[] SkillTypes = {
@@ -19,6 +19,7 @@ public static partial class Scenes
 	static partial void GameTables(Dictionary<string, int> lengths, Dictionary<string, Func<GameObject>> prefabs)
 	{
 		lengths["Manager.SE_list"] = 18; // effect sound ids up to 17
+		lengths["playerList_list.playSprite"] = 9; // [2] attacked [4] executed [6] smash [7] found by the seer [8] assassinated
 		lengths["Manager_play.day_unit"] = 10; lengths["Manager_play.day_unit_Temp"] = 10;
 		lengths["Manager_play.rcTemp"] = 3; lengths["Manager_play.backgroundColor"] = 3;
 		lengths["Skill.skillObj"] = 15; lengths["Skill.info0"] = 15; lengths["Skill.jqsw"] = 15; lengths["Skill.sqsw"] = 1;
@@ -96,6 +97,7 @@ public static partial class Scenes
 			foreach (playerList_list card in pl.list_7)
 			{
 				if (card == null) continue;
+				foreach (int mark in new[] { 2, 4, 6, 7, 8 }) card.playSprite[mark].gameObject.SetActive(false);
 				var mid = new GameObject("play", true);
 				mid.transform.parent = card.transform;
 				var memo = new GameObject("memo", true);

@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using StandInServer;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+// Issue 8 on the shared game of 7 (GameFixture): one game played through in order, one step per job. Jobs are dealt
+// at random; each player's job is what it showed at the start (game.Jobs). The 7-seat line-up is jobs 1..7:
+// 1 werewolf, 2 traitor, 3 the one who dodges an attack, 4 seer, 5 guard, 6 medium, 7 announcer.
+// Phase lengths (Scenes.DayUnit): morning 25 s, vote 12 s, last words 8 s, yes/no 10 s, night 18 s.
+[Collection("game")]
+[TestCaseOrderer("GameStepOrderer", "Tests")]
+public class GameTests
+{
+	readonly GameFixture game;
+	public GameTests(GameFixture game) { this.game = game; }
+
+	PlayerProcess P(int job) { return game.Players[Array.IndexOf(game.Jobs, job)]; }
+	int Seat(int job) { return game.Seats[Array.IndexOf(game.Jobs, job)]; }
+	const int Wolf = 1, Traitor = 2, Dodger = 3, Seer = 4, Guard = 5, Medium = 6, Announcer = 7;
+	// The player who drops out on day 2: the announcer, or the guard if the announcer made the room (the master stays).
+	int Leaver { get { return Array.IndexOf(game.Jobs, Announcer) == 0 ? Guard : Announcer; } }
+	Account Acc(int job) { lock (Backend.Lock) return Backend.Accounts.Find(a => a.Nick == game.Nicks[Array.IndexOf(game.Jobs, job)]); }
+
+	// Shows until a line with text appears (phases run for minutes).
+	static string Soon(PlayerProcess p, string filter, string text, int seconds = 60)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (true)
+		{
+			string line = p.Show(filter).FirstOrDefault(l => l.Contains(text));
+			if (line != null) return line;
+			if (DateTime.Now > end) throw new XunitException("never shown: " + text);
+			Thread.Sleep(400);
+		}
+	}
+	static string Chat(PlayerProcess p, string text, int seconds = 60) { return Soon(p, "Chat_wait/grid", text, seconds); }
+	static bool HasChat(PlayerProcess p, string text) { return p.Show("Chat_wait/grid").Any(l => l.Contains(text)); }
+
+	[Fact]
+	public void Step1_NightZeroSkillsAndPhases()
+	{
+		// Night 0 (3..23 s after the start): the traitor finds the werewolf, the werewolf attacks the dodger.
+		Soon(P(Traitor), "Skill/skillObj[2]", "[panel]");
+		P(Traitor).Send("click Skill_2.skillBtn 1", "click Skill_2.targetSelect " + Seat(Wolf));
+		Chat(P(Traitor), Seat(Wolf) + "번[-] 플레이어는 늑대인간 입니다!");
+		Chat(P(Wolf), " " + Seat(Traitor) + "번 플레이어[-]［배신자］와 [ffff00]연결");
+		Soon(P(Wolf), "Skill/skillObj[1]", "[panel]");
+		P(Wolf).Send("click Skill_1.skillBtn 1", "click Skill_1.targetSelect " + Seat(Dodger));
+		Chat(P(Wolf), Seat(Dodger) + "번[-] 플레이어를 [ff0000]공격[-] 하였습니다.");
+		Chat(P(Seer), "1일째 밤부터 스킬 사용가능 합니다.");
+		Assert.EndsWith("0일째 밤", Soon(P(Seer), "dayLabel[8]", "일째 밤"));
+
+		// Morning of day 1: the night's result for everyone, the day labels and the time left.
+		foreach (PlayerProcess p in game.Players)
+		{
+			Chat(p, "잠시후 아침이 됩니다.[sub](1)");
+			Chat(p, Seat(Dodger) + "번[-] 플레이어가 [ff0000]노련한 움직임[-]으로 늑대인간의 [ff0000]공격[-]을 피했습니다.");
+		}
+		Assert.EndsWith("1일째 아침", Soon(P(Seer), "dayLabel[0]", "1일째"));
+		Assert.Contains("남은 시간 : ", Soon(P(Seer), "playInfoLabel[0]", "남은 시간"));
+		Assert.Equal(1, Acc(Traitor).SkillUses[Traitor]);
+	}
+
+	[Fact]
+	public void Step2_TimeControlOncePerDay()
+	{
+		PlayerProcess a = P(Seer), b = P(Medium);
+		Soon(a, "timeBtn[1]", "[sprite]");
+		a.Send("click TimeControl.time_down");
+		foreach (PlayerProcess p in game.Players) Chat(p, Seat(Seer) + "번[-] 플레이어가 시간을 [ff0000]단축[-]하였습니다.", 20);
+		Soon(a, "timeBtn[0]", "[sprite]", 20);
+		a.Send("click TimeControl.time_up");
+		Chat(a, "하루에 한 번만 시간 조정이 가능합니다.", 20);
+		b.Send("click TimeControl.time_up");
+		Chat(a, Seat(Medium) + "번[-] 플레이어가 시간을 [00ff00]연장[-]하였습니다.", 20);
+	}
+
+	[Fact]
+	public void Step3_ChatsJobInfoAndMemo()
+	{
+		// All-chat of the day, the wolves' partner chat (the traitor is linked), job info, a job memo on a card.
+		P(Seer).Send("set chatInput 안녕", "click Chat.Send_All_Btn");
+		Assert.EndsWith("[label] 안녕", Soon(P(Wolf), "Chat_wait/grid", "안녕"));
+		P(Wolf).Send("set chatInput 우리끼리", "click Chat.Send_Partner_0_Btn");
+		Soon(P(Traitor), "Chat_wait/grid", "우리끼리");
+		Assert.False(HasChat(P(Seer), "우리끼리"));
+
+		P(Seer).Send("click Join_Job.info Join_Job/obj/sprite[0]");
+		Chat(P(Seer), "[DDDD00]늑대인간[-] - ");
+		int card = Seat(Guard);
+		string memo = "list_7/" + card + "/play/memo/play_Job_select";
+		P(Seer).Send("click " + card + "/playerList_list.openJobSelect " + memo);
+		Assert.EndsWith(card + "번 플레이어 예상 직업 선택", Soon(P(Seer), memo + "/label", "예상 직업"));
+		P(Seer).Send("click " + memo + "/play_Job_select.selectJob " + memo + "/iconSprite[4]");
+		Assert.EndsWith("[sprite] 5", Soon(P(Seer), "list_7/" + card + "/playSprite[0]", "5"));
+	}
+
+	[Fact]
+	public void Step4_VoteLastWordsAndExecution()
+	{
+		foreach (int job in new[] { Wolf, Traitor, Seer, Guard, Medium, Announcer })
+		{
+			Soon(P(job), "Vote/voteObj", "[panel]");
+			P(job).Send("click Vote.voteSelect " + Seat(Dodger));
+		}
+		Assert.EndsWith("[label] 6표", Soon(P(Seer), "voteLabel[" + (Seat(Dodger) - 1) + "]", "6표", 20));
+		foreach (PlayerProcess p in game.Players) Chat(p, Seat(Dodger) + "번[-] 플레이어가 [ff0000]최후의 발언[-]을 합니다.");
+
+		// Last words: only the chosen one talks to everyone.
+		Soon(P(Seer), "playInfoLabel[0]", "남은 시간");
+		P(Seer).Send("set chatInput 아니야", "click Chat.Send_All_Btn");
+		Chat(P(Seer), "최후의 발언 대상자만 전체 채팅이 가능 합니다.");
+		P(Dodger).Send("set chatInput 난 시민이야", "click Chat.Send_All_Btn");
+		Soon(P(Wolf), "Chat_wait/grid", "난 시민이야");
+
+		foreach (int job in new[] { Wolf, Traitor, Seer, Guard, Medium })
+		{
+			Soon(P(job), "Vote/yesornoObj", "[panel]");
+			P(job).Send("click Vote.yes");
+		}
+		string executed = Seat(Dodger) + "번[-] 플레이어가 [ff0000]처형[-]되었습니다.";
+		Chat(P(Dodger), executed);
+		// The dead talk among the dead only, and not to everyone.
+		P(Dodger).Send("set chatInput 억울해", "click Chat.Send_All_Btn");
+		Chat(P(Dodger), "죽은 플레이어는 전체 채팅이 불가능 합니다.");
+		foreach (PlayerProcess p in game.Players) Chat(p, executed);
+		Assert.Empty(P(Wolf).Show("list_7/" + Seat(Seer) + "/playerStateObj[2]/playSprite[4]"));
+		Soon(P(Wolf), "list_7/" + Seat(Dodger) + "/playerStateObj[2]/playSprite[4]", "[sprite]");
+		P(Dodger).Send("set chatInput 억울해", "click Chat.Send_Dead_Btn");
+		Assert.EndsWith("억울해", Soon(P(Dodger), "Chat_dead", "억울해"));
+		P(Seer).Send("set chatInput 살았다", "click Chat.Send_Dead_Btn");
+		Chat(P(Seer), "죽은 플레이어만 채팅이 가능합니다.");
+	}
+
+	[Fact]
+	public void Step5_NightOneSkills()
+	{
+		Soon(P(Guard), "Skill/skillObj[5]", "[panel]", 60);
+		P(Guard).Send("click Skill_5.targetSelect " + Seat(Seer));
+		Soon(P(Wolf), "Skill/skillObj[1]", "[panel]");
+		P(Wolf).Send("click Skill_1.skillBtn 1", "click Skill_1.targetSelect " + Seat(Seer));
+		Soon(P(Seer), "Skill/skillObj[4]", "[panel]");
+		P(Seer).Send("click Skill_4.targetSelect " + Seat(Wolf));
+		Chat(P(Seer), Seat(Wolf) + "번[-] 플레이어는 [ff0000]늑대인간[-] 입니다.");
+		Soon(P(Medium), "Skill/skillObj[6]", "[panel]");
+		P(Medium).Send("click Skill_6.targetSelect " + Seat(Dodger));
+		Chat(P(Medium), Seat(Dodger) + "번[-] 플레이어는 [ff0000]경찰[-] 입니다.");
+		Chat(P(Announcer), "공지로 시민팀을 도와주세요.");
+		P(Announcer).Send("click Skill_7.Send_Notice 늑대는조용히");
+		Assert.EndsWith("늑대는조용히", Soon(P(Wolf), "TopBar/playNotice", "늑대는조용히"));
+
+		foreach (PlayerProcess p in game.Players.Where(x => x != P(Dodger)))
+			Chat(p, "[ff0000]늑대인간 공격[-]을 [ff0000]경비병[-]이 막았습니다.");
+		Assert.Equal(1, Acc(Seer).SkillUses[Seer]);
+	}
+
+	[Fact]
+	public void Step6_NobodyChosenSkipsToNight()
+	{
+		// Day 2: the leaver drops out; nobody votes, so last words and the yes/no vote are skipped.
+		Soon(P(Seer), "dayLabel[0]", "2일째 아침");
+		P(Leaver).Send("quit");
+		Assert.True(P(Leaver).Exited(30));
+		Chat(P(Seer), "투표로 뽑힌 플레이어가 없습니다. 밤이 됩니다.", 90);
+		Chat(P(Seer), "잠시후 밤이 됩니다.[sub](2)", 20);
+		Assert.False(HasChat(P(Seer), "찬반 투표 결과 확인중...[sub](2)"));
+
+		// Night 2: the werewolf's smash goes through the guard.
+		if (Leaver != Guard)
+		{
+			Soon(P(Guard), "Skill/skillObj[5]", "[panel]");
+			P(Guard).Send("click Skill_5.targetSelect " + Seat(Medium));
+		}
+		Soon(P(Wolf), "Skill/skillObj[1]", "[panel]");
+		P(Wolf).Send("click Skill_1.skillBtn 2", "click Skill_1.targetSelect " + Seat(Medium));
+		Chat(P(Seer), Seat(Medium) + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]무참히 살해[-]당했습니다.", 60);
+	}
+
+	[Fact]
+	public void Step7_DisconnectedPlayerDiesAfterAMinute()
+	{
+		int seat = Seat(Leaver);
+		Chat(P(Seer), seat + "번 플레이어의 접속이 끊어졌습니다.", 90);
+		Chat(P(Wolf), seat + "번 플레이어의 접속이 끊어졌습니다.", 10);
+	}
+
+	[Fact]
+	public void Step8_HumansWinResultAndExit()
+	{
+		// Day 3: the werewolf is voted and executed; the humans win.
+		int[] left = { Wolf, Traitor, Seer, Leaver == Guard ? Announcer : Guard };
+		foreach (int job in left)
+		{
+			Soon(P(job), "Vote/voteObj", "[panel]", 120);
+			P(job).Send("click Vote.voteSelect " + (job == Wolf ? Seat(Seer) : Seat(Wolf)));
+		}
+		foreach (int job in left.Where(j => j != Wolf))
+		{
+			Soon(P(job), "Vote/yesornoObj", "[panel]", 40);
+			P(job).Send("click Vote.yes");
+		}
+		Assert.EndsWith("시민팀 승리", Soon(P(Seer), "rsobj[0]", "시민팀 승리", 40));
+		Chat(P(Seer), "게임에서 [DDDD00]승리[-]하였습니다!");
+		Chat(P(Wolf), "게임에서 [FF0000]패배[-]하였습니다...");
+		Assert.EndsWith("0승(+1) 0패", Soon(P(Seer), "rwLabel[1]", "승"));
+		Assert.EndsWith("0승 0패(+1)", Soon(P(Wolf), "rwLabel[1]", "승"));
+		Assert.EndsWith("소요 시간", Soon(P(Seer), "rwLabel[3]", "소요"));
+		Assert.Equal((1, 0, 0), (Acc(Seer).Win7, Acc(Seer).Lose7, Acc(Seer).InGame));
+		Assert.Equal((0, 1), (Acc(Wolf).Win7, Acc(Wolf).Lose7));
+
+		P(Seer).Send("click Exit.exit");
+		P(Seer).Expect("scene: Main", 30);
+	}
+}
+
+// The steps of one game run in their order, after the other tests of the game (which look at its start).
+public class GameStepOrderer : ITestCaseOrderer
+{
+	public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+	{
+		return testCases.OrderBy(t => t.TestMethod.TestClass.Class.Name == typeof(GameTests).FullName ? 1 : 0)
+			.ThenBy(t => t.TestMethod.Method.Name, StringComparer.Ordinal);
+	}
+}
