@@ -72,7 +72,8 @@ public sealed class GameFixture : IDisposable
 				p.Send("click roomList_public.publicRoomEnter 7_0");
 				p.Expect("scene: Play", 60);
 			}
-			foreach (string n in Nicks) master.ShownSoon("waitLabel[0]", n); // every player in a seat row
+			// Every player sees every player in a seat row (a client that still shows an empty seat cancels the start).
+			foreach (PlayerProcess p in Players) foreach (string n in Nicks) p.ShownSoon("waitLabel[0]", n);
 			master.Send("click play_exit_button.startBtn");
 			for (int i = 0; i < 7; i++)
 			{
