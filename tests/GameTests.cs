@@ -31,9 +31,10 @@ public class GameTests
 		DateTime end = DateTime.Now.AddSeconds(seconds);
 		while (true)
 		{
-			string line = p.Show(filter).FirstOrDefault(l => l.Contains(text));
+			List<string> shown = p.Show(filter);
+			string line = shown.FirstOrDefault(l => l.Contains(text));
 			if (line != null) return line;
-			if (DateTime.Now > end) throw new XunitException("never shown: " + text);
+			if (DateTime.Now > end) throw new XunitException("never shown: " + text + "\n" + string.Join("\n", shown));
 			Thread.Sleep(400);
 		}
 	}
@@ -89,14 +90,16 @@ public class GameTests
 		Soon(P(Traitor), "Chat_wait/grid", "우리끼리");
 		Assert.False(HasChat(P(Seer), "우리끼리"));
 
-		P(Seer).Send("click Join_Job.info Join_Job/obj/sprite[0]");
-		Chat(P(Seer), "[DDDD00]늑대인간[-] - ");
 		int card = Seat(Guard);
 		string memo = "list_7/" + card + "/play/memo/play_Job_select";
 		P(Seer).Send("click " + card + "/playerList_list.openJobSelect " + memo);
 		Assert.EndsWith(card + "번 플레이어 예상 직업 선택", Soon(P(Seer), memo + "/label", "예상 직업"));
 		P(Seer).Send("click " + memo + "/play_Job_select.selectJob " + memo + "/iconSprite[4]");
 		Assert.EndsWith("[sprite] 5", Soon(P(Seer), "list_7/" + card + "/playSprite[0]", "5"));
+
+		// Job info: the jobs in play (Join_Job, set when the game started), one line per job pressed.
+		P(Seer).Send("click Join_Job.info Join_Job/obj/sprite[0]");
+		Chat(P(Seer), "[DDDD00]늑대인간[-] - ", 10);
 	}
 
 	[Fact]
@@ -167,7 +170,8 @@ public class GameTests
 		Assert.True(P(Leaver).Exited(30));
 		Chat(P(Seer), "투표로 뽑힌 플레이어가 없습니다. 밤이 됩니다.", 90);
 		Chat(P(Seer), "잠시후 밤이 됩니다.[sub](2)", 20);
-		Assert.False(HasChat(P(Seer), "찬반 투표 결과 확인중...[sub](2)"));
+		List<string> chat = P(Seer).Show("Chat_wait/grid");
+		Assert.False(chat.Any(l => l.Contains("찬반 투표 결과 확인중...[sub](2)")), string.Join("\n", chat));
 
 		// Night 2: the werewolf's smash goes through the guard.
 		if (Leaver != Guard)
@@ -183,9 +187,15 @@ public class GameTests
 	[Fact]
 	public void Step7_DisconnectedPlayerDiesAfterAMinute()
 	{
-		int seat = Seat(Leaver);
-		Chat(P(Seer), seat + "번 플레이어의 접속이 끊어졌습니다.", 90);
-		Chat(P(Wolf), seat + "번 플레이어의 접속이 끊어졌습니다.", 10);
+		// Every player counts the minute; the first to reach it tells and writes the HP 0 (the others then see him dead).
+		string line = Seat(Leaver) + "번 플레이어의 접속이 끊어졌습니다.";
+		var alive = game.Players.Where(p => p != P(Leaver)).ToList();
+		DateTime end = DateTime.Now.AddSeconds(90);
+		while (!alive.Any(p => HasChat(p, line)))
+		{
+			if (DateTime.Now > end) throw new XunitException("never shown: " + line);
+			Thread.Sleep(500);
+		}
 	}
 
 	[Fact]
@@ -196,6 +206,8 @@ public class GameTests
 		foreach (int job in left)
 		{
 			Soon(P(job), "Vote/voteObj", "[panel]", 120);
+			if (job == Seer) // the dead, the dropped-out one among them, get no vote button
+				Assert.Empty(P(job).Show("targetBtn[" + (Seat(Leaver) - 1) + "]"));
 			P(job).Send("click Vote.voteSelect " + (job == Wolf ? Seat(Seer) : Seat(Wolf)));
 		}
 		foreach (int job in left.Where(j => j != Wolf))
