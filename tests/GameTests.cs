@@ -164,11 +164,19 @@ public class GameTests
 	[Fact]
 	public void Step6_NobodyChosenSkipsToNight()
 	{
-		// Day 2: the leaver drops out; nobody votes, so last words and the yes/no vote are skipped.
+		// Day 2: the leaver drops out. The vote ties 2:2 (the dead dodger's vote does not count), so nobody is chosen
+		// and last words and the yes/no vote are skipped.
 		Soon(P(Seer), "dayLabel[0]", "2일째 아침");
 		P(Leaver).Send("quit");
 		Assert.True(P(Leaver).Exited(30));
-		Chat(P(Seer), "투표로 뽑힌 플레이어가 없습니다. 밤이 됩니다.", 90);
+		foreach (int job in new[] { Wolf, Traitor, Seer, Medium })
+		{
+			Soon(P(job), "Vote/voteObj", "[panel]", 90);
+			P(job).Send("click Vote.voteSelect " + (job == Wolf || job == Traitor ? Seat(Seer) : Seat(Traitor)));
+		}
+		P(Dodger).Send("click Vote.voteSelect " + Seat(Seer));
+		Soon(P(Medium), "voteLabel[" + (Seat(Traitor) - 1) + "]", "2표", 20);
+		Chat(P(Seer), "투표로 뽑힌 플레이어가 없습니다. 밤이 됩니다.", 30);
 		Chat(P(Seer), "잠시후 밤이 됩니다.[sub](2)", 20);
 		List<string> chat = P(Seer).Show("Chat_wait/grid");
 		Assert.False(chat.Any(l => l.Contains("찬반 투표 결과 확인중...[sub](2)")), string.Join("\n", chat));
