@@ -86,6 +86,10 @@ public class GameTests
 		// All-chat of the day, the wolves' partner chat (the traitor is linked), job info, a job memo on a card.
 		P(Seer).Send("set chatInput 안녕", "click Chat.Send_All_Btn");
 		Assert.EndsWith("[label] 안녕", Soon(P(Wolf), "Chat_wait/grid", "안녕"));
+		// Ten lines, then one more than the count allows.
+		for (int i = 0; i < 11; i++) P(Guard).Send("set chatInput 말" + i, "click Chat.Send_All_Btn", "wait 0.1");
+		Chat(P(Guard), "대화 가능 횟수가 없습니다.", 20);
+		Assert.False(HasChat(P(Wolf), "말10"));
 		P(Wolf).Send("set chatInput 우리끼리", "click Chat.Send_Partner_0_Btn");
 		Soon(P(Traitor), "Chat_wait/grid", "우리끼리");
 		Assert.False(HasChat(P(Seer), "우리끼리"));
@@ -144,6 +148,8 @@ public class GameTests
 	{
 		Soon(P(Guard), "Skill/skillObj[5]", "[panel]", 60);
 		P(Guard).Send("click Skill_5.targetSelect " + Seat(Seer));
+		P(Guard).Send("set chatInput 밤인사", "click Chat.Send_All_Btn");
+		Chat(P(Guard), "밤에는 전체 채팅을 하실 수 없습니다.");
 		Soon(P(Wolf), "Skill/skillObj[1]", "[panel]");
 		P(Wolf).Send("click Skill_1.skillBtn 1", "click Skill_1.targetSelect " + Seat(Seer));
 		Soon(P(Seer), "Skill/skillObj[4]", "[panel]");
