@@ -69,15 +69,17 @@ public class GameTests
 	[Fact]
 	public void Step2_TimeControlOncePerDay()
 	{
+		// Day 1 morning: extending shows under 20 s left, shortening from 20 s on; each player once a day.
 		PlayerProcess a = P(Seer), b = P(Medium);
-		Soon(a, "timeBtn[1]", "[sprite]");
+		Soon(b, "timeBtn[0]", "[sprite]");
+		b.Send("click TimeControl.time_up");
+		foreach (PlayerProcess p in game.Players) Chat(p, Seat(Medium) + "번[-] 플레이어가 시간을 [00ff00]연장[-]하였습니다.", 20);
+		Soon(a, "timeBtn[1]", "[sprite]", 20);
 		a.Send("click TimeControl.time_down");
-		foreach (PlayerProcess p in game.Players) Chat(p, Seat(Seer) + "번[-] 플레이어가 시간을 [ff0000]단축[-]하였습니다.", 20);
+		Chat(b, Seat(Seer) + "번[-] 플레이어가 시간을 [ff0000]단축[-]하였습니다.", 20);
 		Soon(a, "timeBtn[0]", "[sprite]", 20);
 		a.Send("click TimeControl.time_up");
 		Chat(a, "하루에 한 번만 시간 조정이 가능합니다.", 20);
-		b.Send("click TimeControl.time_up");
-		Chat(a, Seat(Medium) + "번[-] 플레이어가 시간을 [00ff00]연장[-]하였습니다.", 20);
 	}
 
 	[Fact]
@@ -243,12 +245,13 @@ public class GameTests
 	}
 }
 
-// The steps of one game run in their order, after the other tests of the game (which look at its start).
+// The steps of one game run in their order; the other tests of the game run while it is on day 1.
 public class GameStepOrderer : ITestCaseOrderer
 {
 	public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
 	{
-		return testCases.OrderBy(t => t.TestMethod.TestClass.Class.Name == typeof(GameTests).FullName ? 1 : 0)
+		// Step 1 acts on night 0 (3..23 s after the start), then the others, then the rest of the game.
+		return testCases.OrderBy(t => t.TestMethod.TestClass.Class.Name != typeof(GameTests).FullName ? 1 : t.TestMethod.Method.Name.StartsWith("Step1_") ? 0 : 2)
 			.ThenBy(t => t.TestMethod.Method.Name, StringComparer.Ordinal);
 	}
 }
