@@ -169,8 +169,14 @@ public class Vote : MonoBehaviour {
 		if(Manager_play.GetInst().time != 5 || ynDay == day || !alive(myPos()) || cp(day + "VR") == myPos()) return;
 
 		ynDay = day;
-		Manager.GetInst().setInfo(day + key, cp(day + key) + 1);
-		yesornoDisplay();
+		GetComponent<PhotonView>().RPC("yesornoCount", PhotonTargets.MasterClient, day + key);
+	}
+
+	// 찬반 수는 방장만 올린다 (동시에 누른 표가 사라지지 않게) //
+	[RPC]
+	void yesornoCount(string key)
+	{
+		Manager.GetInst().setInfo(key, cp(key) + 1);
 	}
 
 	public void yesornoClose()

@@ -55,17 +55,17 @@ public static partial class Scenes
 		}
 		roots.Add(skillRoot);
 
-		GameObject voteRoot = Obj("Vote", typeof(Vote));
+		GameObject voteRoot = Obj("Vote", typeof(Vote), typeof(PhotonView));
 		Vote vote = voteRoot.GetComponent<Vote>();
-		Under(vote.voteObj, vote.targetBtn);
-		Under(vote.voteObj, vote.voteLabel);
-		Under(vote.yesornoObj, vote.yesornoLabel);
-		Under(vote.yesornoObj, vote.yesornoTarget);
+		HiddenPanel(vote.voteObj, vote.targetBtn);
+		HiddenPanel(vote.voteObj, vote.voteLabel);
+		HiddenPanel(vote.yesornoObj, vote.yesornoLabel);
+		HiddenPanel(vote.yesornoObj, vote.yesornoTarget);
 		roots.Add(voteRoot);
 
 		GameObject tcRoot = Obj("TimeControl", typeof(TimeControl));
 		TimeControl tc = tcRoot.GetComponent<TimeControl>();
-		Under(tc.TCObj, tc.timeBtn);
+		HiddenPanel(tc.TCObj, tc.timeBtn);
 		roots.Add(tcRoot);
 		roots.Add(Obj("playBar_Day", typeof(playBar_Day)));
 
@@ -74,19 +74,19 @@ public static partial class Scenes
 		gs.wSound = new[] { 7, 8 };
 		string[] sides = { "시민팀 승리", "늑대인간팀 승리", "쥐인간 승리" };
 		for (int i = 0; i < gs.rsobj.Length; i++) gs.rsobj[i].AddComponent<UILabel>().text = sides[i];
-		Under(gs.obj[0], gs.rwSprite);
-		Under(gs.obj[0], gs.rwLabel);
-		Under(gs.obj[0], gs.Button);
-		Under(gs.obj[0], gs.rsobj);
-		Under(gs.obj[0], gs.gemObj.transform);
+		HiddenPanel(gs.obj[0], gs.rwSprite);
+		HiddenPanel(gs.obj[0], gs.rwLabel);
+		HiddenPanel(gs.obj[0], gs.Button);
+		HiddenPanel(gs.obj[0], gs.rsobj);
+		HiddenPanel(gs.obj[0], gs.gemObj.transform);
 		foreach (GameObject g in gs.rsobj) g.SetActive(false);
 		gs.gemObj.SetActive(false);
-		Under(gs.obj[1]);
+		HiddenPanel(gs.obj[1]);
 		roots.Add(gsRoot);
 
 		GameObject jjRoot = Obj("Join_Job", typeof(Join_Job));
 		Join_Job jj = jjRoot.GetComponent<Join_Job>();
-		Under(jj.obj, jj.sprite);
+		HiddenPanel(jj.obj, jj.sprite);
 		roots.Add(jjRoot);
 
 		// The job memo of each player card: card/play/memo/play_Job_select (the label reads the card's name).
@@ -111,17 +111,11 @@ public static partial class Scenes
 		}
 	}
 
-	// A hidden panel holding the given widgets.
-	static void Under(GameObject panel, params Component[] widgets)
+	// A hidden panel holding the given objects and widgets.
+	static void HiddenPanel(GameObject panel, params object[] parts)
 	{
 		if (panel.GetComponent<UIPanel>() == null) panel.AddComponent<UIPanel>();
-		foreach (Component w in widgets) w.transform.parent = panel.transform;
+		Put(panel, parts);
 		panel.SetActive(false);
-	}
-
-	static void Under(GameObject panel, GameObject[] objects)
-	{
-		Under(panel);
-		foreach (GameObject g in objects) g.transform.parent = panel.transform;
 	}
 }
