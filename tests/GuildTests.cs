@@ -12,17 +12,10 @@ public class GuildTests
 	readonly ServerFixture server;
 	public GuildTests(ServerFixture server) { this.server = server; }
 
-	static string Tag() { return Guid.NewGuid().ToString("N").Substring(0, 6); }
-
-	static void OnAccount(string nick, Action<Account> change)
-	{
-		lock (Backend.Lock) change(Backend.Accounts.Find(x => x.Nick == nick));
-	}
-
 	// Guild creation needs Lv.50 (50*50*51 xp); the player's own guild window then shows the guild.
 	static void MakeGuild(PlayerProcess p, string nick, string name)
 	{
-		OnAccount(nick, x => x.Xp = 127500);
+		TestData.OnAccount(nick, x => x.Xp = 127500);
 		p.Send("click Guild.open");
 		p.ShownSoon("obj[2]", "input[0]");
 		p.Send("set obj[2]/input[0] " + name, "click Guild.create_check_open", "click Guild.create");
@@ -56,7 +49,7 @@ public class GuildTests
 	[Fact]
 	public void CreateAGuildFromLevel50WithAFreeName()
 	{
-		string tag = Tag(), name = "길드" + tag;
+		string tag = TestData.Tag(), name = "길드" + tag;
 		using var a = PlayerProcess.ToLobby(server, "a" + tag);
 		using var b = PlayerProcess.ToLobby(server, "b" + tag);
 		a.Send("click Guild.open");
@@ -70,7 +63,7 @@ public class GuildTests
 		Assert.EndsWith("[label] a" + tag, a.ShownSoon("grid/a/label[0]", "label"));
 		Assert.EndsWith("[label] 접속중", a.ShownSoon("grid/a/label[3]", "label"));
 
-		OnAccount("b" + tag, x => x.Xp = 127500);
+		TestData.OnAccount("b" + tag, x => x.Xp = 127500);
 		b.Send("click Guild.open");
 		b.ShownSoon("obj[2]", "input[0]");
 		b.Send("set obj[2]/input[0] " + name, "click Guild.create");
@@ -80,7 +73,7 @@ public class GuildTests
 	[Fact]
 	public void ApplyCancelAndTheMasterRejectsOrAccepts()
 	{
-		string tag = Tag(), name = "길드" + tag;
+		string tag = TestData.Tag(), name = "길드" + tag;
 		using var a = PlayerProcess.ToLobby(server, "a" + tag);
 		using var b = PlayerProcess.ToLobby(server, "b" + tag);
 		MakeGuild(a, "a" + tag, name);
@@ -115,7 +108,7 @@ public class GuildTests
 	[Fact]
 	public void InviteKickHandOverAndLeave()
 	{
-		string tag = Tag(), name = "길드" + tag, bn = "b" + tag;
+		string tag = TestData.Tag(), name = "길드" + tag, bn = "b" + tag;
 		using var a = PlayerProcess.ToLobby(server, "a" + tag);
 		using var b = PlayerProcess.ToLobby(server, bn);
 		MakeGuild(a, "a" + tag, name);
@@ -168,7 +161,7 @@ public class GuildTests
 	[Fact]
 	public void NoticeDonateEmblemAndMemberSlots()
 	{
-		string tag = Tag(), name = "길드" + tag, an = "a" + tag;
+		string tag = TestData.Tag(), name = "길드" + tag, an = "a" + tag;
 		using var a = PlayerProcess.ToLobby(server, an);
 		MakeGuild(a, an, name);
 
@@ -183,10 +176,10 @@ public class GuildTests
 		a.Expect("Message: 기부 금액을 입력해 주세요.");
 		a.Send("set donateObj/input[0] 1001", "click Guild_donate.donate_gold");
 		a.Expect("Message: 소지금 보다 큰 금액을 기부할 수 없습니다.");
-		OnAccount(an, x => x.Xp = 0);
+		TestData.OnAccount(an, x => x.Xp = 0);
 		a.Send("click Guild_donate.donate_gold");
 		a.Expect("Message: Lv.30 이상 부터 기부가 가능 합니다.");
-		OnAccount(an, x => x.Xp = 127500);
+		TestData.OnAccount(an, x => x.Xp = 127500);
 		a.Send("set donateObj/input[0] 1000", "click Guild_donate.donate_gold");
 		a.Expect("Message: 기부가 완료되었습니다.");
 		a.ShownSoon("obj[3]/label[3]", "1,000");
@@ -195,7 +188,7 @@ public class GuildTests
 		a.ShownSoon("obj[3]/label[4]", "10");
 		a.Send("click Guild.tabSwap 0");
 		a.ShownSoon("grid/a/label[1]", "1,000");
-		OnAccount(an, x => { Assert.Equal(0, x.Gold); Assert.Equal(0, x.Pink); });
+		TestData.OnAccount(an, x => { Assert.Equal(0, x.Gold); Assert.Equal(0, x.Pink); });
 
 		// Emblem 1 costs 500 of the guild's 1000 gold; wearing it makes it the guild's emblem.
 		a.Send("click Guild.tabSwap 2", "click Guild.store_emblem_open");
@@ -226,7 +219,7 @@ public class GuildTests
 	[Fact]
 	public void GuildChatReachesTheOtherMemberAndStaysInTheHistory()
 	{
-		string tag = Tag(), name = "길드" + tag, bg;
+		string tag = TestData.Tag(), name = "길드" + tag, bg;
 		using var a = PlayerProcess.ToLobby(server, "a" + tag);
 		var b = PlayerProcess.ToLobby(server, "b" + tag);
 		try
@@ -257,9 +250,9 @@ public class GuildTests
 	[Fact]
 	public void InfoWindowShowsJobStatsAndEnchantSucceedsFailsOrLacksDiamonds()
 	{
-		string tag = Tag(), an = "a" + tag;
+		string tag = TestData.Tag(), an = "a" + tag;
 		using var a = PlayerProcess.ToLobby(server, an);
-		OnAccount(an, x => { x.JobRecs[4].Xp = 350; x.JobRecs[4].Win = 3; x.JobRecs[4].Lose = 2; x.JobRecs[1].Gem = 9; });
+		TestData.OnAccount(an, x => { x.JobRecs[4].Xp = 350; x.JobRecs[4].Win = 3; x.JobRecs[4].Lose = 2; x.JobRecs[1].Gem = 9; });
 		a.Send("click info.infoOpen");
 		Assert.EndsWith("[label] Lv.2", a.ShownSoon("iobj[2]/4/label[0]", "Lv."));
 		Assert.EndsWith("[label] 350 xp", a.ShownSoon("iobj[2]/4/label[1]", "xp"));
@@ -285,11 +278,11 @@ public class GuildTests
 		try
 		{
 			Backend.JobEnchantRoll = () => 0.99;
-			OnAccount(an, x => x.Pink = 100);
+			TestData.OnAccount(an, x => x.Pink = 100);
 			a.Send("click Manager.closeMessage", "click job_enchant.exit", "click iobj[2]/4/job_master.job_enchant", "click job_enchant.enchant");
 			a.ShownSoon("iobj[3]/eBtn", "sprite");
 			Assert.EndsWith("[sprite] gem_1", a.ShownSoon("iobj[3]/Result", "gem"));
-			OnAccount(an, x => { Assert.Equal(80, x.Pink); Assert.Equal(1, x.JobRecs[4].Gem); });
+			TestData.OnAccount(an, x => { Assert.Equal(80, x.Pink); Assert.Equal(1, x.JobRecs[4].Gem); });
 		}
 		finally { Backend.JobEnchantRoll = roll; }
 

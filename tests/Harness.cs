@@ -124,3 +124,16 @@ public sealed class PlayerProcess : IDisposable
 		process.Dispose();
 	}
 }
+
+// What tests name and change on the in-process server.
+public static class TestData
+{
+	// A short unique suffix for names made by one test.
+	public static string Tag() { return Guid.NewGuid().ToString("N").Substring(0, 6); }
+
+	// Changes what the server holds for a player (what games, mail and reports elsewhere would have done).
+	public static void OnAccount(string nick, Action<StandInServer.Account> change)
+	{
+		lock (StandInServer.Backend.Lock) change(StandInServer.Backend.Accounts.Find(a => a.Nick == nick));
+	}
+}

@@ -9,7 +9,6 @@ public class RoomsTests
 	readonly ServerFixture server;
 	public RoomsTests(ServerFixture server) { this.server = server; }
 
-	static string Tag() { return Guid.NewGuid().ToString("N").Substring(0, 6); }
 	const long Lv6 = 2100, Lv10 = 5500, Lv20 = 21000, Lv31 = 49600; // xp of level L: 50*L*(L+1)
 
 	static void Make(PlayerProcess p, string title, string secret = "", string limit = "0")
@@ -36,7 +35,7 @@ public class RoomsTests
 	[Fact]
 	public void RoomListShowsAMadeRoomAndTheDialogRefuses()
 	{
-		string tag = Tag(), room = "목록" + tag;
+		string tag = TestData.Tag(), room = "목록" + tag;
 		using var a = Lobby.Enter(server, "a" + tag);
 		using var b = Lobby.Enter(server, "b" + tag);
 		Make(a, room);
@@ -61,7 +60,7 @@ public class RoomsTests
 	[Fact]
 	public void JoinByRowChecksPasswordThenLevel()
 	{
-		string tag = Tag(), room = "비번" + tag;
+		string tag = TestData.Tag(), room = "비번" + tag;
 		using var a = Lobby.Enter(server, "a" + tag, Lv10);
 		using var b = Lobby.Enter(server, "b" + tag);
 		using var c = Lobby.Enter(server, "c" + tag, Lv6);
@@ -85,7 +84,7 @@ public class RoomsTests
 	[Fact]
 	public void AutoEnterAndQuickJoin()
 	{
-		string tag = Tag(), room = "빠른" + tag;
+		string tag = TestData.Tag(), room = "빠른" + tag;
 		using var a = Lobby.Enter(server, "a" + tag);
 		using var b = Lobby.Enter(server, "b" + tag);
 		using var c = Lobby.Enter(server, "c" + tag);
@@ -105,7 +104,7 @@ public class RoomsTests
 	[Fact]
 	public void RankEnterMakesARankRoomThatOthersListAndJoin()
 	{
-		string tag = Tag();
+		string tag = TestData.Tag();
 		using var a = Lobby.Enter(server, "a" + tag, Lv31);
 		using var b = Lobby.Enter(server, "b" + tag);
 		a.Send("click roomList.rank_enter");
@@ -127,7 +126,7 @@ public class RoomsTests
 	[Fact]
 	public void WaitingRoomBarChatKickAndLeave()
 	{
-		string tag = Tag(), room = "대기" + tag, an = "a" + tag, bn = "b" + tag;
+		string tag = TestData.Tag(), room = "대기" + tag, an = "a" + tag, bn = "b" + tag;
 		using var a = Lobby.Enter(server, an, Lv20);
 		using var b = Lobby.Enter(server, bn);
 		using var c = Lobby.Enter(server, "c" + tag);

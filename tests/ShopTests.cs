@@ -12,20 +12,12 @@ public class ShopTests
 	readonly ServerFixture server;
 	public ShopTests(ServerFixture server) { this.server = server; }
 
-	static string Tag() { return Guid.NewGuid().ToString("N").Substring(0, 6); }
-
-	// Changes what the server holds for a player (what games, mail and reports elsewhere would have done).
-	static void Account(string nick, Action<Account> change)
-	{
-		lock (Backend.Lock) change(Backend.Accounts.Find(a => a.Nick == nick));
-	}
-
 	static void Shown(PlayerProcess p, string filter, string text) { p.ShownSoon(filter, text); }
 
 	[Fact]
 	public void ExchangeBuysAndSellsPinkDiamonds()
 	{
-		string nick = "ex" + Tag();
+		string nick = "ex" + TestData.Tag();
 		using var p = PlayerProcess.ToLobby(server, nick);
 		p.Send("click Gem.open", "wait 1", "click Currency_buy.currencyOpen");
 		Assert.EndsWith("[label] 100", p.ShownSoon("Currency_buy/obj[0]/label[1]", "label"));
@@ -54,7 +46,7 @@ public class ShopTests
 	[Fact]
 	public void ItemStoreListsItemsAndShowsDetail()
 	{
-		using var p = PlayerProcess.ToLobby(server, "is" + Tag());
+		using var p = PlayerProcess.ToLobby(server, "is" + TestData.Tag());
 		p.Send("click Gem.open", "click Item_store.open");
 		Shown(p, "Item_store/obj[2]/obj[0]/slot0", "[sprite] it1");
 		Shown(p, "Item_store/obj[2]/obj[0]/slot0", "[label] 확성기");
@@ -73,9 +65,9 @@ public class ShopTests
 	[Fact]
 	public void LabelStoreSellsALabelOnce()
 	{
-		string nick = "ls" + Tag();
+		string nick = "ls" + TestData.Tag();
 		using var p = PlayerProcess.ToLobby(server, nick);
-		Account(nick, a => a.Pink = 20);
+		TestData.OnAccount(nick, a => a.Pink = 20);
 		p.Send("click Gem.open", "click Label_store.label_list_Open");
 		string plate = p.ShownSoon("Label_store/listObj[2]/listObj[0]/row0/listSprite[0]", "label_");
 		string id = plate.Substring(plate.LastIndexOf("label_") + 6);
@@ -86,14 +78,14 @@ public class ShopTests
 		Shown(p, "answer/sprite[0]", "[sprite] label_" + id);
 		p.Send("click Label_store_answer.change_label");
 		p.Expect("Message: 라벨 구입 완료.");
-		Account(nick, a => Assert.Contains(id, a.Labels));
+		TestData.OnAccount(nick, a => Assert.Contains(id, a.Labels));
 		p.Send("wait 0.5", "click row0/Label_store_list.requestBtn", "click Label_store_answer.change_label");
 		p.Expect("Message: 보관함에 있는 라벨은 구입할 수 없습니다.");
 
-		Account(nick, a => a.LabelSlots = 2);   // the basic label and the one bought fill two slots
+		TestData.OnAccount(nick, a => a.LabelSlots = 2);   // the basic label and the one bought fill two slots
 		p.Send("wait 0.5", "click row1/Label_store_list.requestBtn", "click Label_store_answer.change_label");
 		p.Expect("Message: 보관함이 가득 찼습니다.");
-		Account(nick, a => { a.LabelSlots = 5; a.Pink = 0; });
+		TestData.OnAccount(nick, a => { a.LabelSlots = 5; a.Pink = 0; });
 		p.Send("wait 0.5", "click row1/Label_store_list.requestBtn", "click Label_store_answer.change_label");
 		p.Expect("Message: 핑크 다이아가 부족합니다.");
 	}
@@ -101,7 +93,7 @@ public class ShopTests
 	[Fact]
 	public void NicknameAndColourChangeArePaidInGold()
 	{
-		string tag = Tag(), nick = "nc" + tag, other = "nd" + tag;
+		string tag = TestData.Tag(), nick = "nc" + tag, other = "nd" + tag;
 		using var q = PlayerProcess.ToLobby(server, other);
 		using var p = PlayerProcess.ToLobby(server, nick);
 		p.Send("click Gem.open", "click name_Change.open");
@@ -130,9 +122,9 @@ public class ShopTests
 	[Fact]
 	public void InventoryShowsItemsAndLabelsExpandsEquipsAndDiscards()
 	{
-		string nick = "iv" + Tag();
+		string nick = "iv" + TestData.Tag();
 		using var p = PlayerProcess.ToLobby(server, nick);
-		Account(nick, a => a.Labels.AddRange(new[] { "5", "8" }));
+		TestData.OnAccount(nick, a => a.Labels.AddRange(new[] { "5", "8" }));
 		p.Send("click Inventory.open Gem/obj");
 		Shown(p, "inven_item/obj[1]/slot0/sprite[0]", "[sprite] it1");
 		Shown(p, "inven_item/obj[1]/slot0/label[0]", "[label] 3");
@@ -159,14 +151,14 @@ public class ShopTests
 		p.Expect("Message: 제거 완료.");
 		Shown(p, "inven_label/myLabel/sprite[0]", "[sprite] label_1");
 		Shown(p, "inven_label/obj[1]/label[0]", "[label] 2");
-		Account(nick, a => { Assert.Equal("1", a.Label); Assert.Equal(new[] { "8" }, a.Labels); });
+		TestData.OnAccount(nick, a => { Assert.Equal("1", a.Label); Assert.Equal(new[] { "8" }, a.Labels); });
 
 		p.Send("click inven_label.expandOpen");
 		Shown(p, "inven_label/e_obj[0]/e_label[0]", "[label] 200");
 		p.Send("click inven_label.expandBtn");
 		p.Expect("Message: 확장 완료.");
 		Shown(p, "inven_label/obj[1]/label[1]", "[label] / 6");
-		Account(nick, a => a.Gold = 100);
+		TestData.OnAccount(nick, a => a.Gold = 100);
 		p.Send("click inven_label.expandOpen", "click inven_label.expandBtn");
 		p.Expect("Message: 골드가 부족 합니다.");
 	}
@@ -174,11 +166,11 @@ public class ShopTests
 	[Fact]
 	public void RankingTabsPagesAndSearch()
 	{
-		string tag = Tag(), top = "rt" + tag, second = "rs" + tag;
+		string tag = TestData.Tag(), top = "rt" + tag, second = "rs" + tag;
 		using var p = PlayerProcess.ToLobby(server, top);
 		using var q = PlayerProcess.ToLobby(server, second);
-		Account(top, a => { a.Xp = 2000000000; a.Gold = 5; a.Label = "7"; });
-		Account(second, a => { a.Xp = 1999999999; a.Gold = 900000000; });
+		TestData.OnAccount(top, a => { a.Xp = 2000000000; a.Gold = 5; a.Label = "7"; });
+		TestData.OnAccount(second, a => { a.Xp = 1999999999; a.Gold = 900000000; });
 		// The guild tab pressed while the first page loads: that reply is still laid out as players (Ranking.rr's type).
 		p.Send("click Ranking.rankOpen", "click Ranking.tab_swap 4");
 		Shown(p, "Ranking/rankObj/pageInfo", "[label] 1위 - 30위");
@@ -210,7 +202,7 @@ public class ShopTests
 	[Fact]
 	public void TrialJudgedOnceFromLevel30AfterTheWait()
 	{
-		string tag = Tag(), judge = "tj" + tag, young = "ty" + tag, accused = "ta" + tag;
+		string tag = TestData.Tag(), judge = "tj" + tag, young = "ty" + tag, accused = "ta" + tag;
 		using var p = PlayerProcess.ToLobby(server, judge);
 		using var q = PlayerProcess.ToLobby(server, young);
 		lock (Backend.Lock)
@@ -219,7 +211,7 @@ public class ShopTests
 			Backend.Reports.Add(new Report { From = "r2" + tag, To = accused, Kind = 3, Text = "잠수" });
 			for (int i = 0; i < 5; i++) Backend.Reports.Add(new Report { From = "r" + i + tag, To = accused, Kind = 2, Text = "도배" });
 		}
-		Account(judge, a => a.Xp = 50L * 30 * 31);
+		TestData.OnAccount(judge, a => a.Xp = 50L * 30 * 31);
 		p.Send("click myInfo.updateBtn 1");
 		Shown(p, "myInfo/infoSprite[0]", "[sprite] 30");
 		foreach (PlayerProcess x in new[] { p, q })
@@ -254,7 +246,7 @@ public class ShopTests
 	[Fact]
 	public void MyInfoHeaderShowsAndRefreshesEachPart()
 	{
-		string nick = "mi" + Tag();
+		string nick = "mi" + TestData.Tag();
 		using var p = PlayerProcess.ToLobby(server, nick);
 		Shown(p, "myInfo/infoLabel[0]", "[label] " + nick);
 		Shown(p, "myInfo/infoLabel[1]", "[label] 0 XP [sub](0%)[-]");
@@ -262,7 +254,7 @@ public class ShopTests
 		Shown(p, "myInfo/infoLabel[4]", "[label] 0 승 0 패");
 		Shown(p, "myInfo/infoSprite[0]", "[sprite] 0");
 
-		Account(nick, a => { a.Xp = 150; a.Gold = 123456; a.Pink = 77; a.Fame = 9; a.Label = "4"; a.Win7 = 3; a.Lose7 = 2; a.Win11 = 1; });
+		TestData.OnAccount(nick, a => { a.Xp = 150; a.Gold = 123456; a.Pink = 77; a.Fame = 9; a.Label = "4"; a.Win7 = 3; a.Lose7 = 2; a.Win11 = 1; });
 		p.Send("click myInfo.updateBtn 1");
 		Shown(p, "myInfo/infoLabel[1]", "[label] 150 XP [sub](25%)[-]");
 		Shown(p, "myInfo/infoSprite[0]", "[sprite] 1");

@@ -11,8 +11,6 @@ public class SocialTests
 	readonly ServerFixture server;
 	public SocialTests(ServerFixture server) { this.server = server; }
 
-	static string Tag() { return Guid.NewGuid().ToString("N").Substring(0, 6); }
-
 	static void Ask(PlayerProcess from, string to, string text = "같이 해요")
 	{
 		from.Send("click Messenger.open", "click Messenger.addOpen", "set requestInput[0] " + to, "set requestInput[1] " + text, "click Messenger.addRequest");
@@ -42,7 +40,7 @@ public class SocialTests
 	[Fact]
 	public void FriendRequestAcceptListAndRemove()
 	{
-		string t = Tag(), an = "fa" + t, bn = "fb" + t;
+		string t = TestData.Tag(), an = "fa" + t, bn = "fb" + t;
 		using var a = PlayerProcess.ToLobby(server, an);
 		using var b = PlayerProcess.ToLobby(server, bn);
 		Ask(a, "nobody" + t);
@@ -71,7 +69,7 @@ public class SocialTests
 	[Fact]
 	public void FriendRequestRulesAndReject()
 	{
-		string t = Tag(), an = "ra" + t, bn = "rb" + t;
+		string t = TestData.Tag(), an = "ra" + t, bn = "rb" + t;
 		using var a = PlayerProcess.ToLobby(server, an);
 		using var b = PlayerProcess.ToLobby(server, bn);
 		Ask(a, an);
@@ -99,7 +97,7 @@ public class SocialTests
 	[Fact]
 	public void DirectChatReachesTheFriendAndStaysInHistory()
 	{
-		string t = Tag(), an = "ca" + t, bn = "cb" + t;
+		string t = TestData.Tag(), an = "ca" + t, bn = "cb" + t;
 		using var a = PlayerProcess.ToLobby(server, an);
 		using var b = PlayerProcess.ToLobby(server, bn);
 		Befriend(a, b, bn, an);
@@ -120,7 +118,7 @@ public class SocialTests
 	[Fact]
 	public void OneNewChatBadgeForManyUnreadFriends()
 	{
-		string t = Tag(), an = "na" + t, bn = "nb" + t, cn = "nc" + t;
+		string t = TestData.Tag(), an = "na" + t, bn = "nb" + t, cn = "nc" + t;
 		using var a = PlayerProcess.ToLobby(server, an);
 		using var b = PlayerProcess.ToLobby(server, bn);
 		using var c = PlayerProcess.ToLobby(server, cn);
@@ -147,7 +145,7 @@ public class SocialTests
 	[Fact]
 	public void BoardPostReachesOthersAndStaysAfterRestart()
 	{
-		string t = Tag(), bg = "g" + Guid.NewGuid().ToString("N");
+		string t = TestData.Tag(), bg = "g" + Guid.NewGuid().ToString("N");
 		using var a = PlayerProcess.ToLobby(server, "ba" + t);
 		using (var b = PlayerProcess.ToLobby(server, "bb" + t, bg))
 		{
@@ -165,7 +163,7 @@ public class SocialTests
 	[Fact]
 	public void BoardPostsCostPinkDiamonds()
 	{
-		string t = Tag();
+		string t = TestData.Tag();
 		using var a = PlayerProcess.ToLobby(server, "pa" + t);
 		for (int i = 0; i < 10; i++) Post(a, "글" + i + t);
 		a.Send("click Community.reg_check", "set Community/obj/limitObj[0]/chatInput 하나 더", "click Community.ok");
@@ -175,7 +173,7 @@ public class SocialTests
 	[Fact]
 	public void ProfileFromABoardRowWithAddFriend()
 	{
-		string t = Tag(), an = "da" + t, bn = "db" + t;
+		string t = TestData.Tag(), an = "da" + t, bn = "db" + t;
 		using var a = PlayerProcess.ToLobby(server, an);
 		using var b = PlayerProcess.ToLobby(server, bn);
 		Connected(b);
@@ -194,7 +192,7 @@ public class SocialTests
 	[Fact]
 	public void MailOfEachKindIsReceivedOnce()
 	{
-		string t = Tag(), g = "g" + Guid.NewGuid().ToString("N");
+		string t = TestData.Tag(), g = "g" + Guid.NewGuid().ToString("N");
 		using var a = PlayerProcess.ToLobby(server, "ma" + t, g);
 		a.ShownSoon("Post/obj[3]", "[sprite] new");
 		a.Send("click Post.open");
@@ -236,7 +234,7 @@ public class SocialTests
 	[Fact]
 	public void QuestListProgressRewardAndRemove()
 	{
-		string t = Tag(), g = "g" + Guid.NewGuid().ToString("N");
+		string t = TestData.Tag(), g = "g" + Guid.NewGuid().ToString("N");
 		using (var a = PlayerProcess.ToLobby(server, "qa" + t, g))
 		{
 			a.Send("wait 1", "click Quest.open");
@@ -271,7 +269,7 @@ public class SocialTests
 	[Fact]
 	public void AttendanceEmailAndNotices()
 	{
-		string t = Tag();
+		string t = TestData.Tag();
 		using var a = PlayerProcess.ToLobby(server, "aa" + t);
 		a.ShownSoon("Notice", "nLabel[0] [label] 신규 직업 추적자 등장");
 		a.Send("click Notice.noticeClick 1");

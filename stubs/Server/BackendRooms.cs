@@ -1,4 +1,5 @@
 // Stand-in for the game's PHP web backend, rooms part: commend (L[49]) and report (L[50]) of a player met in a room.
+using System;
 using System.Collections.Generic;
 
 namespace StandInServer
@@ -15,20 +16,28 @@ namespace StandInServer
 
 		static partial void MapRooms()
 		{
-			routes[49] = Commend;
-			routes[50] = Report;
+			routes[49] = AboutPlayer(Commend);
+			routes[50] = AboutPlayer(Report);
 		}
 
-		// L[49] commend: i3 e(nickname), i4 e(job sprite). ok / al already / gd no pink / me oneself.
-		static string Commend(Req r)
+		// A request about another player met in a room (i3 e(nickname)): ns no session / nu no such player / me oneself.
+		static Func<Req, string> AboutPlayer(Func<Account, Account, Req, string> act)
 		{
-			Account a = Session(r["i1"], r["i2"]);
-			if (a == null) return "ns";
-			string nick = d(r["i3"]) ?? "";
-			Account t = ByNick(nick);
-			if (t == null) return "nu";
-			if (t == a) return "me";
-			if (a.Commended.Exists(n => Same(n, nick))) return "al";
+			return r =>
+			{
+				Account a = Session(r["i1"], r["i2"]);
+				if (a == null) return "ns";
+				Account t = ByNick(d(r["i3"]) ?? "");
+				if (t == null) return "nu";
+				if (t == a) return "me";
+				return act(a, t, r);
+			};
+		}
+
+		// L[49] commend: i4 e(job sprite). ok / al already / gd no pink.
+		static string Commend(Account a, Account t, Req r)
+		{
+			if (a.Commended.Exists(n => Same(n, t.Nick))) return "al";
 			if (a.Pink < CommendPrice) return "gd";
 			a.Pink -= CommendPrice;
 			t.Fame++;
@@ -36,17 +45,10 @@ namespace StandInServer
 			return "ok";
 		}
 
-		// L[50] report: i3 e(nickname), i4 e(text), i5 e(type), i6 e(job sprite). ok / al already / me oneself.
-		// The reports make the trial's cases (L[51]).
-		static string Report(Req r)
+		// L[50] report: i4 e(text), i5 e(type), i6 e(job sprite). ok / al already. The reports make the trial's cases (L[51]).
+		static string Report(Account a, Account t, Req r)
 		{
-			Account a = Session(r["i1"], r["i2"]);
-			if (a == null) return "ns";
-			string nick = d(r["i3"]) ?? "";
-			Account t = ByNick(nick);
-			if (t == null) return "nu";
-			if (t == a) return "me";
-			if (a.Reported.Exists(n => Same(n, nick))) return "al";
+			if (a.Reported.Exists(n => Same(n, t.Nick))) return "al";
 			a.Reported.Add(t.Nick);
 			int kind;
 			int.TryParse(d(r["i5"]), out kind);
