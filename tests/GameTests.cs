@@ -240,6 +240,8 @@ public class GameTests
 		Assert.EndsWith("소요 시간", Soon(P(Seer), "rwLabel[3]", "소요"));
 		Assert.Equal((1, 0, 0), (Acc(Seer).Win7, Acc(Seer).Lose7, Acc(Seer).InGame));
 		Assert.Equal((0, 1), (Acc(Wolf).Win7, Acc(Wolf).Lose7));
+		// The win counts for the seer's quest "시민팀으로 3번 승리" (quest 2, code q_wc[1]).
+		Assert.True(SpinWait.SpinUntil(() => Acc(Seer).Quests?.Any(q => q.Id == 2 && q.Count == 1) == true, 20000));
 
 		P(Seer).Send("click Exit.exit");
 		P(Seer).Expect("scene: Main", 30);
