@@ -264,49 +264,32 @@ public class Manager : MonoBehaviour {
 	// 퀘스트 진행: 조건 코드 (q_sc, q_wc, q_jc) 를 서버에 알린다 //
 	public void qu(string value)
 	{
-		StartCoroutine(qup(value));
-	}
-
-	IEnumerator qup(string value)
-	{
-		WWWForm sendData = new WWWForm();
-		sendData.AddField("i1", ui[0]);
-		sendData.AddField("i2", ui[1]);
-		sendData.AddField("i3", value);
-		WWW webSite = new WWW(U.R().L[102], sendData);
-		yield return webSite;
-		if(webSite.error != null) StartCoroutine(qup(value));
+		StartCoroutine(post(102, value));
 	}
 
 	// 직업 스킬 사용 기록 (value: jt[직업-1] = e(직업)) //
 	public void jc(string value)
 	{
-		StartCoroutine(jcs(value));
-	}
-
-	IEnumerator jcs(string value)
-	{
-		WWWForm sendData = new WWWForm();
-		sendData.AddField("i1", ui[0]);
-		sendData.AddField("i2", ui[1]);
-		sendData.AddField("i3", value);
-		WWW webSite = new WWW(U.R().L[41], sendData);
-		yield return webSite;
-		if(webSite.error != null)
-			StartCoroutine(jcs(value));
+		StartCoroutine(post(41, value));
 	}
 
 	// 진행중인 게임을 나감 (value: 방 인원): 패배로 기록 //
 	public IEnumerator pr(string value)
 	{
+		return post(43, e(value));
+	}
+
+	// 내 계정과 값 하나를 L[n] 에 보낸다 (접속 오류면 다시) //
+	IEnumerator post(int n, string value)
+	{
 		WWWForm sendData = new WWWForm();
 		sendData.AddField("i1", ui[0]);
 		sendData.AddField("i2", ui[1]);
-		sendData.AddField("i3", e(value));
-		WWW webSite = new WWW(U.R().L[43], sendData);
+		sendData.AddField("i3", value);
+		WWW webSite = new WWW(U.R().L[n], sendData);
 		yield return webSite;
 		if(webSite.error != null)
-			StartCoroutine(pr(value));
+			StartCoroutine(post(n, value));
 	}
 
 	#region Update
