@@ -37,39 +37,47 @@ public static class Lobby
 
 // One game of 7 for the whole test run: its own server, 7 signed-in players; Players[0] makes a 7-seat room, the
 // others join it from the lobby, Players[0] (the master) starts. Seats[i]/Jobs[i]: what player i saw as its own
-// seat and job when the game started.
-public sealed class GameFixture : IDisposable
+// seat and job when the game started. A subclass plays a game of another size and mode (Game11Fixture).
+public class GameFixture : IDisposable
 {
 	public readonly ServerFixture Server = new ServerFixture();
 	public readonly List<PlayerProcess> Players = new List<PlayerProcess>();
 	public readonly List<string> Nicks = new List<string>();
-	public readonly int[] Seats = new int[7], Jobs = new int[7];
+	public readonly int[] Seats, Jobs;
 	public readonly string Room;
 
-	public GameFixture()
+	public GameFixture() : this(7, 0) { }
+
+	// seats 7 or 11, mode 0 (normal) or 1 (11 seats, the line-up drawn from the seed's [1..]). Rooms of 11 are made
+	// and entered from level 16 on (xp 13600).
+	protected GameFixture(int seats, int mode)
 	{
+		Seats = new int[seats];
+		Jobs = new int[seats];
 		string tag = Guid.NewGuid().ToString("N").Substring(0, 5);
 		Room = "게임" + tag;
 		try
 		{
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < seats; i++)
 			{
 				Nicks.Add("p" + i + tag);
-				Players.Add(Lobby.Enter(Server, Nicks[i]));
+				Players.Add(Lobby.Enter(Server, Nicks[i], seats == 11 ? 20000 : 0));
 			}
 			PlayerProcess master = Players[0];
-			master.Send("click roomMake.roomMakeOpen roomMake/dialog", "set titleInput " + Room, "click roomMake.roomMakeBtn");
+			master.Send("click roomMake.roomMakeOpen roomMake/dialog");
+			if (seats != 7) master.Send("click roomMake.countSet " + seats, "click roomMake.modeSet " + mode);
+			master.Send("set titleInput " + Room, "click roomMake.roomMakeBtn");
 			master.Expect("scene: Play", 60);
 			foreach (PlayerProcess p in Players.Skip(1))
 			{
 				p.ShownSoon("roomRow", "[label] " + Room);
-				p.Send("click roomList_public.publicRoomEnter 7_0");
+				p.Send("click roomList_public.publicRoomEnter " + seats + "_" + mode);
 				p.Expect("scene: Play", 60);
 			}
 			// Every player sees every player in a seat row (a client that still shows an empty seat cancels the start).
 			foreach (PlayerProcess p in Players) foreach (string n in Nicks) p.ShownSoon("waitLabel[0]", n);
 			master.Send("click play_exit_button.startBtn");
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < seats; i++)
 			{
 				Players[i].ShownSoon("Chat_wait/grid", "곧 게임이 시작됩니다.");
 				(Seats[i], Jobs[i]) = Lobby.OwnSeat(Players[i]);
@@ -92,3 +100,13 @@ public sealed class GameFixture : IDisposable
 [CollectionDefinition("game")]
 [TestCaseOrderer("GameStepOrderer", "Tests")]
 public class GameCollection : ICollectionFixture<GameFixture> { }
+
+// One game of 11, mode 1, for the whole test run (the night skills that only 11-seat games deal).
+public sealed class Game11Fixture : GameFixture
+{
+	public Game11Fixture() : base(11, 1) { }
+}
+
+[CollectionDefinition("game11")]
+[TestCaseOrderer("GameStepOrderer", "Tests")]
+public class Game11Collection : ICollectionFixture<Game11Fixture> { }

@@ -27,7 +27,7 @@ public class GameTests
 	Account Acc(int job) { lock (Backend.Lock) return Backend.Accounts.Find(a => a.Nick == game.Nicks[Array.IndexOf(game.Jobs, job)]); }
 
 	// Shows until a line with text appears (phases run for minutes).
-	static string Soon(PlayerProcess p, string filter, string text, int seconds = 60)
+	internal static string Soon(PlayerProcess p, string filter, string text, int seconds = 60)
 	{
 		DateTime end = DateTime.Now.AddSeconds(seconds);
 		while (true)
@@ -39,8 +39,8 @@ public class GameTests
 			Thread.Sleep(400);
 		}
 	}
-	static string Chat(PlayerProcess p, string text, int seconds = 60) { return Soon(p, "Chat_wait/grid", text, seconds); }
-	static bool HasChat(PlayerProcess p, string text) { return p.Show("Chat_wait/grid").Any(l => l.Contains(text)); }
+	internal static string Chat(PlayerProcess p, string text, int seconds = 60) { return Soon(p, "Chat_wait/grid", text, seconds); }
+	internal static bool HasChat(PlayerProcess p, string text) { return p.Show("Chat_wait/grid").Any(l => l.Contains(text)); }
 
 	[Fact]
 	public void Step1_NightZeroSkillsAndPhases()

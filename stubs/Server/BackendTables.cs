@@ -28,13 +28,13 @@ namespace StandInServer
 		public static readonly int[] JobXp = { 0, 100, 300, 600, 1000, 1500, 2100, 2800, 3600, 4500 };
 		public static readonly string[] JobReward = { "0", "0.02", "0.04", "0.06", "0.08", "0.1", "0.13", "0.16", "0.2", "0.25" };
 
-		// Job line-ups, 11 seats each. [0] is used by every room (7-seat rooms use its first 7);
-		// 11-seat rooms of mode 1 draw one of [1..].
+		// Job line-ups, 11 seats each. [0] is used by every room (7-seat rooms use its first 7, a werewolf among them);
+		// 11-seat rooms of mode 1 draw one of [1..] (play_exit_button.sortJnum). There is one such line-up, so that
+		// every 11-seat mode-1 game deals the jobs that only those games have: wolf lady 8, watcher 9, siblings 10/11,
+		// murderer 13, tracker 14, with the werewolf and the traitor the watcher looks for.
 		public static readonly int[][] LineUps = {
 			new[] { 1, 4, 5, 3, 6, 2, 7, 8, 9, 10, 11 },
-			new[] { 1, 8, 2, 4, 5, 3, 6, 9, 12, 13, 14 },
-			new[] { 1, 8, 2, 4, 5, 6, 7, 10, 11, 13, 14 },
-			new[] { 1, 8, 2, 4, 3, 9, 12, 10, 11, 14, 5 },
+			new[] { 1, 8, 2, 4, 5, 6, 9, 10, 11, 13, 14 },
 		};
 
 		// Each reply: "ok" then one row per entry, every row followed by unit[2], columns joined by unit[1].
