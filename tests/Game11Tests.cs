@@ -40,8 +40,10 @@ public class Game11Tests
 	[Fact]
 	public void Step2_WatcherFindsTheTraitor()
 	{
-		// Night 1: the watcher's answer comes at once, to the watcher only.
-		Soon(P(Watcher), "Skill/skillObj[9]", "[panel]", 150);
+		// Night 1 (not night 0, which may be nearly over when the game is set up): the answer comes at once, to the
+		// watcher only.
+		Soon(P(Watcher), "dayLabel[0]", "1일째 아침", 90);
+		Soon(P(Watcher), "Skill/skillObj[9]", "[panel]", 120);
 		Chat(P(Watcher), "배신자를 찾아 보세요.");
 		P(Watcher).Send("click Skill_9.targetSelect " + Seat(Traitor));
 		Chat(P(Watcher), Seat(Traitor) + "번[-] 플레이어는 배신자 입니다!", 20);
@@ -57,8 +59,8 @@ public class Game11Tests
 		Chat(P(Lady), "늑대인간이 죽으면 유혹이 공격으로 변경됩니다.");
 		P(Lady).Send("click Skill_8.S8_target " + Seat(Guard));
 		Chat(P(Lady), Seat(Guard) + "번[-] 플레이어를 [ff0000]유혹[-]하였습니다.", 20);
-		Chat(P(Guard), "잠시후 아침이 됩니다.[sub](2)", 60);
-		Chat(P(Guard), "늑대 아가씨의 유혹에 넘어갔습니다. (하루동안 스킬 사용 불가)", 20);
+		Chat(P(Guard), "늑대 아가씨의 유혹에 넘어갔습니다. (하루동안 스킬 사용 불가)", 60);
+		Assert.EndsWith("2일째 아침", Soon(P(Guard), "dayLabel[0]", "일째 아침", 20));
 		Assert.False(HasChat(P(Medium), "유혹에 넘어갔습니다"));
 		Chat(P(Guard), "유혹에 걸려 스킬을 사용할 수 없습니다.", 120);
 		// Night 2 for the others: the watcher who found the traitor is done; the medium's panel opens as usual.

@@ -16,17 +16,23 @@ public static class Lobby
 		return PlayerProcess.ToLobby(server, null, google);
 	}
 
-	// The seat number (list_7 row) whose job sprite this player sees filled: its own seat once the game started.
-	public static (int seat, int job) OwnSeat(PlayerProcess p)
+	// The seat number (list_7 row) with this player's nickname, and the job its sprite shows once the game started
+	// (in games of 11 the wolf team and the siblings see their partners' cards filled too).
+	public static (int seat, int job) OwnSeat(PlayerProcess p, string nick)
 	{
 		for (int i = 0; i < 40; i++)
 		{
-			foreach (string l in p.Show("/playSprite[0]"))
+			// playerList/list_7/N/playerStateObj[2]/playLabel[1] [label] NICK
+			string name = p.Show("/playLabel[1]").FirstOrDefault(l => l.EndsWith(" [label] " + nick));
+			if (name != null)
 			{
+				string seat = name.Split("list_7/")[1].Split('/')[0];
 				// playerList/list_7/N/playSprite[0] [sprite] JOB
-				string[] parts = l.Split(new[] { " [sprite] " }, StringSplitOptions.None);
-				if (parts.Length == 2 && parts[1].Length > 0)
-					return (int.Parse(parts[0].Split('/')[^2]), int.Parse(parts[1]));
+				foreach (string l in p.Show("list_7/" + seat + "/playSprite[0]"))
+				{
+					string[] parts = l.Split(new[] { " [sprite] " }, StringSplitOptions.None);
+					if (parts.Length == 2 && parts[1].Length > 0) return (int.Parse(seat), int.Parse(parts[1]));
+				}
 			}
 			Thread.Sleep(500);
 		}
@@ -80,7 +86,7 @@ public class GameFixture : IDisposable
 			for (int i = 0; i < seats; i++)
 			{
 				Players[i].ShownSoon("Chat_wait/grid", "곧 게임이 시작됩니다.");
-				(Seats[i], Jobs[i]) = Lobby.OwnSeat(Players[i]);
+				(Seats[i], Jobs[i]) = Lobby.OwnSeat(Players[i], Nicks[i]);
 			}
 		}
 		catch
