@@ -60,7 +60,7 @@ public class Game11Tests
 		P(Lady).Send("click Skill_8.S8_target " + Seat(Guard));
 		Chat(P(Lady), Seat(Guard) + "번[-] 플레이어를 [ff0000]유혹[-]하였습니다.", 20);
 		Chat(P(Guard), "늑대 아가씨의 유혹에 넘어갔습니다. (하루동안 스킬 사용 불가)", 60);
-		Assert.EndsWith("2일째 아침", Soon(P(Guard), "dayLabel[0]", "일째 아침", 20));
+		Soon(P(Guard), "dayLabel[0]", "2일째 아침", 20);
 		Assert.False(HasChat(P(Medium), "유혹에 넘어갔습니다"));
 		Chat(P(Guard), "유혹에 걸려 스킬을 사용할 수 없습니다.", 120);
 		// Night 2 for the others: the watcher who found the traitor is done; the medium's panel opens as usual.
