@@ -158,9 +158,12 @@ public class RoomsTests
 		a.ShownSoon("list_7/" + bRow + "/menuDisplay/menuObj[0]", "[panel]");
 		a.Send("click list_7/" + bRow + "/playerMenu.po");
 
-		// Leaving goes back to the lobby, where the kicked player no longer sees the room that others see.
-		b.Send("wait 1", "click Exit.exit");
-		b.Expect("Message: 방을 나가는 중입니다.");
+		// The kicked player leaves at once and is told; the master stays and sees the seat freed. The notice's ok goes to
+		// the lobby, where the kicked player no longer sees the room that others see.
+		b.ShownSoon("OutNotice/noticeObj", "[panel]");
+		for (int i = 0; i < 20 && a.Show("waitLabel[0]").Any(l => l.EndsWith(bn)); i++) System.Threading.Thread.Sleep(500);
+		Assert.DoesNotContain(a.Show("waitLabel[0]"), l => l.EndsWith(bn));
+		b.Send("click OutNotice.ok");
 		b.Expect("scene: Main");
 		c.ShownSoon("roomRow", "[label] " + room);
 		b.Send("wait 2");

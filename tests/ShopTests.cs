@@ -175,7 +175,7 @@ public class ShopTests
 		p.Send("click Ranking.rankOpen", "click Ranking.tab_swap 4");
 		Shown(p, "Ranking/rankObj/pageInfo", "[label] 1위 - 30위");
 		Shown(p, "Ranking/rankObj/grid", "[label] " + second);
-		var rows = p.Show("Ranking/rankObj/grid/Ranking_row(Clone)/rankLabel");
+		var rows = p.Show("Ranking/rankObj/grid/Ranking_row(Clone)").Where(l => l.Contains("/rankLabel")).ToList();
 		Assert.Contains(rows, l => l.EndsWith("[label] " + top));
 		Assert.Equal("[label] 1 위.", rows[0].Substring(rows[0].IndexOf("[label]")));
 		Assert.EndsWith("[label] " + top, rows[1]);

@@ -177,9 +177,11 @@ public class SocialTests
 		using var a = PlayerProcess.ToLobby(server, an);
 		using var b = PlayerProcess.ToLobby(server, bn);
 		Connected(b);
-		for (int i = 0; i < 5; i++) Post(a, "프로필" + i + t);
-		b.ShownSoon("Community/obj/grid", "[label] 프로필4" + t);
-		b.Send("click Community_list.detail");
+		// One post stands in the last of the rows that share a name: the player names that row (NAME#k).
+		Post(a, "프로필" + t);
+		string row = b.ShownSoon("Community/obj/grid", "[label] 프로필" + t).Split('/')[3];
+		Assert.Contains("#", row);
+		b.Send("click " + row + "/Community_list.detail");
 		Assert.EndsWith("[label] " + an, b.ShownSoon("Player_detail", "iobj[2]/label[0]"));
 		Assert.EndsWith("[label] 0승 0패", b.ShownSoon("Player_detail", "iobj[2]/label[1]"));
 		Assert.EndsWith("[label] Lv.0", b.ShownSoon("Player_detail", "/1/label[0]"));

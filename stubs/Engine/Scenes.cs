@@ -185,6 +185,7 @@ public static partial class Scenes
 		Chat chat = chatObj.GetComponent<Chat>();
 		chat.stTemp = new[] { "10", "10", "3" };
 		chat.ChatObj[1].SetActive(false);
+		chat.ChatObj[1].AddComponent<Chat_dead_notice>(); // the dead chat's panel: its first showing tells the dead
 
 		GameObject wait = Obj("Chat_wait", typeof(Chat_wait));
 		Chat_wait cw = wait.GetComponent<Chat_wait>();

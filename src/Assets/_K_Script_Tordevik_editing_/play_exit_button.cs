@@ -320,5 +320,12 @@ public class play_exit_button : MonoBehaviour {
 		{
 			Chat_wait.GetInst().system_sync (((System.Object)propertiesThatChanged["MasterNotice"]).ToString());
 		}
+		
+		if(propertiesThatChanged.ContainsKey("PO") && (int)PhotonNetwork.room.customProperties["roomState"] == 0 &&
+		   System.Array.IndexOf(System.Text.RegularExpressions.Regex.Split(propertiesThatChanged["PO"].ToString(), Manager.GetInst().unit[2]), PhotonNetwork.playerName) >= 0)
+		{ //강제 퇴장
+			PhotonNetwork.LeaveRoom();
+			OutNotice.GetInst().noticeObj.active = true;
+		}
 	}
 }

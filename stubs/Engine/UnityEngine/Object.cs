@@ -408,7 +408,13 @@ namespace UnityEngine
 			yield return go;
 			foreach (Transform c in children.ToList()) foreach (GameObject g in c.Tree()) yield return g;
 		}
-		internal string Path() { return parentTf == null ? go.name : parentTf.Path() + "/" + go.name; }
+		// The k-th (k > 1) of the children that share a name is NAME#k: `show`, `click` and `set` name one row of a list.
+		internal string Path()
+		{
+			if (parentTf == null) return go.name;
+			int k = parentTf.children.Where(c => c.go.name == go.name).ToList().IndexOf(this) + 1;
+			return parentTf.Path() + "/" + go.name + (k > 1 ? "#" + k : "");
+		}
 
 		internal void CopyFrom(Transform t) { localPosition = t.localPosition; localRotation = t.localRotation; localScale = t.localScale; }
 	}
