@@ -99,15 +99,13 @@ public class Manager : MonoBehaviour {
 	#endregion
 
 	#region Connect
-	// 로그인 후 (lssw) 포톤 로비 접속, 끊기면 다시 접속 //
+	// 로그인 후 (lssw) 포톤 로비 접속, 끊기면 다시 접속 (connect_server 가 시작, 다음부터는 Manager 가 돌린다) //
 	public IEnumerator ucLoop()
 	{
-		while(true)
-		{
-			if(lssw && PhotonNetwork.connectionStateDetailed == PeerState.Disconnected)
-				StartCoroutine(uc());
-			yield return new WaitForSeconds(1f);
-		}
+		if(lssw && PhotonNetwork.connectionStateDetailed == PeerState.Disconnected)
+			StartCoroutine(uc());
+		yield return new WaitForSeconds(1f);
+		StartCoroutine(ucLoop());
 	}
 
 	public IEnumerator uc()
@@ -118,9 +116,10 @@ public class Manager : MonoBehaviour {
 		yield break;
 	}
 
-	// 방 입장: 방 장면으로 (장면을 불러오는 동안 포톤 메시지는 멈춘다) //
+	// 방 입장: 방 장면으로 (장면을 불러오는 동안 포톤 메시지는 멈춘다), 재접속 (Reconnect) 이면 장면 그대로 //
 	void OnJoinedRoom()
 	{
+		if(Manager_play.GetInst() != null && Manager_play.GetInst().rcObjTemp != null) return;
 		PhotonNetwork.isMessageQueueRunning = false;
 		StartCoroutine(sceneLoad((int)PhotonNetwork.room.customProperties["roomMax"] == 10 ? "Plaza" : "Play")); // 광장 방 (로비처럼 roomMax 10) //
 	}

@@ -24,6 +24,8 @@ public class GameTests
 	const int Wolf = 1, Traitor = 2, Dodger = 3, Seer = 4, Guard = 5, Medium = 6, Announcer = 7;
 	// The player who drops out on day 2: the announcer, or the guard if the announcer made the room (the master stays).
 	int Leaver { get { return Array.IndexOf(game.Jobs, Announcer) == 0 ? Guard : Announcer; } }
+	// The player whose connection drops on day 2 and who comes back: the werewolf, or the seer if the werewolf made the room.
+	int Comeback { get { return Array.IndexOf(game.Jobs, Wolf) == 0 ? Seer : Wolf; } }
 	Account Acc(int job) { lock (Backend.Lock) return Backend.Accounts.Find(a => a.Nick == game.Nicks[Array.IndexOf(game.Jobs, job)]); }
 
 	// Shows until a line with text appears (phases run for minutes).
@@ -171,13 +173,23 @@ public class GameTests
 	}
 
 	[Fact]
-	public void Step6_NobodyChosenSkipsToNight()
+	public void Step6_LostConnectionsThenNobodyChosenSkipsToNight()
 	{
-		// Day 2: the leaver drops out. The vote ties 2:2 (the dead dodger's vote does not count), so nobody is chosen
-		// and last words and the yes/no vote are skipped.
+		// Day 2: one player's connection drops: the reconnect window counts the seconds, he is back in the room within
+		// the minute and the window closes (the scene is not loaded again).
 		Soon(P(Seer), "dayLabel[0]", "2일째 아침");
-		P(Leaver).Send("quit");
-		Assert.True(P(Leaver).Exited(30));
+		P(Comeback).Send("drop");
+		Assert.Contains(P(Comeback).Show("rcObj"), l => l.Contains("rcObj(Clone)/timeLabel [label]"));
+		for (int i = 0; i < 40 && P(Comeback).Show("rcObj").Count > 0; i++) Thread.Sleep(500);
+		Assert.Empty(P(Comeback).Show("rcObj"));
+		// The leaver's connection drops too, and he gives up: the lobby, the game lost on the server and in the header.
+		P(Leaver).Send("drop", "wait 0.2", "click Reconnect.exit");
+		P(Leaver).Expect("scene: Main", 30);
+		P(Leaver).ShownSoon("myInfo/infoLabel[4]", "0 승 1 패");
+		Assert.Equal((1, 0), (Acc(Leaver).Lose7, Acc(Leaver).InGame));
+
+		// The vote ties 2:2 (the dead dodger's vote does not count), so nobody is chosen and last words and the yes/no
+		// vote are skipped.
 		foreach (int job in new[] { Wolf, Traitor, Seer, Medium })
 		{
 			Soon(P(job), "Vote/voteObj", "[panel]", 90);
@@ -198,7 +210,16 @@ public class GameTests
 		}
 		Soon(P(Wolf), "Skill/skillObj[1]", "[panel]");
 		P(Wolf).Send("click Skill_1.skillBtn 2", "click Skill_1.targetSelect " + Seat(Medium));
+		if (Comeback == Seer)
+		{
+			Soon(P(Seer), "Skill/skillObj[4]", "[panel]");
+			P(Seer).Send("click Skill_4.targetSelect " + Seat(Traitor));
+			Chat(P(Seer), Seat(Traitor) + "번[-] 플레이어는 [ff0000]시민[-] 입니다.");
+		}
 		Chat(P(Seer), Seat(Medium) + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]무참히 살해[-]당했습니다.", 60);
+		// The newly dead medium's dead chat tells the dead dodger "..." from the medium's seat.
+		string row = Soon(P(Dodger), "Chat_dead/grid", "[label] ［" + Seat(Medium) + "］", 20).Split("/chatLabel[2]")[0];
+		Assert.EndsWith("[label] ...", P(Dodger).Show(row + "/chatLabel[1]")[0]);
 	}
 
 	[Fact]
@@ -213,6 +234,8 @@ public class GameTests
 			if (DateTime.Now > end) throw new XunitException("never shown: " + line);
 			Thread.Sleep(500);
 		}
+		// The one who came back within the minute (his minute ended first) lives on.
+		Assert.DoesNotContain(alive, p => HasChat(p, Seat(Comeback) + "번 플레이어의 접속이 끊어졌습니다."));
 	}
 
 	[Fact]

@@ -328,6 +328,9 @@ namespace UnityEngine
 				case "scene":
 					Print("scene: " + SceneName);
 					break;
+				case "drop":
+					PhotonNetwork.LoseConnection();
+					break;
 				case "quit":
 					Quit();
 					break;

@@ -627,6 +627,14 @@ public class Manager_play : MonoBehaviour
 		}
 	}
 
+	void OnConnectionFail(DisconnectCause cause)
+	{
+		if(GetInst().rcTemp[1].Length > 0)
+		{
+			GetInst().rcObjTemp = (GameObject)Instantiate(rcObj, Vector3.zero, Quaternion.identity);
+		}
+	}
+
 	void OnMasterClientSwitched(PhotonPlayer player)
 	{
 	}

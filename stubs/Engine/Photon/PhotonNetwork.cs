@@ -239,6 +239,10 @@ public static class PhotonNetwork
 		UnityEngine.Player.Broadcast("OnDisconnectedFromPhoton");
 	}
 
+	// The network fails (the player's `drop` command): no leave; the relay sees the link end, and this client gets the
+	// lost-connection callbacks.
+	internal static void LoseConnection() { if (conn != null) Lost(conn); }
+
 	// ---- rooms ----
 
 	public static bool CreateRoom(string roomName, bool isVisible, bool isOpen, int maxPlayers, Hashtable customRoomProperties, string[] propsToListInLobby)
@@ -585,6 +589,7 @@ public static class PhotonNetwork
 				lastViewNumber = 0;
 				c.inRoom = true;
 				state = PeerState.Joined;
+				UnityEngine.Player.Broadcast("OnPhotonCustomRoomPropertiesChanged", Props(m["props"])); // the room's properties read out, as PUN does
 				if ((bool)m["created"]) UnityEngine.Player.Broadcast("OnCreatedRoom");
 				UnityEngine.Player.Broadcast("OnJoinedRoom");
 				break;

@@ -1,5 +1,6 @@
 // The stand-in scene table, rooms part: the lobby's auto-enter buttons; the 2D play room's waiting-room objects (Manager_play, playerList with its
-// 11 seat rows and the "player"-tagged PhotonView prefab, play_exit_button, TopBar, EM, Exit, serverCheck).
+// 11 seat rows and the "player"-tagged PhotonView prefab, the reconnect window's prefab, play_exit_button, TopBar, EM, Exit, OutNotice,
+// serverCheck).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,6 +31,7 @@ public static partial class Scenes
 		lengths["Manager_play.rcTemp"] = 3;
 		// Every player's own object in the room (PhotonNetwork.Instantiate(playerTemp.name)); found by its tag.
 		prefabs["player"] = () => { GameObject g = Obj("player", typeof(PhotonView)); g.tag = "player"; return g; };
+		prefabs["rcObj"] = () => Obj("rcObj", typeof(Reconnect), typeof(UIPanel)); // with its timeLabel
 	}
 
 	static partial void Rooms(string scene, List<GameObject> roots)
@@ -48,6 +50,7 @@ public static partial class Scenes
 		if (scene != "Play") return;
 		GameObject mpObj = Obj("Manager_play", typeof(Manager_play));
 		mpObj.GetComponent<Manager_play>().rcObjTemp = null; // 재접속 안내 창: 재접속할 때만 있다
+		mpObj.GetComponent<Manager_play>().rcObj = Prefab("rcObj");
 		roots.Add(mpObj);
 
 		GameObject plObj = Obj("playerList", typeof(playerList));
@@ -87,6 +90,11 @@ public static partial class Scenes
 		roots.Add(emObj);
 
 		roots.Add(Obj("Exit", typeof(Exit)));
+		GameObject onObj = Obj("OutNotice", typeof(OutNotice)); // 강제 퇴장 안내: ok -> Main
+		UILabel outLabel = Obj("label", typeof(UILabel)).GetComponent<UILabel>();
+		outLabel.text = "방장에 의해 강제 퇴장 되었습니다.";
+		HiddenPanel(onObj.GetComponent<OutNotice>().noticeObj, outLabel);
+		roots.Add(onObj);
 		GameObject scObj = Obj("serverCheck", typeof(serverCheck));
 		scObj.GetComponent<serverCheck>().obj.AddComponent<UIPanel>();
 		roots.Add(scObj);
