@@ -180,8 +180,7 @@ public class GameTests
 		Soon(P(Seer), "dayLabel[0]", "2일째 아침");
 		P(Comeback).Send("drop");
 		Assert.Contains(P(Comeback).Show("rcObj"), l => l.Contains("rcObj(Clone)/timeLabel [label]"));
-		for (int i = 0; i < 40 && P(Comeback).Show("rcObj").Count > 0; i++) Thread.Sleep(500);
-		Assert.Empty(P(Comeback).Show("rcObj"));
+		P(Comeback).GoneSoon("rcObj", "rcObj(Clone)");
 		// The leaver's connection drops too, and he gives up: the lobby, the game lost on the server and in the header.
 		P(Leaver).Send("drop", "wait 0.2", "click Reconnect.exit");
 		P(Leaver).Expect("scene: Main", 30);

@@ -23,12 +23,6 @@ public class GuildTests
 		p.ShownSoon("obj[3]/label[0]", name);
 	}
 
-	// Waits until no shown line with text is left.
-	static void Gone(PlayerProcess p, string filter, string text)
-	{
-		for (int i = 0; i < 20 && p.Show(filter).Any(l => l.Contains(text)); i++) Thread.Sleep(500);
-		Assert.DoesNotContain(p.Show(filter), l => l.Contains(text));
-	}
 
 	static void Apply(PlayerProcess p, string guild)
 	{
@@ -86,12 +80,12 @@ public class GuildTests
 		b.ShownSoon("grid3", name);
 		b.Send("click Guild_applicant_list.cancel");
 		b.Expect("Message: 가입 신청 삭제 완료");
-		Gone(b, "grid3", name);
+		b.GoneSoon("grid3", name);
 
 		Apply(b, name);
 		Decide(a, "b" + tag, "reject");
 		a.Expect("Message: 길드 가입 신청 거절 완료.");
-		Gone(a, "grid5", "b" + tag);
+		a.GoneSoon("grid5", "b" + tag);
 
 		Apply(b, name);
 		Decide(a, "b" + tag, "accept");
@@ -125,7 +119,7 @@ public class GuildTests
 		invite();
 		b.Send("click Guild_invite_list.reject");
 		b.Expect("Message: 초대 거절 완료.");
-		Gone(b, "grid2", name);
+		b.GoneSoon("grid2", name);
 		invite();
 		b.Send("click Guild_invite_list.accept");
 		b.Expect("Message: 길드 가입 완료.");

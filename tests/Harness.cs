@@ -116,6 +116,13 @@ public sealed class PlayerProcess : IDisposable
 		throw new Xunit.Sdk.XunitException("never shown: " + text);
 	}
 
+	// Waits until no shown line with text is left (lists refresh on their own).
+	public void GoneSoon(string filter, string text)
+	{
+		for (int i = 0; i < 20 && Show(filter).Any(l => l.Contains(text)); i++) Thread.Sleep(500);
+		Assert.DoesNotContain(Show(filter), l => l.Contains(text));
+	}
+
 	public bool Exited(int seconds) { return process.WaitForExit(seconds * 1000); }
 
 	public void Dispose()

@@ -161,8 +161,7 @@ public class RoomsTests
 		// The kicked player leaves at once and is told; the master stays and sees the seat freed. The notice's ok goes to
 		// the lobby, where the kicked player no longer sees the room that others see.
 		b.ShownSoon("OutNotice/noticeObj", "[panel]");
-		for (int i = 0; i < 20 && a.Show("waitLabel[0]").Any(l => l.EndsWith(bn)); i++) System.Threading.Thread.Sleep(500);
-		Assert.DoesNotContain(a.Show("waitLabel[0]"), l => l.EndsWith(bn));
+		a.GoneSoon("waitLabel[0]", bn);
 		b.Send("click OutNotice.ok");
 		b.Expect("scene: Main");
 		c.ShownSoon("roomRow", "[label] " + room);
