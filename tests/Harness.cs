@@ -143,4 +143,24 @@ public static class TestData
 	{
 		lock (StandInServer.Backend.Lock) change(StandInServer.Backend.Accounts.Find(a => a.Nick == nick));
 	}
+
+	// Swaps what the server answers at L[n] until disposed; null answers 404, as when the backend can't be reached.
+	public static IDisposable Answer(int n, Func<StandInServer.Req, string> reply)
+	{
+		var routes = StandInServer.Backend.routes;
+		Func<StandInServer.Req, string> old;
+		lock (StandInServer.Backend.Lock)
+		{
+			old = routes[n];
+			if (reply == null) routes.Remove(n); else routes[n] = reply;
+		}
+		return new Scope(() => { lock (StandInServer.Backend.Lock) routes[n] = old; });
+	}
+
+	sealed class Scope : IDisposable
+	{
+		readonly Action end;
+		public Scope(Action end) { this.end = end; }
+		public void Dispose() { end(); }
+	}
 }

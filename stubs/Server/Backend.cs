@@ -37,7 +37,7 @@ namespace StandInServer
 		public static readonly string[] unit = { "#0#", "#1#", "#2#" };
 		public static readonly object Lock = new object();
 		public static readonly List<Account> Accounts = new List<Account>();
-		static readonly Dictionary<int, Func<Req, string>> routes = new Dictionary<int, Func<Req, string>>();
+		public static readonly Dictionary<int, Func<Req, string>> routes = new Dictionary<int, Func<Req, string>>();
 
 		// Same pair as Manager.e / Manager.d. d returns null for text that is not Base64.
 		public static string e(object s) { return Convert.ToBase64String(Encoding.UTF8.GetBytes(s.ToString())); }
