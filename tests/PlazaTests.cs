@@ -36,10 +36,11 @@ public class PlazaTests
 	}
 
 	// The avatars' bodies as the player shows them: (x, y, z, vertical speed) each.
-	static List<float[]> Bodies(PlayerProcess p)
+	static List<float[]> Bodies(PlayerProcess p) { return Bodies(p.Show("player_3D")); }
+	static List<float[]> Bodies(List<string> shown)
 	{
 		var r = new List<float[]>();
-		foreach (string l in p.Show("player_3D"))
+		foreach (string l in shown)
 		{
 			Match m = Regex.Match(l, @"\[rigidbody\] \(([-\d.]+), ([-\d.]+), ([-\d.]+)\) v \([-\d.]+, ([-\d.]+),");
 			if (m.Success) r.Add(new[] { 1, 2, 3, 4 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray());
@@ -127,6 +128,14 @@ public class PlazaTests
 			Assert.Contains(a.Show("player_3D"), l => l.Contains("State=2 Blend=3"));
 			a.Send("click Manager_3D.Jump");
 			BodiesSoon(a, l => l.Any(x => x[1] > 1), "a rising again");
+			// Falling back, the avatar keeps the jump state until it lands.
+			List<string> fall = null;
+			for (int i = 0; i < 100 && fall == null; i++)
+			{
+				List<string> shown = a.Show("player_3D");
+				if (Bodies(shown).Any(x => x[1] > 0.5f && x[3] < -1)) fall = shown;
+			}
+			Assert.Contains(fall, l => l.Contains("State=1"));
 			BodiesSoon(a, l => l.Count == 2 && l.All(x => x[1] == 0), "a landed again");
 			b.ShownSoon("player_3D", "State=0 Blend=3");
 		}

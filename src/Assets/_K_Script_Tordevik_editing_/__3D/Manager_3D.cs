@@ -12,6 +12,7 @@ public class Manager_3D : MonoBehaviour
 	public GameObject player;
 	public GameObject playerShadow;
 	public bool JumpSW;
+	bool fallSW;
 	public GameObject bObj;
 	private static Manager_3D inst = null;
 	public static Manager_3D GetInst(){return inst;}
@@ -38,9 +39,14 @@ public class Manager_3D : MonoBehaviour
 		if(PhotonNetwork.room == null)
 		{return;}
 		
-		if(UJ.player.rigidbody.velocity.y <=0.1f)
+		if(UJ.player.rigidbody.velocity.y < -0.1f)
+		{
+			fallSW = true;
+		}
+		else if(UJ.player.rigidbody.velocity.y <=0.1f && (fallSW || !JumpSW))//점프는 내려온 뒤에 끝난다
 		{
 			JumpSW = false;
+			fallSW = false;
 			
 			if(playerAnim.state != State.Behavior)
 			{
