@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 // Issue 7: lobby rooms and the 2D waiting room, players driven by typed commands.
@@ -47,6 +48,26 @@ public class RoomsTests
 		b.ShownSoon("tabLabel[0]", "7 인 (1)");
 		b.ShownSoon("autoEnterLabel[0]", "현재 1개 방이 존재합니다.");
 		b.ShownSoon("tabLabel[2]", "게임중 (0)");
+
+		// More waiting rooms than the list's 10 rows (10 more, made by bare relay peers): the first 10 show and the counts
+		// go on.
+		var peers = Enumerable.Range(0, 10).Select(i => new RelayPeer(server, "/photon")).ToList();
+		try
+		{
+			foreach (RelayPeer peer in peers)
+			{
+				peer.Send(new JsonObject { ["op"] = "hello", ["name"] = "m" + tag });
+				peer.Expect("welcome");
+				var props = new JsonObject { ["roomState"] = new JsonArray("i", 0), ["roomMax"] = new JsonArray("i", 7), ["roomMode"] = new JsonArray("i", 0),
+					["roomMaker"] = new JsonArray("s", "m" + tag), ["roomSecret"] = new JsonArray("s", ""), ["roomLimit"] = new JsonArray("s", "0"), ["PO"] = new JsonArray("s", "") };
+				peer.Send(new JsonObject { ["op"] = "create", ["room"] = TestData.Tag(), ["visible"] = true, ["open"] = true, ["max"] = 7,
+					["props"] = props, ["lobby"] = new JsonArray(props.Select(x => (JsonNode)x.Key).ToArray()) });
+				peer.Expect("joined");
+			}
+			b.ShownSoon("tabLabel[0]", "7 인 (11)");
+			Assert.Equal(10, b.Show("roomRow").Count(l => l.Contains("/infoLabel[0] [label] ")));
+		}
+		finally { peers.ForEach(p => p.Dispose()); }
 
 		// Level 0: the 11-player tab and room are refused; a title in use makes no room.
 		b.Send("click roomList.tabSwap 1");

@@ -220,7 +220,7 @@ public class roomList : MonoBehaviour {
 
 		int lastIndex = 0;
 
-		for (int i=0;i<rnarray.Count;i++)
+		for (int i=0;i<rnarray.Count && i<list.GetLength(0);i++)
 		{
 			lastIndex++;
 			string[] temp = Regex.Split(rnarray[i],Manager.GetInst().unit[0]);
