@@ -151,7 +151,7 @@ public class TimeControl : MonoBehaviour {
 		}
 	}
 
-    public void OnPhotonCustomRoomPropertiesChanged(Hashtable propertiesThatChanged) {
+    public void OnPhotonCustomRoomPropertiesChanged(ExitGames.Client.Photon.Hashtable propertiesThatChanged) {
 
 		if(Manager_play.GetInst().rcObjTemp!=null) { //ReconnectHandler가 있을때
 			return;

@@ -13,6 +13,7 @@ using ExitGames.Client.Photon;
 using PhotonStandIn;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public static class PhotonNetwork
 {
