@@ -47,7 +47,13 @@ public class RoomsGameTests
 		p1.ShownSoon("EM/obj[6]/label[0]", target);
 		p1.Send("click EM.rOpen", "click EM.reportType 2", "set EM/obj[6]/obj[8]/input[0] 짧은 글", "click EM.report");
 		p1.Expect("Message: 신고 내용을 10자 이상 작성해 주세요.");
-		p1.Send("set EM/obj[6]/obj[8]/input[0] 밤마다 채팅으로 욕설을 합니다", "click EM.report");
+		// The backend unreachable: told, and the report can be sent again.
+		using (TestData.Answer(50, null))
+		{
+			p1.Send("set EM/obj[6]/obj[8]/input[0] 밤마다 채팅으로 욕설을 합니다", "click EM.report");
+			p1.Expect("Message: Error(em_r)");
+		}
+		p1.Send("click " + row + "playerList_list.pmOpen", "click EM.rOpen", "click EM.reportType 2", "set EM/obj[6]/obj[8]/input[0] 밤마다 채팅으로 욕설을 합니다", "click EM.report");
 		p1.Expect("Message: ［" + target + "］ 신고 완료.");
 		p1.Send("click " + row + "playerList_list.pmOpen", "click EM.rOpen", "set EM/obj[6]/obj[8]/input[0] 밤마다 채팅으로 욕설을 합니다", "click EM.report");
 		p1.Expect("Message: ［" + target + "］ 이미 신고한 플레이어 입니다.");
@@ -62,6 +68,11 @@ public class RoomsGameTests
 		p2.Send("click " + row + "playerList_list.pmOpen", "click EM.cOpen", "click EM.commend");
 		p2.Expect("Message: 핑크 다이아가 부족합니다.");
 		lock (Backend.Lock) n.Pink = pink;
+		using (TestData.Answer(49, null))
+		{
+			p1.Send("click " + row + "playerList_list.pmOpen", "click EM.cOpen", "click EM.commend");
+			p1.Expect("Message: Error(em_c)");
+		}
 		p1.Send("click " + row + "playerList_list.pmOpen", "click EM.cOpen", "click EM.commend");
 		p1.Expect("Message: ［" + target + "］ 칭찬 완료.");
 		lock (Backend.Lock) Assert.Equal(fame + 1, t.Fame);

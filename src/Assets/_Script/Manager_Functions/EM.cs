@@ -125,7 +125,8 @@ public class EM : MonoBehaviour {
 				Manager.GetInst().Message("Error(em_c)");
 			}
 		} else {
-			StartCoroutine(em_c(value1,value2));
+			csw=false;
+			Manager.GetInst().Message("Error(em_c)");
 		}
 	}
 	public IEnumerator em_r(string value1,string value2,string value3,string value4){
@@ -150,7 +151,8 @@ public class EM : MonoBehaviour {
 			}
 			rsw=false;
 		} else {
-			StartCoroutine(em_r(value1,value2,value3,value4));
+			Manager.GetInst().Message("Error(em_r)");
+			rsw=false;
 		}
 	}
 }
