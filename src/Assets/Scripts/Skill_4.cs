@@ -47,6 +47,7 @@ public class Skill_4 : MonoBehaviour {
 		
 		if(System.Convert.ToInt32(target) > 0){
 			int jobF = (int)PhotonNetwork.room.customProperties[target];
+			selectTemp.Add(System.Convert.ToInt32(target));
 			Manager.GetInst().jc(Manager.GetInst().jt[3]);
 			if( jobF == 1 || jobF == 8){
 				Chat_wait.GetInst().system_sync("[ff0000]" + target + "번[-] 플레이어는 [ff0000]늑대인간[-] 입니다.");
