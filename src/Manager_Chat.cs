@@ -81,6 +81,7 @@ public class M_Chat : MonoBehaviour, IChatClientListener
         yield return new WaitForSeconds(10);
         if (chatClient.State != ChatState.ConnectedToFrontEnd)
         {
+            this.chatClient.Disconnect();
             this.chatClient = new ChatClient(this);
             this.chatClient.Connect(ChatAppId, "Tabula", this.UserName, null);
             StartCoroutine(chatCheck());
@@ -202,17 +203,18 @@ public class M_Chat : MonoBehaviour, IChatClientListener
 
     public void OnGetMessages(string channelName, string[] senders, object[] messages)
     {
+        for (int m = 0; m < messages.Length; m++)
         if (channelName.Equals(ChannelsToJoinOnConnect[0])) // 공용 채팅
         {
-            allChat.Add(senders[0] + Manager.GetInst().unit[2] + check(messages[0].ToString()));
+            allChat.Add(senders[m] + Manager.GetInst().unit[2] + check(messages[m].ToString()));
         }
         else if(channelName.Equals(ChannelsToJoinOnConnect[1])) // 길드 채팅
         {
             string[] mtemp =
-                Regex.Split(check(messages[0].ToString()), Manager.GetInst().unit[2]);
+                Regex.Split(check(messages[m].ToString()), Manager.GetInst().unit[2]);
             if (mtemp[0].Equals(Manager.GetInst().guild))
             {
-                guildChat.Add(senders[0] + Manager.GetInst().unit[2] + check(messages[0].ToString()));
+                guildChat.Add(senders[m] + Manager.GetInst().unit[2] + check(messages[m].ToString()));
             }
         }
     }

@@ -22,10 +22,10 @@ public class playerList : MonoBehaviour {
 		GameObject player = PhotonNetwork.Instantiate(playerTemp.name, Vector3.zero, Quaternion.identity, 0);
 		p = player.GetComponent<PhotonView>();
 		miSet();
+		DJSW = new bool[(int)PhotonNetwork.room.customProperties["roomMax"]];
 		StartCoroutine(playerSyncLoop_wait());
 		StartCoroutine(playerSyncLoop_play());
 		StartCoroutine(playerSyncLoop_end());
-		DJSW = new bool[(int)PhotonNetwork.room.customProperties["roomMax"]];
 	}
 
 	public void miSet(){
