@@ -41,7 +41,7 @@ public class Skill : MonoBehaviour {
 
 		// 탈취당하였는가?
 		int tarStealPlayer = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst().day + "S8"];
-		if (tarStealPlayer == System.Convert.ToInt32(rcTemp) && type != 1 && type != 8 && type != 12) {	// 늑대인간, 배신자, 늑대 아가씨는 제외
+		if (tarStealPlayer == System.Convert.ToInt32(rcTemp) && type != 1 && type != 8 && type != 12 && type != 10 && type != 11) {	// 늑대인간, 배신자, 늑대 아가씨, 늑대남매는 제외
 			Chat_wait.GetInst ().system_sync ("[DDDD00]유혹에 걸려 스킬을 사용할 수 없습니다.");
 			return;
 		}

@@ -176,6 +176,10 @@ public class roomMake : MonoBehaviour {
 		p.Add("roomSecret",secretInput.value);
 		md.Add("roomSecret");
 
+		int limitTemp;
+		if (!int.TryParse(limitInput.value, out limitTemp)) {
+			limitInput.value = "0";
+		}
 		if (Manager.GetInst().lv_func(Manager.GetInst().ui[3]) < System.Convert.ToInt32(limitInput.value)) {
 			limitInput.value=((int)(Manager.GetInst().lv_func(Manager.GetInst().ui[3])-1)).ToString();
 		}

@@ -165,7 +165,8 @@ public class Chat : Photon.MonoBehaviour
             }
             else if (Manager_play.GetInst().time == 4)
             {
-                if ((int)PhotonNetwork.room.customProperties
+                if (PhotonNetwork.room != null &&
+                    (int)PhotonNetwork.room.customProperties
                                 [Manager_play.GetInst().day +
                                 "VR"] !=
                     (int)PhotonNetwork.room.customProperties
@@ -252,6 +253,10 @@ public class Chat : Photon.MonoBehaviour
 
     public void chatInput_Excute()
     {
+        if (PhotonNetwork.room == null)
+        {
+            return;
+        }
         if (PhotonNetwork.room != null &&
             (int)PhotonNetwork.room.customProperties["roomState"] == 0 &&
             (int)PhotonNetwork.room.customProperties["roomMode"] == 2)

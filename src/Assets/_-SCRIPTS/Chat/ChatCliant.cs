@@ -115,7 +115,7 @@ public class ChatCliant : MonoBehaviour
 
         if (webSite.error == null)
         {
-            if (webSite.text.Trim().ToString().Substring(0, 2).Equals("ok"))
+            if (webSite.text.Trim().ToString().StartsWith("ok"))
             {
                 temp[value] = System.Convert.ToInt32(webSite.text.Trim().ToString().Substring(2));
 
