@@ -103,10 +103,21 @@ public class SocialTests
 		Befriend(a, b, bn, an);
 		b.Send("click Messenger.tabSwap 0");
 		b.ShownSoon("grid3", "[label] " + an);
-		b.Send("click Messenger_list.friend_chat");
+		// Empty replies are errors: the history loads (at the end) and the line is sent afterwards.
+		using (TestData.Answer(109, _ => ""))
+		{
+			b.Send("click Messenger_list.friend_chat");
+			b.Expect("Message: Error(board_list_friend)");
+		}
 		a.Send("click Messenger.tabSwap 0");
 		a.ShownSoon("grid3", "[label] " + bn);
-		a.Send("click Messenger_list.friend_chat", "wait 1", "set Messenger/obj[0]/obj[3]/chatInput 안녕 " + bn, "click Messenger.ok");
+		a.Send("click Messenger_list.friend_chat", "wait 1");
+		using (TestData.Answer(108, _ => ""))
+		{
+			a.Send("set Messenger/obj[0]/obj[3]/chatInput 못 간 말", "click Messenger.ok");
+			a.Expect("Message: Error(board_reg_friend)");
+		}
+		a.Send("set Messenger/obj[0]/obj[3]/chatInput 안녕 " + bn, "click Messenger.ok");
 
 		Assert.EndsWith("[label] 안녕 " + bn, b.ShownSoon("Messenger/obj[0]/obj[3]/grid", "안녕 " + bn));
 		b.ShownSoon("Messenger/obj[0]/obj[3]/grid", "[label] " + an);
@@ -181,6 +192,12 @@ public class SocialTests
 		Post(a, "프로필" + t);
 		string row = b.ShownSoon("Community/obj/grid", "[label] 프로필" + t).Split('/')[3];
 		Assert.Contains("#", row);
+		// An empty reply is an error: the profile opens again afterwards.
+		using (TestData.Answer(34, _ => ""))
+		{
+			b.Send("click " + row + "/Community_list.detail");
+			b.Expect("Message: Error(pir)");
+		}
 		b.Send("click " + row + "/Community_list.detail");
 		Assert.EndsWith("[label] " + an, b.ShownSoon("Player_detail", "iobj[2]/label[0]"));
 		Assert.EndsWith("[label] 0승 0패", b.ShownSoon("Player_detail", "iobj[2]/label[1]"));
@@ -237,8 +254,13 @@ public class SocialTests
 	public void QuestListProgressRewardAndRemove()
 	{
 		string t = TestData.Tag(), g = "g" + Guid.NewGuid().ToString("N");
+		using (var down = TestData.Answer(100, null))
 		using (var a = PlayerProcess.ToLobby(server, "qa" + t, g))
 		{
+			// Opened before its list could come (the backend can't be reached): the window waits for it.
+			a.Send("click Quest.open");
+			Assert.ThrowsAny<Xunit.Sdk.XunitException>(() => a.Expect("error: NullReferenceException", 3));
+			down.Dispose();
 			a.Send("wait 1", "click Quest.open");
 			a.ShownSoon("Quest", "titleLabel[0] [label] 늑대의 밤");
 			Assert.EndsWith("[label] (0/2)", a.ShownSoon("Quest", "countLabel[0]"));

@@ -471,7 +471,7 @@ public class Messenger : MonoBehaviour {
 		yield return webSite;
 		
 		if(webSite.error == null) {	
-			if(webSite.text.Trim().ToString().Substring(0, 2).Equals("ok")) chat_send();
+			if(webSite.text.Trim().ToString().StartsWith("ok")) chat_send();
 			else Manager.GetInst().Message("Error(board_reg_friend)");
 			rsw = false;
         } else StartCoroutine(board_reg_friend(value1, value2));
@@ -500,7 +500,7 @@ public class Messenger : MonoBehaviour {
 		yield return webSite;
 		
 		if(webSite.error == null) {	
-			if(webSite.text.Trim().ToString().Substring(0, 2).Equals("ok")){
+			if(webSite.text.Trim().ToString().StartsWith("ok")){
 				string[] temp = Regex.Split(webSite.text.Trim().ToString().Substring(2), Manager.GetInst().unit[2]);
 				for(int i=temp.GetLength(0)-2; i>=0; i--){
 					string[] temp2 = Regex.Split(temp[i], Manager.GetInst().unit[1]);

@@ -51,7 +51,7 @@ public class Player_detail : MonoBehaviour {
 		WWW webSite = new WWW(U.R().L[34],sendData);
 		yield return webSite;
 		if (webSite.error == null) {
-			if(webSite.text.Trim().ToString().Substring(0,2).Equals("ok")){
+			if(webSite.text.Trim().ToString().StartsWith("ok")){
 				string[] temp = Regex.Split(webSite.text.Trim().ToString().Substring(2),Manager.GetInst().unit[2]);
 				
 				if(temp.GetLength(0)>0){

@@ -67,7 +67,7 @@ public class Quest : MonoBehaviour {
 			obj[2].active = true;
 		}
 
-		for(int i = 0; i<titleLabel.GetLength(0); i++){
+		for(int i = 0; qlTemp != null && i<titleLabel.GetLength(0); i++){
 			if(qlTemp[i,0].Length>0){
 				rankLabel[i].text = Manager.GetInst().d(qlTemp[i,3])+" Rank";
 				if(Manager.GetInst().d(qlTemp[i,3]).ToString().Equals("D")){	rankLabel[i].color = levelColor[0];}
