@@ -332,15 +332,15 @@ namespace StandInServer
 			return "ok";
 		}
 
-		// L[107] the board, newest first: e(lv) U1 e(name) U1 e(plate) U1 U1 e(text) U1 e(lv) U1 e(seconds ago) U2.
+		// L[107] the board, newest first: xp U1 e(name) U1 e(plate) U1 U1 e(text) U1 e(merit) U1 e(seconds ago) U2 (as L[104]).
 		static string GuildBoard(Account a, Req r)
 		{
 			var sb = new StringBuilder("ok");
 			if (a.Guild == null) return sb.ToString();
 			DateTime now = DateTime.UtcNow;
 			foreach (var l in Enumerable.Reverse(a.Guild.Board).Take(GuildBoardShown))
-				sb.Append(string.Join(unit[1], e(GuildLevel(l.who.Xp)), e(l.who.Nick), e(l.who.Label), "", e(l.text),
-					e(GuildLevel(l.who.Xp)), e((long)(now - l.at).TotalSeconds))).Append(unit[2]);
+				sb.Append(string.Join(unit[1], Raw(l.who.Xp), e(l.who.Nick), e(l.who.Label), "", e(l.text),
+					Merit(l.who), e((long)(now - l.at).TotalSeconds))).Append(unit[2]);
 			return sb.ToString();
 		}
 	}

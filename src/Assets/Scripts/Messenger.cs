@@ -504,9 +504,9 @@ public class Messenger : MonoBehaviour {
 				string[] temp = Regex.Split(webSite.text.Trim().ToString().Substring(2), Manager.GetInst().unit[2]);
 				for(int i=temp.GetLength(0)-2; i>=0; i--){
 					string[] temp2 = Regex.Split(temp[i], Manager.GetInst().unit[1]);
-					string lvIcon = Manager.GetInst().lv_func(Manager.GetInst().ui[3]).ToString();
-					if(Manager.GetInst().maxLvCheck(Manager.GetInst().ui[3])){
-						if(Manager.GetInst().mer.Length > 0) lvIcon = Manager.GetInst().lvicon_func(temp2[4]);
+					string lvIcon = Manager.GetInst().lv_func(temp2[0]).ToString();
+					if(Manager.GetInst().maxLvCheck(temp2[0])){
+						if(temp2[5].Length > 0) lvIcon = Manager.GetInst().lvicon_func(temp2[5]);
 					}
 
                     float tTemp = System.Convert.ToSingle(Manager.GetInst().d(temp2[6]));

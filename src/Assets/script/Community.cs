@@ -222,7 +222,7 @@ public class Community : MonoBehaviour {
 					6:second
 					*/
 					string lvIcon = Manager.GetInst().lv_func(temp2[0]).ToString();
-					if(Manager.GetInst().maxLvCheck(temp2[0]) && Manager.GetInst().mer.Length > 0)
+					if(Manager.GetInst().maxLvCheck(temp2[0]) && temp2[5].Length > 0)
 					{
 						lvIcon = Manager.GetInst().lvicon_func(temp2[5]);
 					}
