@@ -71,7 +71,8 @@ public class Guild_admin : MonoBehaviour {
         }
         else
         {
-            StartCoroutine(gnm(value));
+            Manager.GetInst().Message("Error(gnm)");
+            wsw = false;
         }
     }
 

@@ -83,7 +83,8 @@ public class Guild_emblem_list : MonoBehaviour {
         }
         else
         {
-            StartCoroutine(ge());
+            Manager.GetInst().Message("Error(ge)");
+            Guild.GetInst().esw = false;
         }
     }
 }

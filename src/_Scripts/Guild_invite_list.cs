@@ -47,7 +47,8 @@ public class Guild_invite_list : MonoBehaviour {
         }
         else
         {
-            StartCoroutine(gia());
+            Manager.GetInst().Message("Error(gia)");
+            asw = false;
         }
     }
 

@@ -115,7 +115,10 @@ public class info : MonoBehaviour {
         }
         else
         {
-            StartCoroutine(mji());
+            Manager.GetInst().Message("Error(mji)");
+            iobj[1].active = false;
+            iobj[2].active = true;
+            jsw = false;
         }
     }
 }

@@ -151,7 +151,10 @@ public class job_enchant : MonoBehaviour
         }
         else
         {
-            StartCoroutine(je());
+            Manager.GetInst().Message("Error(je)");
+            exitBtn.active = true;
+            esw = false;
+            loadingObj.active = false;
         }
     }
 }

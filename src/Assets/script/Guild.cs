@@ -347,7 +347,9 @@ public class Guild : MonoBehaviour
 			vsw = false;
 			obj[1].active = false;
         } else {
-			StartCoroutine(gs());
+			Manager.GetInst().Message ("Error(gs)");
+			vsw = false;
+			obj[1].active = false;
 		}
 	}
 	IEnumerator reposition_delay()

@@ -99,7 +99,7 @@ public class Player_detail : MonoBehaviour {
 			iobj[1].active = false;
 			iobj[2].active = true;
 			dsw = false;
-		}else{	StartCoroutine(pir(value));	}
+		}else{	Manager.GetInst().Message("Error(pir)");	iobj[1].active = false;	iobj[2].active = true;	dsw = false;	}
 	}
 	public void addRequest(){
 		if(arsw){	return;	}
@@ -129,6 +129,6 @@ public class Player_detail : MonoBehaviour {
 				Manager.GetInst().Message("본인을 친구 추가 요청하실 수 없습니다.");
 			}else{	Manager.GetInst().Message("Error(ar)");	}
 			arsw = false;
-		}else{	StartCoroutine(ar());	}
+		}else{	Manager.GetInst().Message("Error(ar)");	arsw = false;	}
 	}
 }
