@@ -80,7 +80,7 @@ public class inven_item : MonoBehaviour
 
         if (webSite.error == null)
         {
-            if (webSite.text.Trim().ToString().Substring(0, 2).Equals("ok"))
+            if (webSite.text.Trim().ToString().StartsWith("ok"))
             {
                 string[] temp =
                     Regex.Split(webSite.text.Trim().ToString().Substring(2), Manager.GetInst().unit[2]);

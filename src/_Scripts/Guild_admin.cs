@@ -115,7 +115,10 @@ public class Guild_admin : MonoBehaviour {
             }
             else if (webSite.text.Trim().ToString().Substring(0, 2).Equals("nt"))
             {
-
+                for (int i = 0; i < Guild.GetInst().admin_applicant_list.GetLength(0); i++)
+                {
+                    Guild.GetInst().admin_applicant_list[i].gameObject.active = false;
+                }
             }
             else
             {

@@ -24,7 +24,8 @@ public class Guild_donate : MonoBehaviour {
 
     public void donate_gold()
     {
-        if (System.Convert.ToInt32(input[0].value) <= 0)
+        int amount;
+        if (!int.TryParse(input[0].value, out amount) || amount <= 0)
         {
             Manager.GetInst().Message("기부 금액을 입력해 주세요.");
             return;
@@ -40,7 +41,8 @@ public class Guild_donate : MonoBehaviour {
 
     public void donate_gem()
     {
-        if (System.Convert.ToInt32(input[1].value) <= 0)
+        int amount;
+        if (!int.TryParse(input[1].value, out amount) || amount <= 0)
         {
             Manager.GetInst().Message("기부 금액을 입력해 주세요.");
             return;

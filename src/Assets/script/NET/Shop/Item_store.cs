@@ -65,6 +65,9 @@ public class Item_store : MonoBehaviour {
                 obj[1].active = false;
 
                 lsw = false;
+            } else {
+                Manager.GetInst().Message("Error(sil)");
+                lsw = false;
             }
         } else {
             StartCoroutine("sil");

@@ -61,6 +61,9 @@ public class Label_store : MonoBehaviour {
                 listObj[1].active = false;
 
                 lsw = false;
+            } else {
+                Manager.GetInst().Message("Error(sll)");
+                lsw = false;
             }
         } else {
             StartCoroutine("sll");
