@@ -471,7 +471,7 @@ public class Messenger : MonoBehaviour {
 		yield return webSite;
 		
 		if(webSite.error == null) {	
-			if(webSite.text.Trim().ToString().Substring(0, 2).Equals("ok")) chat_send();
+			if(webSite.text.Trim().ToString().StartsWith("ok")) chat_send();
 			else Manager.GetInst().Message("Error(board_reg_friend)");
 			rsw = false;
         } else StartCoroutine(board_reg_friend(value1, value2));
@@ -500,13 +500,13 @@ public class Messenger : MonoBehaviour {
 		yield return webSite;
 		
 		if(webSite.error == null) {	
-			if(webSite.text.Trim().ToString().Substring(0, 2).Equals("ok")){
+			if(webSite.text.Trim().ToString().StartsWith("ok")){
 				string[] temp = Regex.Split(webSite.text.Trim().ToString().Substring(2), Manager.GetInst().unit[2]);
 				for(int i=temp.GetLength(0)-2; i>=0; i--){
 					string[] temp2 = Regex.Split(temp[i], Manager.GetInst().unit[1]);
-					string lvIcon = Manager.GetInst().lv_func(Manager.GetInst().ui[3]).ToString();
-					if(Manager.GetInst().maxLvCheck(Manager.GetInst().ui[3])){
-						if(Manager.GetInst().mer.Length > 0) lvIcon = Manager.GetInst().lvicon_func(temp2[4]);
+					string lvIcon = Manager.GetInst().lv_func(temp2[0]).ToString();
+					if(Manager.GetInst().maxLvCheck(temp2[0])){
+						if(temp2[5].Length > 0) lvIcon = Manager.GetInst().lvicon_func(temp2[5]);
 					}
 
                     float tTemp = System.Convert.ToSingle(Manager.GetInst().d(temp2[6]));

@@ -51,7 +51,7 @@ public class Player_detail : MonoBehaviour {
 		WWW webSite = new WWW(U.R().L[34],sendData);
 		yield return webSite;
 		if (webSite.error == null) {
-			if(webSite.text.Trim().ToString().Substring(0,2).Equals("ok")){
+			if(webSite.text.Trim().ToString().StartsWith("ok")){
 				string[] temp = Regex.Split(webSite.text.Trim().ToString().Substring(2),Manager.GetInst().unit[2]);
 				
 				if(temp.GetLength(0)>0){
@@ -99,7 +99,7 @@ public class Player_detail : MonoBehaviour {
 			iobj[1].active = false;
 			iobj[2].active = true;
 			dsw = false;
-		}else{	StartCoroutine(pir(value));	}
+		}else{	Manager.GetInst().Message("Error(pir)");	iobj[1].active = false;	iobj[2].active = true;	dsw = false;	}
 	}
 	public void addRequest(){
 		if(arsw){	return;	}
@@ -129,6 +129,6 @@ public class Player_detail : MonoBehaviour {
 				Manager.GetInst().Message("본인을 친구 추가 요청하실 수 없습니다.");
 			}else{	Manager.GetInst().Message("Error(ar)");	}
 			arsw = false;
-		}else{	StartCoroutine(ar());	}
+		}else{	Manager.GetInst().Message("Error(ar)");	arsw = false;	}
 	}
 }
