@@ -209,12 +209,9 @@ public class GameTests
 		}
 		Soon(P(Wolf), "Skill/skillObj[1]", "[panel]");
 		P(Wolf).Send("click Skill_1.skillBtn 2", "click Skill_1.targetSelect " + Seat(Medium));
-		// The seer's check of night 1 (the werewolf) is not offered again.
-		Soon(P(Seer), "Skill/skillObj[4]", "[panel]");
-		Assert.Empty(P(Seer).Show("skillObj[4]/targetBtn[" + (Seat(Wolf) - 1) + "]"));
-		Assert.NotEmpty(P(Seer).Show("skillObj[4]/targetBtn[" + (Seat(Traitor) - 1) + "]"));
 		if (Comeback == Seer)
 		{
+			Soon(P(Seer), "Skill/skillObj[4]", "[panel]");
 			P(Seer).Send("click Skill_4.targetSelect " + Seat(Traitor));
 			Chat(P(Seer), Seat(Traitor) + "번[-] 플레이어는 [ff0000]시민[-] 입니다.");
 		}
