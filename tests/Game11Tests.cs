@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 using static GameTests;
 
-// Issue 8 on the shared game of 11, mode 1 (Game11Fixture): the night skills that only 11-seat games deal, one step
+// On the shared game of 11, mode 1 (Game11Fixture): the night skills that only 11-seat games deal, one step
 // per skill in the game's order. The line-up (seed [1]) is 1 werewolf, 8 wolf lady, 2 traitor, 4 seer, 5 guard,
 // 6 medium, 9 watcher, 10/11 siblings, 13 murderer, 14 tracker, dealt to random seats. Nobody votes, so every day
 // skips the last words and the yes/no vote: night d is about 89 + 84 (d-1) .. +18 s after the start.

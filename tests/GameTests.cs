@@ -7,7 +7,7 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-// Issue 8 on the shared game of 7 (GameFixture): one game played through in order, one step per job. Jobs are dealt
+// On the shared game of 7 (GameFixture): one game played through in order, one step per job. Jobs are dealt
 // at random; each player's job is what it showed at the start (game.Jobs). The 7-seat line-up is jobs 1..7:
 // 1 werewolf, 2 traitor, 3 the one who dodges an attack, 4 seer, 5 guard, 6 medium, 7 announcer.
 // Phase lengths (Scenes.DayUnit): morning 40 s, vote 12 s, last words 8 s, yes/no 10 s, night 18 s; a game of

@@ -4,7 +4,7 @@ using System.Threading;
 using StandInServer;
 using Xunit;
 
-// Issue 11: the guild window (create, apply, invitations, admin, leave, donate, store, guild chat) and the info window
+// The guild window (create, apply, invitations, admin, leave, donate, store, guild chat) and the info window
 // with job enchant, driven through the players' typed commands against the stand-in server.
 [Collection("server")]
 public class GuildTests

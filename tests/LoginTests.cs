@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Issue 2: the Login scene's form checks, run from the player's start.
+// The Login scene's form checks, run from the player's start.
 [Collection("server")]
 public class LoginTests
 {

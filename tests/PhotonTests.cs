@@ -7,7 +7,7 @@ using System.Text.Json.Nodes;
 using System.Threading;
 using Xunit;
 
-// Issue 3: the Photon room relay and the Photon Chat relay, driven by bare relay peers that speak the wire protocol
+// The Photon room relay and the Photon Chat relay, driven by bare relay peers that speak the wire protocol
 // (stubs/Server/PhotonRelay.cs) the way the PUN and Chat stand-in clients do.
 [Collection("server")]
 public class PhotonRelayTests

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
-// Issue 12, the 3D plaza, through the game's own classes: a plaza-size room made with roomMake (or quick-joined with
+// The 3D plaza, through the game's own classes: a plaza-size room made with roomMake (or quick-joined with
 // roomList_public "plaza") loads the scene Plaza; Manager_3D spawns each avatar with PhotonNetwork.Instantiate;
 // player_Manager hangs its name tag, playerList_3D lists the avatars; Jump and Behavior drive the avatar and its
 // animator, and player_object_sync carries them to the other player; Exit leaves.

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading;
 using Xunit;
 
-// Issue 3 through the game's own classes: two players on one relay. A room made with roomMake shows in the other's
+// Through the game's own classes: two players on one relay. A room made with roomMake shows in the other's
 // roomList with its lobby-listed properties; the other joins with roomList_public; Chat's Send_All_Wait RPC reaches
 // Chat_wait on both.
 [Collection("server")]

@@ -2,7 +2,7 @@ using System.Linq;
 using StandInServer;
 using Xunit;
 
-// Issue 7 in the shared game of 7 (GameFixture): the start of a full room, and report/commend from a seat row.
+// In the shared game of 7 (GameFixture): the start of a full room, and report/commend from a seat row.
 [Collection("game")]
 public class RoomsGameTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// Issue 7: lobby rooms and the 2D waiting room, players driven by typed commands.
+// Lobby rooms and the 2D waiting room, players driven by typed commands.
 [Collection("server")]
 public class RoomsTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using StandInServer;
 using Xunit;
 
-// Issue 10 through the game's own classes: the shop (Gem, Currency_buy, Item_store, Label_store, name_Change,
+// Through the game's own classes: the shop (Gem, Currency_buy, Item_store, Label_store, name_Change,
 // name_Color_Change), the inventory (inven_item, inven_label), Ranking, the jury Trial and the myInfo header, each
 // driven by typed commands on a player process against the stand-in server.
 [Collection("server")]

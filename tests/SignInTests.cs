@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Issue 4: register, sign in (email or Google), nickname, channel, Photon lobby, the lobby's menu.
+// Register, sign in (email or Google), nickname, channel, Photon lobby, the lobby's menu.
 [Collection("server")]
 public class SignInTests
 {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Issue 9 through the game's own classes: the lobby's social panels (Messenger, Community, Player_detail, Post,
+// Through the game's own classes: the lobby's social panels (Messenger, Community, Player_detail, Post,
 // Quest, Attend, Email_Manager, Notice) driven by typed commands against the stand-in server, two or three players
 // where another person is involved.
 [Collection("server")]

@@ -1,4 +1,4 @@
-// Stand-in for the game's PHP web backend, the lobby's social panels (issue 9): friends and requests (L[62]-L[66]),
+// Stand-in for the game's PHP web backend, the lobby's social panels: friends and requests (L[62]-L[66]),
 // 1:1 chat history (L[108]/L[109]), community board (L[104]/L[105]), player profile (L[34]), mail (L[57]-L[59]),
 // quests (L[100] list, L[102] progress from Manager.qu, L[103] remove), attendance (L[29]/L[30]), e-mail (L[95]-L[97])
 // and notices (L[31]). Data in memory; every reply is computed from it and the request.

@@ -1,4 +1,4 @@
-// The play room's game part of the scene table (issue 8): phase lengths and HP inspector values on Manager_play and
+// The play room's game part of the scene table: phase lengths and HP inspector values on Manager_play and
 // Skill, the night skill panels (Skill.skillObj[job] with Skill_job), the vote panels, TimeControl, playBar_Day, the
 // result screen (Gstate), the job list (Join_Job) and the job memo on each player card (play_Job_select).
 using System;

@@ -1,4 +1,4 @@
-// The stand-in player's scene table, plaza part (issue 12): the 3D plaza scene "Plaza" (Manager_3D with its
+// The stand-in player's scene table, plaza part: the 3D plaza scene "Plaza" (Manager_3D with its
 // joystick, cameras, name-tag layer and emote panel, the plaza player list, the following camera, FPS, Exit and a
 // house wall), the avatar prefab for PhotonNetwork.Instantiate, the name-tag and list-row prefabs, and the lobby's
 // plazaMax (the size the lobby counts and quick-joins plaza rooms by: roomMax 10).

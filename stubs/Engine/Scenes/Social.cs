@@ -1,4 +1,4 @@
-// The scene table's part for the lobby's social panels (issue 9), standing in for their part of the Unity scenes
+// The scene table's part for the lobby's social panels, standing in for their part of the Unity scenes
 // "Login" (the Manager's profile-window prefab and quest codes) and "Main": friends messenger (Messenger, with the
 // M_Chat prefab it makes when none lives), community board, attendance, e-mail, mail (Post), quests, notices and the
 // player profile prefab (Player_detail, made by Manager.create_PlayerInfo).
