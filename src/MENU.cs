@@ -92,10 +92,10 @@ public class Menu : MonoBehaviour
     public void Effect_State_Set(string value)
     {
         int prestate = PlayerPrefs.GetInt("EffectState", 0);
-        int num = Convert.ToInt32(value);
-        if (prestate == num)
+        int newstate = Convert.ToInt32(value);
+        if (prestate == newstate)
             return;
-        PlayerPrefs.SetInt("EffectState", num);
+        PlayerPrefs.SetInt("EffectState", newstate);
 
         int state = PlayerPrefs.GetInt("EffectState", 0);
         for (int i = 0; i < Effect_Btn.GetLength(0); i++)
@@ -118,10 +118,10 @@ public class Menu : MonoBehaviour
     public void BGM_State_Set(string value)
     {
         int prestate = PlayerPrefs.GetInt("BGMState", 0);
-        int num = Convert.ToInt32(value);
-        if (prestate == num)
+        int newstate = Convert.ToInt32(value);
+        if (prestate == newstate)
             return;
-        PlayerPrefs.SetInt("BGMState", num);
+        PlayerPrefs.SetInt("BGMState", newstate);
 
         BGMSet();
     }
