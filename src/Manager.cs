@@ -190,9 +190,9 @@ public class Manager : MonoBehaviour {
 	#region Room
 	public void setInfo(string key, object value)
 	{
-		ExitGames.Client.Photon.Hashtable h = new ExitGames.Client.Photon.Hashtable();
-		h.Add(key, value is Enum ? (object)Convert.ToInt32(value) : value); // enum 값은 int 로 //
-		PhotonNetwork.room.SetCustomProperties(h);
+		ExitGames.Client.Photon.Hashtable properties = new ExitGames.Client.Photon.Hashtable();
+		properties.Add(key, value is Enum ? (object)Convert.ToInt32(value) : value); // enum 값은 int 로 //
+		PhotonNetwork.room.SetCustomProperties(properties);
 	}
 
 	public object getInfo(string key)
@@ -204,8 +204,8 @@ public class Manager : MonoBehaviour {
 	// 이름 색 (e("r/g/b")) //
 	public UILabel label_color(UILabel label, string value)
 	{
-		string[] c = Regex.Split(d(value), "/");
-		label.color = new Color(Convert.ToSingle(c[0]), Convert.ToSingle(c[1]), Convert.ToSingle(c[2]));
+		string[] rgb = Regex.Split(d(value), "/");
+		label.color = new Color(Convert.ToSingle(rgb[0]), Convert.ToSingle(rgb[1]), Convert.ToSingle(rgb[2]));
 		return label;
 	}
 
@@ -293,7 +293,7 @@ public class Manager : MonoBehaviour {
 
 	#region Update
 	// 내 정보 다시 받기 (L[3]: ui[2]~ui[12] 순서): 주어진 ui 번호만 바꾼다 //
-	IEnumerator ud(params int[] index)
+	IEnumerator update_ui(params int[] index)
 	{
 		WWWForm sendData = new WWWForm();
 		sendData.AddField("i1", ui[0]);
@@ -311,16 +311,16 @@ public class Manager : MonoBehaviour {
 		}
 		else
 		{
-			StartCoroutine(ud(index));
+			StartCoroutine(update_ui(index));
 		}
 	}
 
-	public IEnumerator update_currency() { return ud(4, 5, 12); } // 골드, 핑크 다이아, 명성 //
-	public IEnumerator update_label() { return ud(6, 7); } // 라벨, 닉네임 색상 //
-	public IEnumerator update_record() { return ud(8, 9, 10, 11); } // 전적 //
-	public IEnumerator update_xp() { return ud(3); }
-	public IEnumerator un() { return ud(2); } // 닉네임 //
-	public IEnumerator labelRefresh() { return ud(2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12); }
+	public IEnumerator update_currency() { return update_ui(4, 5, 12); } // 골드, 핑크 다이아, 명성 //
+	public IEnumerator update_label() { return update_ui(6, 7); } // 라벨, 닉네임 색상 //
+	public IEnumerator update_record() { return update_ui(8, 9, 10, 11); } // 전적 //
+	public IEnumerator update_xp() { return update_ui(3); }
+	public IEnumerator un() { return update_ui(2); } // 닉네임 //
+	public IEnumerator labelRefresh() { return update_ui(2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12); }
 
 	// 재판 (L[17]): 내가 받은 신고 수 -> ui2[0] //
 	public IEnumerator update_trial()

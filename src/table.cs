@@ -54,8 +54,8 @@ public class table : MonoBehaviour {
 						string[] temp2 = Regex.Split(temp[i], Manager.GetInst().unit[1]);
 						Manager.GetInst().jname[i] = Manager.GetInst().d(temp2[0]);
 						Manager.GetInst().jinfo[i] = Manager.GetInst().d(temp2[1]);
-						string[] c = Regex.Split(Manager.GetInst().d(temp2[2]), "/");
-						Manager.GetInst().jcolor[i] = new Color(Convert.ToSingle(c[0]), Convert.ToSingle(c[1]), Convert.ToSingle(c[2]));
+						string[] rgb = Regex.Split(Manager.GetInst().d(temp2[2]), "/");
+						Manager.GetInst().jcolor[i] = new Color(Convert.ToSingle(rgb[0]), Convert.ToSingle(rgb[1]), Convert.ToSingle(rgb[2]));
 					}
 					// 스킬 사용 기록 키: jt[직업-1] = e(직업) (Manager.jc) //
 					Manager.GetInst().jt = new string[count - 1];
