@@ -219,7 +219,7 @@ public class play_exit_button : MonoBehaviour {
 	{
 		if(PhotonNetwork.room != null)
 		{
-			if((int)(PhotonNetwork.room.customProperties["roomState"]) == 0)
+			if((int)(PhotonNetwork.room.customProperties["roomState"]) == roomState.Wait)
 			{
 				if((int)(PhotonNetwork.room.customProperties["startBtn"]) == 1)
 				{
@@ -230,11 +230,11 @@ public class play_exit_button : MonoBehaviour {
 					myPESync_Wait ();
 				}
 			}
-			else if((int)(PhotonNetwork.room.customProperties["roomState"]) == 1)
+			else if((int)(PhotonNetwork.room.customProperties["roomState"]) == roomState.Play)
 			{
 				myPESync_Play ();
 			}
-			else if((int)(PhotonNetwork.room.customProperties["roomState"]) == 2)
+			else if((int)(PhotonNetwork.room.customProperties["roomState"]) == roomState.End)
 			{
 				myPESync_End ();
 			}
@@ -321,7 +321,7 @@ public class play_exit_button : MonoBehaviour {
 			Chat_wait.GetInst().system_sync (((System.Object)propertiesThatChanged["MasterNotice"]).ToString());
 		}
 		
-		if(propertiesThatChanged.ContainsKey("PO") && (int)PhotonNetwork.room.customProperties["roomState"] == 0 &&
+		if(propertiesThatChanged.ContainsKey("PO") && (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait &&
 		   System.Array.IndexOf(System.Text.RegularExpressions.Regex.Split(propertiesThatChanged["PO"].ToString(), Manager.GetInst().unit[2]), PhotonNetwork.playerName) >= 0)
 		{ //강제 퇴장
 			PhotonNetwork.LeaveRoom();

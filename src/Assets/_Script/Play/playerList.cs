@@ -40,7 +40,7 @@ public class playerList : MonoBehaviour {
 	}
 
 	IEnumerator playerSyncLoop_wait(){
-		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==0){
+		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==roomState.Wait){
 			playerSync_wait();
 		}
 		yield return new WaitForSeconds(0.2f);
@@ -48,7 +48,7 @@ public class playerList : MonoBehaviour {
 	}
 
 	IEnumerator playerSyncLoop_play(){
-		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==1){
+		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==roomState.Play){
 			playerSync_play();
 		}
 		yield return new WaitForSeconds(0.2f);
@@ -56,7 +56,7 @@ public class playerList : MonoBehaviour {
 	}
 
 	IEnumerator playerSyncLoop_end(){
-		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==2){
+		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==roomState.End){
 			playerSync_play();
 		}
 		yield return new WaitForSeconds(0.2f);
@@ -144,7 +144,7 @@ public class playerList : MonoBehaviour {
 				}
 				if(fk && !list_7[i].playSprite[4].active){
 					list_7[i].playSprite[4].active=true;
-					if((int)PhotonNetwork.room.customProperties["roomState"] == 1){
+					if((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play){
 						Manager.GetInst().soundEffectExcute(5,1);
 					}
 				}
@@ -157,7 +157,7 @@ public class playerList : MonoBehaviour {
 			}
 			list_7[i].playSprite[5].GetComponent<nameLabel>().lc = PhotonNetwork.room.customProperties[index+"LB"].ToString();
 			list_7[i].playLabel[1].text = PhotonNetwork.room.customProperties[index+"NM"].ToString();
-			if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==2){
+			if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==roomState.End){
 				//sprite img change
 				list_7[i].playSprite[0].spriteName = PhotonNetwork.room.customProperties[(i+1).ToString()].ToString();
 				DJSW[i] = true;

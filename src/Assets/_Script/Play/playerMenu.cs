@@ -8,7 +8,7 @@ public class playerMenu : MonoBehaviour {
 	
 	public void menuOpen(){
 
-		if((int)PhotonNetwork.room.customProperties["startBtn"] ==1 && (int)PhotonNetwork.room.customProperties["roomState"]==1){
+		if((int)PhotonNetwork.room.customProperties["startBtn"] ==1 && (int)PhotonNetwork.room.customProperties["roomState"]==roomState.Play){
 			menuDisplay.active = false;
 			return;
 		}
