@@ -52,7 +52,7 @@ public class play_exit_button : MonoBehaviour {
 				
 				asTimer = 0.0f;
 				
-				if(PhotonNetwork.isMasterClient && (int)(PhotonNetwork.room.playerCount) == PhotonNetwork.room.maxPlayers)
+				if(PhotonNetwork.isMasterClient && PhotonNetwork.room.playerCount == PhotonNetwork.room.maxPlayers)
 				{
 					startBtn();
 				}
@@ -171,7 +171,7 @@ public class play_exit_button : MonoBehaviour {
 		
 		for(int i = 0; i < id.GetLength(0); i++)
 		{
-			id[i] = (PhotonView)players[i].GetComponent<PhotonView>();
+			id[i] = players[i].GetComponent<PhotonView>();
 			Manager.GetInst().setInfo(id[i].viewID + "P", PositionNumber[i]);
 			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "LB", (PhotonNetwork.room.customProperties[id[i].viewID +  Manager.GetInst().variables[0]]).ToString());
 			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "NM", id[i].owner.name);
@@ -318,7 +318,7 @@ public class play_exit_button : MonoBehaviour {
 		
 		if(propertiesThatChanged.ContainsKey("MasterNotice"))
 		{
-			Chat_wait.GetInst().system_sync (((System.Object)propertiesThatChanged["MasterNotice"]).ToString());
+			Chat_wait.GetInst().system_sync (propertiesThatChanged["MasterNotice"].ToString());
 		}
 		
 		if(propertiesThatChanged.ContainsKey("PO") && (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait &&

@@ -31,13 +31,13 @@ public class roomList_public : MonoBehaviour {
 					playerCheck=true;
 			}
 
-			if(playerCheck==false && (int)rfarray[i].customProperties["roomState"]==roomState.Wait && Manager.GetInst().lv_func(Manager.GetInst().ui[3]) >= System.Convert.ToInt32(((object)rfarray[i].customProperties["roomLimit"]).ToString()) && rfarray[i].playerCount<rfarray[i].maxPlayers && ((object)rfarray[i].customProperties["roomSecret"]).ToString().Length==0)
+			if(playerCheck==false && (int)rfarray[i].customProperties["roomState"]==roomState.Wait && Manager.GetInst().lv_func(Manager.GetInst().ui[3]) >= System.Convert.ToInt32(rfarray[i].customProperties["roomLimit"].ToString()) && rfarray[i].playerCount<rfarray[i].maxPlayers && rfarray[i].customProperties["roomSecret"].ToString().Length==0)
 			{
-				if(value.Equals("7_0") && (int)rfarray[i].customProperties["roomMax"]==7 && ((object)rfarray[i].customProperties["roomMode"]).ToString().Equals("0"))
+				if(value.Equals("7_0") && (int)rfarray[i].customProperties["roomMax"]==7 && rfarray[i].customProperties["roomMode"].ToString().Equals("0"))
 					roomName.Add(rfarray[i].name);
-				else if(value.Equals("11_0") && (int)rfarray[i].customProperties["roomMax"]==11 && ((object)rfarray[i].customProperties["roomMode"]).ToString().Equals("0"))
+				else if(value.Equals("11_0") && (int)rfarray[i].customProperties["roomMax"]==11 && rfarray[i].customProperties["roomMode"].ToString().Equals("0"))
 					roomName.Add(rfarray[i].name);
-				else if(value.Equals("11_1") && (int)rfarray[i].customProperties["roomMax"]==11 && ((object)rfarray[i].customProperties["roomMode"]).ToString().Equals("1"))
+				else if(value.Equals("11_1") && (int)rfarray[i].customProperties["roomMax"]==11 && rfarray[i].customProperties["roomMode"].ToString().Equals("1"))
 					roomName.Add(rfarray[i].name);
 				else if(value.Equals("plaza") && (int)rfarray[i].customProperties["roomMax"]==10)
 					roomName.Add(rfarray[i].name);

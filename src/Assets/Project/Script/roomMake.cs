@@ -181,7 +181,7 @@ public class roomMake : MonoBehaviour {
 			limitInput.value = "0";
 		}
 		if (Manager.GetInst().lv_func(Manager.GetInst().ui[3]) < System.Convert.ToInt32(limitInput.value)) {
-			limitInput.value=((int)(Manager.GetInst().lv_func(Manager.GetInst().ui[3])-1)).ToString();
+			limitInput.value=(Manager.GetInst().lv_func(Manager.GetInst().ui[3])-1).ToString();
 		}
 		
 		p.Add("roomLimit",limitInput.value);
