@@ -75,9 +75,9 @@ public class EM : MonoBehaviour {
 			return;
 		}
 		csw=true;
-		string s1 = Manager.GetInst().e (label [0].text);
-		string s2 = Manager.GetInst ().e (spj);
-		StartCoroutine (em_c (s1,s2));
+		string name = Manager.GetInst().e (label [0].text);
+		string job = Manager.GetInst ().e (spj);
+		StartCoroutine (em_c (name,job));
 		exit ();
 	}
 	public void report(){
@@ -90,31 +90,31 @@ public class EM : MonoBehaviour {
 		}
 		rsw=true;
 		Manager.GetInst ().inputMessage (input [0]);
-		string s1 = Manager.GetInst ().e (label [0].text);
-		string s2 = Manager.GetInst ().e (input [0].value);
-		string s3 = Manager.GetInst ().e (reportIndex.ToString());
-		string s4 = Manager.GetInst ().e (spj);
+		string name = Manager.GetInst ().e (label [0].text);
+		string content = Manager.GetInst ().e (input [0].value);
+		string type = Manager.GetInst ().e (reportIndex.ToString());
+		string job = Manager.GetInst ().e (spj);
 		input [0].value = string.Empty;
-		StartCoroutine (em_r (s1,s2,s3,s4));
+		StartCoroutine (em_r (name,content,type,job));
 		exit ();
 	}
 
-	public IEnumerator em_c(string value1,string value2){
+	public IEnumerator em_c(string name,string job){
 		WWWForm sendData = new WWWForm();
 		sendData.AddField ("i1", Manager.GetInst ().ui [0]);
 		sendData.AddField ("i2", Manager.GetInst ().ui [1]);
-		sendData.AddField ("i3", value1);
-		sendData.AddField ("i4", value2);
+		sendData.AddField ("i3", name);
+		sendData.AddField ("i4", job);
 		WWW webSite = new WWW (U.R().L[49], sendData);
 		yield return webSite;
 		if (webSite.error == null) {
 			csw=false;
 			if (webSite.text.Trim ().ToString ().Substring (0, 2).Equals ("ok")) {
-				Manager.GetInst ().Message ("［" + Manager.GetInst ().d (value1) + "］ 칭찬 완료.");
+				Manager.GetInst ().Message ("［" + Manager.GetInst ().d (name) + "］ 칭찬 완료.");
 				commendObj[0].GetComponent<UISprite>().alpha = 0.5f;
 				csw=true;
 			}else if(webSite.text.Trim ().ToString ().Substring (0, 2).Equals ("al")){
-				Manager.GetInst ().Message ("［" + Manager.GetInst ().d (value1) + "］ 이미 칭찬한 플레이어 입니다.");
+				Manager.GetInst ().Message ("［" + Manager.GetInst ().d (name) + "］ 이미 칭찬한 플레이어 입니다.");
 			}else if(webSite.text.Trim ().ToString ().Substring (0, 2).Equals ("gd")){
 				Manager.GetInst ().Message ("핑크 다이아가 부족합니다.");
 			}else if(webSite.text.Trim ().ToString ().Substring (0, 2).Equals ("rd")){
@@ -129,21 +129,21 @@ public class EM : MonoBehaviour {
 			Manager.GetInst().Message("Error(em_c)");
 		}
 	}
-	public IEnumerator em_r(string value1,string value2,string value3,string value4){
+	public IEnumerator em_r(string name,string content,string type,string job){
 		WWWForm sendData = new WWWForm();
 		sendData.AddField ("i1", Manager.GetInst ().ui [0]);
 		sendData.AddField ("i2", Manager.GetInst ().ui [1]);
-		sendData.AddField ("i3", value1);
-		sendData.AddField ("i4", value2);
-		sendData.AddField ("i5", value3);
-		sendData.AddField ("i6", value4);
+		sendData.AddField ("i3", name);
+		sendData.AddField ("i4", content);
+		sendData.AddField ("i5", type);
+		sendData.AddField ("i6", job);
 		WWW webSite = new WWW (U.R().L[50], sendData);
 		yield return webSite;
 		if (webSite.error == null) {
 			if (webSite.text.Trim ().ToString ().Substring (0, 2).Equals ("ok")) {
-				Manager.GetInst ().Message ("［" + Manager.GetInst().d(value1) + "］ 신고 완료.");
+				Manager.GetInst ().Message ("［" + Manager.GetInst().d(name) + "］ 신고 완료.");
 			}else if(webSite.text.Trim ().ToString ().Substring (0, 2).Equals ("al")){
-				Manager.GetInst ().Message ("［" + Manager.GetInst ().d (value1) + "］ 이미 신고한 플레이어 입니다.");
+				Manager.GetInst ().Message ("［" + Manager.GetInst ().d (name) + "］ 이미 신고한 플레이어 입니다.");
 			}else if(webSite.text.Trim ().ToString ().Substring (0, 2).Equals ("me")){
 				Manager.GetInst ().Message ("본인을 신고할 수 없습니다.");
 			}else{
