@@ -81,24 +81,24 @@ public class play_exit_button : MonoBehaviour {
 	void sortJnum()
 	{
 		Jnum = new int[11]; 
-		int temp = 0;
+		int jnIndex = 0;
 		if((int)(PhotonNetwork.room.customProperties["roomMax"]) == Jnum.GetLength(0) && (int)(PhotonNetwork.room.customProperties["roomMode"]) == 1)
 		{
-			temp = Random.Range(1, Manager.GetInst().jnList.GetLength(0));
+			jnIndex = Random.Range(1, Manager.GetInst().jnList.GetLength(0));
 		}
 		
 		for(int i = 0; i < Jnum.GetLength(0); i++)
 		{
-			Jnum[i] = System.Convert.ToInt32(Manager.GetInst().jnList[temp].jn[i]);
+			Jnum[i] = Manager.GetInst().jnList[jnIndex].jn[i];
 		}
 	
 		for (int i = 0; i < 100; i++)
 		{
  		    int s = Random.Range(0, (int)(PhotonNetwork.room.customProperties["roomMax"]));
 			int t = Random.Range(0, (int)(PhotonNetwork.room.customProperties["roomMax"]));
-			int temp2 = Jnum[s];
+			int temp = Jnum[s];
             Jnum[s] = Jnum[t];
-            Jnum[t] = temp2;
+            Jnum[t] = temp;
 		}
 	}
 	
