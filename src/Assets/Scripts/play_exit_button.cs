@@ -167,17 +167,17 @@ public class play_exit_button : MonoBehaviour {
 	void assign()
 	{//모든 사람들에게 각종 캐릭터 배정하는 함수 실행
 		GameObject[] players = GameObject.FindGameObjectsWithTag ("player");
-		PhotonView[] id = new PhotonView[players.GetLength(0)]; 
+		PhotonView[] views = new PhotonView[players.GetLength(0)]; 
 		
-		for(int i = 0; i < id.GetLength(0); i++)
+		for(int i = 0; i < views.GetLength(0); i++)
 		{
-			id[i] = players[i].GetComponent<PhotonView>();
-			Manager.GetInst().setInfo(id[i].viewID + "P", PositionNumber[i]);
-			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "LB", (PhotonNetwork.room.customProperties[id[i].viewID +  Manager.GetInst().variables[0]]).ToString());
-			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "NM", id[i].owner.name);
+			views[i] = players[i].GetComponent<PhotonView>();
+			Manager.GetInst().setInfo(views[i].viewID + "P", PositionNumber[i]);
+			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "LB", (PhotonNetwork.room.customProperties[views[i].viewID +  Manager.GetInst().variables[0]]).ToString());
+			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "NM", views[i].owner.name);
 		}
 		
-		for (int i = id.GetLength(0); i < playerList.GetInst().list_7.GetLength(0); i++)
+		for (int i = views.GetLength(0); i < playerList.GetInst().list_7.GetLength(0); i++)
 		{
 			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "LB", "0");
 			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "NM", string.Empty);
