@@ -147,7 +147,6 @@ public class roomList : MonoBehaviour {
 		endRoomCount = 0;
 		List<string> rnarray =new List<string>();
 		List<string> rarray =new List<string>();
-		List<string> rmarray =new List<string>();
 		RoomInfo[] rfarray = PhotonNetwork.GetRoomList ();
 		for (int i=0;i<rfarray.GetLength(0);i++)
 		{
