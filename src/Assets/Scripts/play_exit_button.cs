@@ -52,7 +52,7 @@ public class play_exit_button : MonoBehaviour {
 				
 				asTimer = 0.0f;
 				
-				if(PhotonNetwork.isMasterClient && (int)(PhotonNetwork.room.playerCount) == PhotonNetwork.room.maxPlayers)
+				if(PhotonNetwork.isMasterClient && PhotonNetwork.room.playerCount == PhotonNetwork.room.maxPlayers)
 				{
 					startBtn();
 				}
@@ -81,24 +81,24 @@ public class play_exit_button : MonoBehaviour {
 	void sortJnum()
 	{
 		Jnum = new int[11]; 
-		int temp = 0;
+		int jnIndex = 0;
 		if((int)(PhotonNetwork.room.customProperties["roomMax"]) == Jnum.GetLength(0) && (int)(PhotonNetwork.room.customProperties["roomMode"]) == 1)
 		{
-			temp = Random.Range(1, Manager.GetInst().jnList.GetLength(0));
+			jnIndex = Random.Range(1, Manager.GetInst().jnList.GetLength(0));
 		}
 		
 		for(int i = 0; i < Jnum.GetLength(0); i++)
 		{
-			Jnum[i] = System.Convert.ToInt32(Manager.GetInst().jnList[temp].jn[i]);
+			Jnum[i] = Manager.GetInst().jnList[jnIndex].jn[i];
 		}
 	
 		for (int i = 0; i < 100; i++)
 		{
  		    int s = Random.Range(0, (int)(PhotonNetwork.room.customProperties["roomMax"]));
 			int t = Random.Range(0, (int)(PhotonNetwork.room.customProperties["roomMax"]));
-			int temp2 = Jnum[s];
+			int temp = Jnum[s];
             Jnum[s] = Jnum[t];
-            Jnum[t] = temp2;
+            Jnum[t] = temp;
 		}
 	}
 	
@@ -167,17 +167,17 @@ public class play_exit_button : MonoBehaviour {
 	void assign()
 	{//모든 사람들에게 각종 캐릭터 배정하는 함수 실행
 		GameObject[] players = GameObject.FindGameObjectsWithTag ("player");
-		PhotonView[] id = new PhotonView[players.GetLength(0)]; 
+		PhotonView[] views = new PhotonView[players.GetLength(0)]; 
 		
-		for(int i = 0; i < id.GetLength(0); i++)
+		for(int i = 0; i < views.GetLength(0); i++)
 		{
-			id[i] = (PhotonView)players[i].GetComponent<PhotonView>();
-			Manager.GetInst().setInfo(id[i].viewID + "P", PositionNumber[i]);
-			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "LB", (PhotonNetwork.room.customProperties[id[i].viewID +  Manager.GetInst().variables[0]]).ToString());
-			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "NM", id[i].owner.name);
+			views[i] = players[i].GetComponent<PhotonView>();
+			Manager.GetInst().setInfo(views[i].viewID + "P", PositionNumber[i]);
+			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "LB", (PhotonNetwork.room.customProperties[views[i].viewID +  Manager.GetInst().variables[0]]).ToString());
+			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "NM", views[i].owner.name);
 		}
 		
-		for (int i = id.GetLength(0); i < playerList.GetInst().list_7.GetLength(0); i++)
+		for (int i = views.GetLength(0); i < playerList.GetInst().list_7.GetLength(0); i++)
 		{
 			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "LB", "0");
 			Manager.GetInst().setInfo(PositionNumber[i].ToString() + "NM", string.Empty);
@@ -219,7 +219,7 @@ public class play_exit_button : MonoBehaviour {
 	{
 		if(PhotonNetwork.room != null)
 		{
-			if((int)(PhotonNetwork.room.customProperties["roomState"]) == 0)
+			if((int)(PhotonNetwork.room.customProperties["roomState"]) == roomState.Wait)
 			{
 				if((int)(PhotonNetwork.room.customProperties["startBtn"]) == 1)
 				{
@@ -230,11 +230,11 @@ public class play_exit_button : MonoBehaviour {
 					myPESync_Wait ();
 				}
 			}
-			else if((int)(PhotonNetwork.room.customProperties["roomState"]) == 1)
+			else if((int)(PhotonNetwork.room.customProperties["roomState"]) == roomState.Play)
 			{
 				myPESync_Play ();
 			}
-			else if((int)(PhotonNetwork.room.customProperties["roomState"]) == 2)
+			else if((int)(PhotonNetwork.room.customProperties["roomState"]) == roomState.End)
 			{
 				myPESync_End ();
 			}
@@ -318,10 +318,10 @@ public class play_exit_button : MonoBehaviour {
 		
 		if(propertiesThatChanged.ContainsKey("MasterNotice"))
 		{
-			Chat_wait.GetInst().system_sync (((System.Object)propertiesThatChanged["MasterNotice"]).ToString());
+			Chat_wait.GetInst().system_sync (propertiesThatChanged["MasterNotice"].ToString());
 		}
 		
-		if(propertiesThatChanged.ContainsKey("PO") && (int)PhotonNetwork.room.customProperties["roomState"] == 0 &&
+		if(propertiesThatChanged.ContainsKey("PO") && (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait &&
 		   System.Array.IndexOf(System.Text.RegularExpressions.Regex.Split(propertiesThatChanged["PO"].ToString(), Manager.GetInst().unit[2]), PhotonNetwork.playerName) >= 0)
 		{ //강제 퇴장
 			PhotonNetwork.LeaveRoom();
