@@ -47,26 +47,26 @@ public class Skill : MonoBehaviour {
 		}
 
 		if (type == System.Convert.ToInt32 (Manager.GetInst ().d (Manager.GetInst ().en [2]))) {	// 점쟁이인가?
-			bool v1 = false;
-			bool v2 = false;
+			bool foundWolf = false;
+			bool mindReadUsed = false;
 
 			for (int i = 0; i < Manager_play.GetInst ().maxDay; i++) {				// 배신자 찾기 완료한 날짜는? 
 				if ((int)PhotonNetwork.room.customProperties [i + "S2_1"] > 0) {
-					v1 = true;
+					foundWolf = true;
 				}
 			}
 				
-			if (!v1) {
+			if (!foundWolf) {
 				Chat_wait.GetInst ().system_sync ("[DDDD00]늑대인간을 찾아서 도와주세요. (배신자는 늑대인간팀 입니다)");
 			}
 
 			if ((int)PhotonNetwork.room.customProperties ["S2_2"] > 0) {			// 플레이어 직업을 볼 수 있는가?
-				v2 = true;
+				mindReadUsed = true;
 			} else {
 				Chat_wait.GetInst ().system_sync ("[DDDD00]독심술 사용 가능. (단 한명의 플레이어 직업을 볼 수 있음)");
 			}
 
-			if (v1 && v2) {
+			if (foundWolf && mindReadUsed) {
 				return;
 			}
 		}
@@ -386,9 +386,9 @@ public class Skill : MonoBehaviour {
 						Chat_wait.GetInst ().system_sync ("[ff0000]늑대인간 공격[-]을 [ff0000]경비병[-]이 막았습니다.");
 						Manager.GetInst ().soundEffectExcute (4, 1.0f);
 
-						int a = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst ().rcTemp [0] + "P"];
-						int c = (int)PhotonNetwork.room.customProperties [a + ""];
-						if (c == 5 && jqsw[5] == false) {	// 보호 체크!!!
+						int rcTemp = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst ().rcTemp [0] + "P"];
+						int type = (int)PhotonNetwork.room.customProperties [rcTemp + ""];
+						if (type == 5 && jqsw[5] == false) {	// 보호 체크!!!
 							jqsw [5] = true;
 							Manager.GetInst ().qu (Manager.GetInst ().q_jc [4]);
 						}
@@ -420,9 +420,9 @@ public class Skill : MonoBehaviour {
 							Chat_wait.GetInst ().system_sync ("[ff0000]" + a + "번[-] 플레이어가 [ff0000]노련한 움직임[-]으로 늑대인간의 [ff0000]공격[-]을 피했습니다.");
 							Manager.GetInst ().soundEffectExcute (2, 1f);
 
-							int a1 = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst().rcTemp [0] + "P"];
-							int c1 = (int)PhotonNetwork.room.customProperties [a1 + ""];
-							if (c1 == 3 && jqsw[3] == false) {	// 공격 체크!!!
+							int rcTemp = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst().rcTemp [0] + "P"];
+							int type = (int)PhotonNetwork.room.customProperties [rcTemp + ""];
+							if (type == 3 && jqsw[3] == false) {	// 공격 체크!!!
 								jqsw [3] = true;
 								Manager.GetInst ().qu (Manager.GetInst ().q_jc [2]);
 							}
@@ -473,11 +473,11 @@ public class Skill : MonoBehaviour {
 				if ((int)PhotonNetwork.room.customProperties [day + "S4"] > 0 && (int)PhotonNetwork.room.customProperties [(int)PhotonNetwork.room.customProperties [day + "S4"] + ""] == System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().en[12]))) {
 					Chat_wait.GetInst ().system_sync ("[DDDD00]예언자[-]가 [DDDD00]쥐인간[-]을 찾아 죽였습니다.");
 					Manager.GetInst ().soundEffectExcute(14, 1.0f);
-					int b = (int)PhotonNetwork.room.customProperties [day + "S4"];	
-					playerList.GetInst().list_7 [b - 1].playSprite [0].spriteName = Manager.GetInst().d(Manager.GetInst().en[12]);	
-					playerList.GetInst().DJSW [b - 1] = true;
+					int ratPos = (int)PhotonNetwork.room.customProperties [day + "S4"];	
+					playerList.GetInst().list_7 [ratPos - 1].playSprite [0].spriteName = Manager.GetInst().d(Manager.GetInst().en[12]);	
+					playerList.GetInst().DJSW [ratPos - 1] = true;
 
-					playerList.GetInst().list_7 [b - 1].playSprite [7].gameObject.SetActive (true);
+					playerList.GetInst().list_7 [ratPos - 1].playSprite [7].gameObject.SetActive (true);
 
 					Manager.GetInst().setInfo (System.Convert.ToInt32(Manager.GetInst ().d (Manager.GetInst ().en [12])) + "HP", 0);
 				}
@@ -486,11 +486,11 @@ public class Skill : MonoBehaviour {
 			if ((int)PhotonNetwork.room.customProperties [day + "S4"] > 0 && (int)PhotonNetwork.room.customProperties [(int)PhotonNetwork.room.customProperties [day + "S4"] + ""] == System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().en[12]))) {
 				Chat_wait.GetInst ().system_sync ("[DDDD00]예언자[-]가 [DDDD00]쥐인간[-]을 찾아 죽였습니다.");
 				Manager.GetInst ().soundEffectExcute(14, 1.0f);
-				int b = (int)PhotonNetwork.room.customProperties [day + "S4"];	
-				playerList.GetInst().list_7 [b - 1].playSprite [0].spriteName = Manager.GetInst().d(Manager.GetInst().en[12]);	
-				playerList.GetInst().DJSW [b - 1] = true;
+				int ratPos = (int)PhotonNetwork.room.customProperties [day + "S4"];	
+				playerList.GetInst().list_7 [ratPos - 1].playSprite [0].spriteName = Manager.GetInst().d(Manager.GetInst().en[12]);	
+				playerList.GetInst().DJSW [ratPos - 1] = true;
 
-				playerList.GetInst().list_7 [b - 1].playSprite [7].gameObject.SetActive (true);
+				playerList.GetInst().list_7 [ratPos - 1].playSprite [7].gameObject.SetActive (true);
 
 				Manager.GetInst().setInfo (System.Convert.ToInt32(Manager.GetInst ().d (Manager.GetInst ().en [12])) + "HP", 0);
 			} else {
@@ -503,9 +503,9 @@ public class Skill : MonoBehaviour {
 						Chat_wait.GetInst ().system_sync ("[ff0000]늑대인간 공격[-]을 [ff0000]경비병[-]이 막았습니다.");
 						Manager.GetInst ().soundEffectExcute (4, 1.0f);
 
-						int a = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst ().rcTemp [0] + "P"];
-						int c = (int)PhotonNetwork.room.customProperties [a + ""];
-						if (c == 5 && jqsw[5] == false) {	// 보호 체크!!!
+						int rcTemp = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst ().rcTemp [0] + "P"];
+						int type = (int)PhotonNetwork.room.customProperties [rcTemp + ""];
+						if (type == 5 && jqsw[5] == false) {	// 보호 체크!!!
 							jqsw [5] = true;
 							Manager.GetInst ().qu (Manager.GetInst ().q_jc [4]);
 						}
@@ -537,9 +537,9 @@ public class Skill : MonoBehaviour {
 							Chat_wait.GetInst ().system_sync ("[ff0000]" + a + "번[-] 플레이어가 [ff0000]노련한 움직임[-]으로 늑대인간의 [ff0000]공격[-]을 피했습니다.");
 							Manager.GetInst ().soundEffectExcute (2, 1f);
 
-							int a1 = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst ().rcTemp [0] + "P"];
-							int c1 = (int)PhotonNetwork.room.customProperties [a1 + ""];
-							if (c1 == 3 && jqsw[3] == false) {	// 공격 체크!!!
+							int rcTemp = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst ().rcTemp [0] + "P"];
+							int type = (int)PhotonNetwork.room.customProperties [rcTemp + ""];
+							if (type == 3 && jqsw[3] == false) {	// 공격 체크!!!
 								jqsw [3] = true;
 								Manager.GetInst ().qu (Manager.GetInst ().q_jc [2]);
 							}
@@ -598,23 +598,23 @@ public class Skill : MonoBehaviour {
 	public void OnPhotonCustomRoomPropertiesChanged (ExitGames.Client.Photon.Hashtable propertiesThatChanged) {
 		// 배신자 연결!!
 		if (propertiesThatChanged.ContainsKey ("S2_1")) {
-			int v1 = (int)propertiesThatChanged ["S2_1"];
+			int traitorPos = (int)propertiesThatChanged ["S2_1"];
 
-			if (v1 > 0) {
+			if (traitorPos > 0) {
 				string rcTemp = PhotonNetwork.room.customProperties [Manager_play.GetInst().rcTemp [0] + "P"].ToString();
 				int type = (int)PhotonNetwork.room.customProperties [rcTemp + ""];
 				if (type == 1 || type == 8) {
 					Chat.GetInst ().chatBtnObj [1].gameObject.SetActive (true);
 
 					if(Manager.GetInst().ajm) {
-						playerList.GetInst ().list_7 [v1 - 1].playSprite [0].spriteName = "2";	// 늑대인간 밝힘
-						playerList.GetInst().DJSW [v1 - 1] = true;
+						playerList.GetInst ().list_7 [traitorPos - 1].playSprite [0].spriteName = "2";	// 늑대인간 밝힘
+						playerList.GetInst().DJSW [traitorPos - 1] = true;
 					}
 
 					if (Manager_play.GetInst ().rcObjTemp != null) {
 						return;
 					}
-					Chat_wait.GetInst().system_sync ("[ffff00] " + v1 + "번 플레이어[-]" + "［배신자］" + "와 [ffff00]연결" + "[-]되었습니다.");
+					Chat_wait.GetInst().system_sync ("[ffff00] " + traitorPos + "번 플레이어[-]" + "［배신자］" + "와 [ffff00]연결" + "[-]되었습니다.");
 				} else if (type == 2) {
 					if (jqsw [2] == false && Manager_play.GetInst ().day < 3) {
 						jqsw [2] = true;
