@@ -242,7 +242,7 @@ public class Skill : MonoBehaviour {
 				int tarType = (int)PhotonNetwork.room.customProperties [elect + ""];
 
 				int tarRPKill = (int)PhotonNetwork.room.customProperties [day + "S5"];
-				if (tarRPKill == 0 || tarRPKill != System.Convert.ToInt32(elect)) {	// 타겟페어 없을 시
+				if (tarRPKill == 0 || tarRPKill != elect) {	// 타겟페어 없을 시
 					bool sqRP_off = false;	// 보스 끄기 스위치
 					// 789 뇌물 체크
 					if (tarType == 3 && (int)PhotonNetwork.room.customProperties ["S3"] > 0) {	// 경비병일 때
@@ -301,11 +301,9 @@ public class Skill : MonoBehaviour {
 			}
 
 			if (elect_play != killTarget && killTarget_type != System.Convert.ToInt32(Manager.GetInst ().d (Manager.GetInst ().en [12]))) {	// 쥐인간, 살이깡패 습격이 아닐 때!!!
-				int k = killTarget;
-
-				Chat_wait.GetInst ().system_sync ("[ff0000]" + k + "번[-] 플레이어가 [ff0000]살인자[-]에게 [ff0000]암살[-]을 당했습니다.");
+				Chat_wait.GetInst ().system_sync ("[ff0000]" + killTarget + "번[-] 플레이어가 [ff0000]살인자[-]에게 [ff0000]암살[-]을 당했습니다.");
 				Manager.GetInst ().soundEffectExcute (17, 1.0f);
-				playerList.GetInst ().list_7 [k - 1].playSprite [8].gameObject.SetActive (true);
+				playerList.GetInst ().list_7 [killTarget - 1].playSprite [8].gameObject.SetActive (true);
 
 				Manager.GetInst ().setInfo (killTarget_type + "HP", 0);
 
@@ -382,7 +380,7 @@ public class Skill : MonoBehaviour {
 					int temp_HP = (int)PhotonNetwork.room.customProperties [tarType + "HP"];	
 
 					int tarRPKill = (int)PhotonNetwork.room.customProperties [day + "S5"];
-					if (tarRPKill > 0 && tarRPKill == System.Convert.ToInt32(elect)) {	// 경찰 보호 발동!!!
+					if (tarRPKill > 0 && tarRPKill == elect) {	// 경찰 보호 발동!!!
 						Chat_wait.GetInst ().system_sync ("[ff0000]늑대인간 공격[-]을 [ff0000]경비병[-]이 막았습니다.");
 						Manager.GetInst ().soundEffectExcute (4, 1.0f);
 
@@ -416,8 +414,7 @@ public class Skill : MonoBehaviour {
 						}
 
 						if (useRPSkill) {
-							int a = elect;
-							Chat_wait.GetInst ().system_sync ("[ff0000]" + a + "번[-] 플레이어가 [ff0000]노련한 움직임[-]으로 늑대인간의 [ff0000]공격[-]을 피했습니다.");
+							Chat_wait.GetInst ().system_sync ("[ff0000]" + elect + "번[-] 플레이어가 [ff0000]노련한 움직임[-]으로 늑대인간의 [ff0000]공격[-]을 피했습니다.");
 							Manager.GetInst ().soundEffectExcute (2, 1f);
 
 							int rcTemp = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst().rcTemp [0] + "P"];
@@ -439,10 +436,9 @@ public class Skill : MonoBehaviour {
 						} else {
 							temp_HP = 0;
 
-							int a = elect;
-							Chat_wait.GetInst ().system_sync ("[ff0000]" + a + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]공격[-]을 당했습니다.");
+							Chat_wait.GetInst ().system_sync ("[ff0000]" + elect + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]공격[-]을 당했습니다.");
 							Manager.GetInst ().soundEffectExcute (1, 0.8f);
-							playerList.GetInst().list_7 [a - 1].playSprite [2].gameObject.SetActive (true);
+							playerList.GetInst().list_7 [elect - 1].playSprite [2].gameObject.SetActive (true);
 
 							if (temp_HP >= 0) {
 								Manager.GetInst ().setInfo (tarType + "HP", temp_HP);
@@ -454,11 +450,10 @@ public class Skill : MonoBehaviour {
                     int temp_HP = (int)PhotonNetwork.room.customProperties[tarType + "HP"];
                     temp_HP = 0;	// 피 마저 없앰.
 
-                    int a = elect2;
-                    Chat_wait.GetInst ().system_sync ("[ff0000]" + a + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]무참히 살해[-]당했습니다.");
+                    Chat_wait.GetInst ().system_sync ("[ff0000]" + elect2 + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]무참히 살해[-]당했습니다.");
                     Manager.GetInst ().soundEffectExcute (1, 0.8f);
-                    playerList.GetInst().list_7 [a - 1].playSprite [2].gameObject.SetActive (true);
-                    playerList.GetInst().list_7 [a - 1].HAEffect ();
+                    playerList.GetInst().list_7 [elect2 - 1].playSprite [2].gameObject.SetActive (true);
+                    playerList.GetInst().list_7 [elect2 - 1].HAEffect ();
 
                     Manager.GetInst().setInfo(tarType + "HP", temp_HP);
 				} else {
@@ -499,7 +494,7 @@ public class Skill : MonoBehaviour {
 					int temp_HP = (int)PhotonNetwork.room.customProperties [tarType + "HP"];	
 
 					int tarRPKill = (int)PhotonNetwork.room.customProperties [day + "S5"];
-					if (tarRPKill > 0 && tarRPKill == System.Convert.ToInt32(elect)) {	// 경찰 보호 발동!!!
+					if (tarRPKill > 0 && tarRPKill == elect) {	// 경찰 보호 발동!!!
 						Chat_wait.GetInst ().system_sync ("[ff0000]늑대인간 공격[-]을 [ff0000]경비병[-]이 막았습니다.");
 						Manager.GetInst ().soundEffectExcute (4, 1.0f);
 
@@ -533,8 +528,7 @@ public class Skill : MonoBehaviour {
 						}
 
 						if (useRPSkill) {
-							int a = elect;
-							Chat_wait.GetInst ().system_sync ("[ff0000]" + a + "번[-] 플레이어가 [ff0000]노련한 움직임[-]으로 늑대인간의 [ff0000]공격[-]을 피했습니다.");
+							Chat_wait.GetInst ().system_sync ("[ff0000]" + elect + "번[-] 플레이어가 [ff0000]노련한 움직임[-]으로 늑대인간의 [ff0000]공격[-]을 피했습니다.");
 							Manager.GetInst ().soundEffectExcute (2, 1f);
 
 							int rcTemp = (int)PhotonNetwork.room.customProperties [Manager_play.GetInst ().rcTemp [0] + "P"];
@@ -556,10 +550,9 @@ public class Skill : MonoBehaviour {
 						} else {
 							temp_HP = 0;
 
-							int a = elect;
-							Chat_wait.GetInst ().system_sync ("[ff0000]" + a + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]공격[-]을 당했습니다.");
+							Chat_wait.GetInst ().system_sync ("[ff0000]" + elect + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]공격[-]을 당했습니다.");
 							Manager.GetInst ().soundEffectExcute (1, 0.8f);
-							playerList.GetInst().list_7 [a - 1].playSprite [2].gameObject.SetActive (true);
+							playerList.GetInst().list_7 [elect - 1].playSprite [2].gameObject.SetActive (true);
 
 							if (temp_HP >= 0) {
 								Manager.GetInst ().setInfo (tarType + "HP", temp_HP);
@@ -571,11 +564,10 @@ public class Skill : MonoBehaviour {
 					int temp_HP = (int)PhotonNetwork.room.customProperties [tarType + "HP"];	
 					temp_HP = 0;	// 피 마저 없앰.
 
-					int a = elect2;
-					Chat_wait.GetInst ().system_sync ("[ff0000]" + a + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]무참히 살해[-]당했습니다.");
+					Chat_wait.GetInst ().system_sync ("[ff0000]" + elect2 + "번[-] 플레이어가 [ff0000]늑대인간[-]에게 [ff0000]무참히 살해[-]당했습니다.");
 					Manager.GetInst ().soundEffectExcute (1, 0.8f);
-					playerList.GetInst().list_7 [a - 1].playSprite [2].gameObject.SetActive (true);
-					playerList.GetInst().list_7 [a - 1].HAEffect ();
+					playerList.GetInst().list_7 [elect2 - 1].playSprite [2].gameObject.SetActive (true);
+					playerList.GetInst().list_7 [elect2 - 1].HAEffect ();
 
 					Manager.GetInst().setInfo (tarType + "HP", temp_HP);
 				} else {
@@ -626,8 +618,7 @@ public class Skill : MonoBehaviour {
 
 		// 공지사항
 		if (propertiesThatChanged.ContainsKey ("S7")) {
-			var v1 = TopBar.GetInst ().playNotice;
-			v1.text = (propertiesThatChanged ["S7"]).ToString ();
+			TopBar.GetInst ().playNotice.text = propertiesThatChanged ["S7"].ToString ();
 		}
 	}
 	#endregion
