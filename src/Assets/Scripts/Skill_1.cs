@@ -80,8 +80,8 @@ public class Skill_1 : MonoBehaviour {
 
 		// 뇌물자 처벌
 		if((int)PhotonNetwork.room.customProperties [target] == System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().en[3]))) {
-			int v1 = (int)PhotonNetwork.room.customProperties ["S3"];
-			Manager.GetInst ().setInfo ("S3", v1 - 1);
+			int s3Count = (int)PhotonNetwork.room.customProperties ["S3"];
+			Manager.GetInst ().setInfo ("S3", s3Count - 1);
 		}
 	}
 

@@ -56,8 +56,8 @@ public class Skill_4 : MonoBehaviour {
 					playerList.GetInst().DJSW[System.Convert.ToInt32(target) - 1] = true;
 				}
 				
-				int num = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
-				int job = (int)PhotonNetwork.room.customProperties[num.ToString()];
+				int myPos = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
+				int job = (int)PhotonNetwork.room.customProperties[myPos.ToString()];
 				
 				if( job == 4 && !Skill.GetInst().jqsw[4] && Manager_play.GetInst().day < 3){
 					Skill.GetInst().jqsw[4] = true;

@@ -60,8 +60,8 @@ public class Skill_6 : MonoBehaviour {
 			}
 			
 			vCount++;
-			int num = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
-			int job = (int)PhotonNetwork.room.customProperties[num.ToString()];
+			int myPos = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
+			int job = (int)PhotonNetwork.room.customProperties[myPos.ToString()];
 			
 			if( job == 6 && !Skill.GetInst().jqsw[6] && vCount >= 3){
 				Skill.GetInst().jqsw[6] = true;

@@ -4,10 +4,10 @@ public class Skill_7 : MonoBehaviour {
 	public int nCount = 0;
     
 	void OnEnable () {
-		int wfr = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().day + "S8"];
-		int num = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
+		int seducedPos = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().day + "S8"];
+		int myPos = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
 
-		if(wfr == num){
+		if(seducedPos == myPos){
 			Chat_wait.GetInst().system_sync("[DDDD00]유혹에 걸려 공지를 하실 수 없습니다.");
 		}else{
 			Chat.GetInst().chatBtnObj[2].gameObject.active = true;
@@ -28,8 +28,8 @@ public class Skill_7 : MonoBehaviour {
 			Chat.GetInst().chatBtnObj[2].gameObject.active = false;
 			
 			nCount++;
-			int num = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
-			int job = (int)PhotonNetwork.room.customProperties[num.ToString()];
+			int myPos = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
+			int job = (int)PhotonNetwork.room.customProperties[myPos.ToString()];
 			
 			if( job == 7 && !Skill.GetInst().jqsw[7] && nCount >= 3){
 				Skill.GetInst().jqsw[7] = true;

@@ -132,8 +132,8 @@ public class Skill_8 : MonoBehaviour {
 			Chat_wait.GetInst().system_sync("[ff0000]" + target + "번[-] 플레이어를 [ff0000]유혹[-]하였습니다.");
             
             sCount++;
-			int num = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
-			int job = (int)PhotonNetwork.room.customProperties[num.ToString()];
+			int myPos = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
+			int job = (int)PhotonNetwork.room.customProperties[myPos.ToString()];
 			
 			if( job == 8 && !Skill.GetInst().jqsw[8] && sCount >= 3){
 				Skill.GetInst().jqsw[8] = true;
