@@ -26,7 +26,7 @@ public class Skill_13 : MonoBehaviour {
 			Manager.GetInst().jc(Manager.GetInst().jt[12]);
 			Chat_wait.GetInst().system_sync("[ff0000]" + target + "번[-] 플레이어에게 [ff0000]암살[-]을 사용 하였습니다.");
 			
-			if((int)PhotonNetwork.room.customProperties[target.ToString()] == 12){
+			if((int)PhotonNetwork.room.customProperties[target] == 12){
 				Chat_wait.GetInst().system_sync("[DDDD00]쥐인간은 암살로 죽일 수 없습니다.");
 				if(Manager.GetInst().ajm){
 					playerList.GetInst().list_7[System.Convert.ToInt32(target) - 1].playSprite[0].spriteName = "12";
