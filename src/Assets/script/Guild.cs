@@ -97,7 +97,7 @@ public class Guild : MonoBehaviour
 	void Start ()
 	{
 		for(int i = 0 ; i < member_list.GetLength(0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(member_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(member_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -106,7 +106,7 @@ public class Guild : MonoBehaviour
 		}
 	
 		for(int i = 0 ; i < invite_list.GetLength (0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(invite_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(invite_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid2.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -114,7 +114,7 @@ public class Guild : MonoBehaviour
 			invite_list[i] = obj1.GetComponent<Guild_invite_list>();
 		}
 		for(int i = 0 ; i < applicant_list.GetLength (0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(applicant_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(applicant_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid3.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -122,7 +122,7 @@ public class Guild : MonoBehaviour
 			applicant_list[i] = obj1.GetComponent<Guild_applicant_list>();
 		}
 		for(int i = 0 ; i < chat_list.GetLength(0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(chat_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(chat_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid4.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -133,7 +133,7 @@ public class Guild : MonoBehaviour
 		}
 		
 		for(int i = 0 ; i < admin_applicant_list.GetLength (0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(admin_applicant_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(admin_applicant_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid5.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -142,7 +142,7 @@ public class Guild : MonoBehaviour
 		}
 		
 		for(int i = 0 ; i < emblem_list.GetLength (0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(emblem_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(emblem_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid6.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -151,7 +151,7 @@ public class Guild : MonoBehaviour
 			emblem_list[i].sprite.spriteName = (i+1).ToString ();
 		}
 		
-		GameObject obj2 = (GameObject)Instantiate(memberObj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+		GameObject obj2 = (GameObject)Instantiate(memberObj, new Vector3(0, 0, 0), Quaternion.identity);
 		obj2.transform.parent = storeObj[2].transform;
 		obj2.transform.localScale = new Vector3(1, 1, 1);
 		obj2.transform.localPosition = new Vector3(0, 300, 0);
