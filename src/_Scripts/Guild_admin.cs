@@ -105,10 +105,10 @@ public class Guild_admin : MonoBehaviour {
                 }
                 for (int i = 0; i < temp2.GetLength(0) - 1 && i < Guild.GetInst().admin_applicant_list.GetLength(0); i++)
                 {
-                    string[] _temp2 = Regex.Split(temp2[i], Manager.GetInst().unit[1]);
+                    string[] applicant = Regex.Split(temp2[i], Manager.GetInst().unit[1]);
 
-                    Guild.GetInst().admin_applicant_list[i].num = Manager.GetInst().d(_temp2[0]);
-                    Guild.GetInst().admin_applicant_list[i].label[0].text = Manager.GetInst().d(_temp2[1]);
+                    Guild.GetInst().admin_applicant_list[i].num = Manager.GetInst().d(applicant[0]);
+                    Guild.GetInst().admin_applicant_list[i].label[0].text = Manager.GetInst().d(applicant[1]);
 
                     Guild.GetInst().admin_applicant_list[i].gameObject.active = true;
                 }

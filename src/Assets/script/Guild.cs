@@ -466,9 +466,9 @@ public class Guild : MonoBehaviour
 					invite_list[i].gameObject.active = false;
 				}
 				for(int i = 0; i < temp2.GetLength(0)-1 && i < invite_list.GetLength(0) ; i++){
-		            string[] _temp2 = System.Text.RegularExpressions.Regex.Split (temp2[i], Manager.GetInst().unit[0]);
-					invite_list[i].num = Manager.GetInst().d(_temp2[0]);
-					invite_list[i].label[0].text = Manager.GetInst().d(_temp2[1]);
+		            string[] invite = System.Text.RegularExpressions.Regex.Split (temp2[i], Manager.GetInst().unit[0]);
+					invite_list[i].num = Manager.GetInst().d(invite[0]);
+					invite_list[i].label[0].text = Manager.GetInst().d(invite[1]);
 					invite_list[i].gameObject.active = true;
 				}
 				
@@ -477,9 +477,9 @@ public class Guild : MonoBehaviour
 					applicant_list[i].gameObject.active = false;
 				}
 				for(int i = 0; i < temp3.GetLength(0)-1 && i < applicant_list.GetLength(0) ; i++){
-		            string[] _temp3 = System.Text.RegularExpressions.Regex.Split (temp3[i], Manager.GetInst().unit[0]);
-					applicant_list[i].num = Manager.GetInst().d(_temp3[0]);
-					applicant_list[i].label[0].text = Manager.GetInst().d(_temp3[1]);
+		            string[] application = System.Text.RegularExpressions.Regex.Split (temp3[i], Manager.GetInst().unit[0]);
+					applicant_list[i].num = Manager.GetInst().d(application[0]);
+					applicant_list[i].label[0].text = Manager.GetInst().d(application[1]);
 					applicant_list[i].gameObject.active = true;
 				}
 				StartCoroutine(reposition_delay2());
