@@ -797,16 +797,16 @@ public class Guild : MonoBehaviour
 				for(int i = 0; i < temp.GetLength(0)-1 ; i++){
 		            string[] temp2 = System.Text.RegularExpressions.Regex.Split (temp[i], Manager.GetInst().unit[1]);
 					for(int j = 0; j < 5 ; j++){
-						int openIndex = Convert.ToInt32(Manager.GetInst().d(temp2[0]));
-						int openIndex2 = i*5+j;
-						if(j < openIndex && openIndex2 < storeMember.list.GetLength(0)){
-							storeMember.list[openIndex2].enable();
+						int openCount = Convert.ToInt32(Manager.GetInst().d(temp2[0]));
+						int slot = i*5+j;
+						if(j < openCount && slot < storeMember.list.GetLength(0)){
+							storeMember.list[slot].enable();
 							member_expand_level++;
 						}
-						if(openIndex2 < storeMember.list.GetLength(0)){
-							storeMember.list[openIndex2].price = Manager.GetInst().d(temp2[1]);
-							storeMember.list[openIndex2].code = i.ToString ();
-							storeMember.list[openIndex2].level = openIndex2.ToString ();
+						if(slot < storeMember.list.GetLength(0)){
+							storeMember.list[slot].price = Manager.GetInst().d(temp2[1]);
+							storeMember.list[slot].code = i.ToString ();
+							storeMember.list[slot].level = slot.ToString ();
 						}
 
 					}
