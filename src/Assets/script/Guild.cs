@@ -548,8 +548,8 @@ public class Guild : MonoBehaviour
 	{
 		if(clsw == true)return;
 		clsw = true;
-		GameObject[] _chat = GameObject.FindGameObjectsWithTag("Messenger");
-		if(_chat.GetLength (0) > 0){
+		GameObject[] messengers = GameObject.FindGameObjectsWithTag("Messenger");
+		if(messengers.GetLength (0) > 0){
 			M_Chat.GetInst().guildChat.Clear();
 		}
 		StartCoroutine (board_list_guild());
