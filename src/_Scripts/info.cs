@@ -88,7 +88,7 @@ public class info : MonoBehaviour {
                         int tExp = System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().jxp[levelTemp + 1])) - System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().jxp[levelTemp]));
                         int cExp = System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().jxp[levelTemp + 1])) - System.Convert.ToInt32(temp2[0]);
 
-                        jobj[i].bar.value = 1 - System.Convert.ToSingle(cExp) / System.Convert.ToSingle(tExp);
+                        jobj[i].bar.value = 1 - (float)cExp / tExp;
                     }
                     else
                     {
