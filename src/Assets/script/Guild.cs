@@ -97,7 +97,7 @@ public class Guild : MonoBehaviour
 	void Start ()
 	{
 		for(int i = 0 ; i < member_list.GetLength(0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(member_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(member_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -106,7 +106,7 @@ public class Guild : MonoBehaviour
 		}
 	
 		for(int i = 0 ; i < invite_list.GetLength (0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(invite_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(invite_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid2.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -114,7 +114,7 @@ public class Guild : MonoBehaviour
 			invite_list[i] = obj1.GetComponent<Guild_invite_list>();
 		}
 		for(int i = 0 ; i < applicant_list.GetLength (0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(applicant_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(applicant_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid3.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -122,7 +122,7 @@ public class Guild : MonoBehaviour
 			applicant_list[i] = obj1.GetComponent<Guild_applicant_list>();
 		}
 		for(int i = 0 ; i < chat_list.GetLength(0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(chat_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(chat_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid4.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -133,7 +133,7 @@ public class Guild : MonoBehaviour
 		}
 		
 		for(int i = 0 ; i < admin_applicant_list.GetLength (0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(admin_applicant_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(admin_applicant_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid5.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -142,7 +142,7 @@ public class Guild : MonoBehaviour
 		}
 		
 		for(int i = 0 ; i < emblem_list.GetLength (0) ; i++){
-			GameObject obj1 = (GameObject)Instantiate(emblem_list_obj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+			GameObject obj1 = (GameObject)Instantiate(emblem_list_obj, new Vector3(0, 0, 0), Quaternion.identity);
 			obj1.transform.parent = grid6.transform;
 			obj1.transform.localScale = new Vector3(1, 1, 1);
 			obj1.transform.localPosition = new Vector3(0, 0, 0);
@@ -151,7 +151,7 @@ public class Guild : MonoBehaviour
 			emblem_list[i].sprite.spriteName = (i+1).ToString ();
 		}
 		
-		GameObject obj2 = (GameObject)Instantiate(memberObj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+		GameObject obj2 = (GameObject)Instantiate(memberObj, new Vector3(0, 0, 0), Quaternion.identity);
 		obj2.transform.parent = storeObj[2].transform;
 		obj2.transform.localScale = new Vector3(1, 1, 1);
 		obj2.transform.localPosition = new Vector3(0, 300, 0);
@@ -466,9 +466,9 @@ public class Guild : MonoBehaviour
 					invite_list[i].gameObject.active = false;
 				}
 				for(int i = 0; i < temp2.GetLength(0)-1 && i < invite_list.GetLength(0) ; i++){
-		            string[] _temp2 = System.Text.RegularExpressions.Regex.Split (temp2[i], Manager.GetInst().unit[0]);
-					invite_list[i].num = Manager.GetInst().d(_temp2[0]);
-					invite_list[i].label[0].text = Manager.GetInst().d(_temp2[1]);
+		            string[] invite = System.Text.RegularExpressions.Regex.Split (temp2[i], Manager.GetInst().unit[0]);
+					invite_list[i].num = Manager.GetInst().d(invite[0]);
+					invite_list[i].label[0].text = Manager.GetInst().d(invite[1]);
 					invite_list[i].gameObject.active = true;
 				}
 				
@@ -477,9 +477,9 @@ public class Guild : MonoBehaviour
 					applicant_list[i].gameObject.active = false;
 				}
 				for(int i = 0; i < temp3.GetLength(0)-1 && i < applicant_list.GetLength(0) ; i++){
-		            string[] _temp3 = System.Text.RegularExpressions.Regex.Split (temp3[i], Manager.GetInst().unit[0]);
-					applicant_list[i].num = Manager.GetInst().d(_temp3[0]);
-					applicant_list[i].label[0].text = Manager.GetInst().d(_temp3[1]);
+		            string[] application = System.Text.RegularExpressions.Regex.Split (temp3[i], Manager.GetInst().unit[0]);
+					applicant_list[i].num = Manager.GetInst().d(application[0]);
+					applicant_list[i].label[0].text = Manager.GetInst().d(application[1]);
 					applicant_list[i].gameObject.active = true;
 				}
 				StartCoroutine(reposition_delay2());
@@ -548,8 +548,8 @@ public class Guild : MonoBehaviour
 	{
 		if(clsw == true)return;
 		clsw = true;
-		GameObject[] _chat = GameObject.FindGameObjectsWithTag("Messenger");
-		if(_chat.GetLength (0) > 0){
+		GameObject[] messengers = GameObject.FindGameObjectsWithTag("Messenger");
+		if(messengers.GetLength (0) > 0){
 			M_Chat.GetInst().guildChat.Clear();
 		}
 		StartCoroutine (board_list_guild());
@@ -797,16 +797,16 @@ public class Guild : MonoBehaviour
 				for(int i = 0; i < temp.GetLength(0)-1 ; i++){
 		            string[] temp2 = System.Text.RegularExpressions.Regex.Split (temp[i], Manager.GetInst().unit[1]);
 					for(int j = 0; j < 5 ; j++){
-						int openIndex = Convert.ToInt32(Manager.GetInst().d(temp2[0]));
-						int openIndex2 = i*5+j;
-						if(j < openIndex && openIndex2 < storeMember.list.GetLength(0)){
-							storeMember.list[openIndex2].enable();
+						int openCount = Convert.ToInt32(Manager.GetInst().d(temp2[0]));
+						int slot = i*5+j;
+						if(j < openCount && slot < storeMember.list.GetLength(0)){
+							storeMember.list[slot].enable();
 							member_expand_level++;
 						}
-						if(openIndex2 < storeMember.list.GetLength(0)){
-							storeMember.list[openIndex2].price = Manager.GetInst().d(temp2[1]);
-							storeMember.list[openIndex2].code = i.ToString ();
-							storeMember.list[openIndex2].level = openIndex2.ToString ();
+						if(slot < storeMember.list.GetLength(0)){
+							storeMember.list[slot].price = Manager.GetInst().d(temp2[1]);
+							storeMember.list[slot].code = i.ToString ();
+							storeMember.list[slot].level = slot.ToString ();
 						}
 
 					}
