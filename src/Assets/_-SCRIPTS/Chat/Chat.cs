@@ -266,15 +266,15 @@ public class Chat : Photon.MonoBehaviour
         }
         else
         {
-            int temp1 = 0;
-            int temp2 = 0;
-            int temp3 = 0;
+            int seat = 0;
+            int job = 0;
+            int hp = 0;
 
             if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
             {
-                temp1 = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
-                temp2 = mj_hp_2(temp1 + "");
-                temp3 = mj_hp_3(temp2 + "");
+                seat = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
+                job = mj_hp_2(seat + "");
+                hp = mj_hp_3(job + "");
             }
 
             if (chatBtnObj[0].alpha == 0.49f)
@@ -293,7 +293,7 @@ public class Chat : Photon.MonoBehaviour
                 ("최후의 발언 대상자만 전체 채팅이 가능 합니다.");
             }
             else if ((int)PhotonNetwork.room.customProperties["roomState"] == 1 &&
-                            temp3 <= 0)
+                            hp <= 0)
             {
                 Chat_wait.GetInst().system_sync
                         ("죽은 플레이어는 전체 채팅이 불가능 합니다.");
@@ -350,18 +350,18 @@ public class Chat : Photon.MonoBehaviour
 
     public void chatInput_dead_Excute()
     {
-        int temp1 = 0;
-        int temp2 = 0;
-        int temp3 = 0;
+        int seat = 0;
+        int job = 0;
+        int hp = 0;
 
         if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
         {
-            temp1 = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
-            temp2 = mj_hp_2(temp1 + "");
-            temp3 = mj_hp_3(temp2 + "");
+            seat = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
+            job = mj_hp_2(seat + "");
+            hp = mj_hp_3(job + "");
         }
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1 && temp3 > 0)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1 && hp > 0)
         {
             Chat_wait.GetInst().system_sync("죽은 플레이어만 채팅이 가능합니다.");
         }
@@ -389,17 +389,17 @@ public class Chat : Photon.MonoBehaviour
     [RPC]
     private void Send_Dead(string value1, string value2, PhotonMessageInfo info)
     {
-        int temp1 = 0;
-        int temp2 = 0;
-        int temp3 = 0;
+        int seat = 0;
+        int job = 0;
+        int hp = 0;
 
         if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
         {
-            temp1 = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
-            temp2 = mj_hp_2(temp1 + "");
-            temp3 = mj_hp_3(temp2 + "");
+            seat = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
+            job = mj_hp_2(seat + "");
+            hp = mj_hp_3(job + "");
         }
-        if (PhotonNetwork.room != null && temp3 <= 0 &&
+        if (PhotonNetwork.room != null && hp <= 0 &&
             (int)PhotonNetwork.room.customProperties["roomState"] == 1 &&
             ChatObj[1].active)
         {
