@@ -139,7 +139,7 @@ public class Chat : Photon.MonoBehaviour
     public IEnumerator chatBtnSyncLoop()
     {
         if (PhotonNetwork.room != null &&
-            (int)PhotonNetwork.room.customProperties["roomState"] == 2)
+            (int)PhotonNetwork.room.customProperties["roomState"] == roomState.End)
         {
             chatBtnObj[0].alpha = 1;
 
@@ -185,7 +185,7 @@ public class Chat : Photon.MonoBehaviour
         StartCoroutine(chatBtnSyncLoop());
 
         if (PhotonNetwork.room != null &&
-            (int)PhotonNetwork.room.customProperties["roomState"] == 1)
+            (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             int ppt = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
             int pjt = mj_hp_2(ppt + "");
@@ -258,7 +258,7 @@ public class Chat : Photon.MonoBehaviour
             return;
         }
         if (PhotonNetwork.room != null &&
-            (int)PhotonNetwork.room.customProperties["roomState"] == 0 &&
+            (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait &&
             (int)PhotonNetwork.room.customProperties["roomMode"] == 2)
         {
             Chat_wait.GetInst().system_sync
@@ -270,7 +270,7 @@ public class Chat : Photon.MonoBehaviour
             int job = 0;
             int hp = 0;
 
-            if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+            if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
             {
                 seat = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
                 job = mj_hp_2(seat + "");
@@ -292,7 +292,7 @@ public class Chat : Photon.MonoBehaviour
                 Chat_wait.GetInst().system_sync
                 ("최후의 발언 대상자만 전체 채팅이 가능 합니다.");
             }
-            else if ((int)PhotonNetwork.room.customProperties["roomState"] == 1 &&
+            else if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play &&
                             hp <= 0)
             {
                 Chat_wait.GetInst().system_sync
@@ -316,14 +316,14 @@ public class Chat : Photon.MonoBehaviour
                                                 (Manager.GetInst().en[1]))).ToString());
                 StartCoroutine(str());
 
-                if ((int)PhotonNetwork.room.customProperties["roomState"] == 0 ||
-                    (int)PhotonNetwork.room.customProperties["roomState"] == 2)
+                if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait ||
+                    (int)PhotonNetwork.room.customProperties["roomState"] == roomState.End)
                 {
                     photonView.RPC("Send_All_Wait", PhotonTargets.All, 
                                                                 chatInput.value);
                 }
                 else if ((int)PhotonNetwork.room.customProperties
-                                ["roomState"] == 1)
+                                ["roomState"] == roomState.Play)
                 {
                     photonView.RPC("Send_All_Play", PhotonTargets.All,
                         chatInput.value,
@@ -354,20 +354,20 @@ public class Chat : Photon.MonoBehaviour
         int job = 0;
         int hp = 0;
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             seat = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
             job = mj_hp_2(seat + "");
             hp = mj_hp_3(job + "");
         }
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1 && hp > 0)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play && hp > 0)
         {
             Chat_wait.GetInst().system_sync("죽은 플레이어만 채팅이 가능합니다.");
         }
         else
         {
-            if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+            if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
             {
                 photonView.RPC("Send_Dead", PhotonTargets.All, chatInput.value,
                 PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"] + "");
@@ -379,7 +379,7 @@ public class Chat : Photon.MonoBehaviour
 
     public void dead_notice()
     {
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             photonView.RPC("Send_Dead", PhotonTargets.All, "...",
             PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"] + "");
@@ -393,14 +393,14 @@ public class Chat : Photon.MonoBehaviour
         int job = 0;
         int hp = 0;
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             seat = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
             job = mj_hp_2(seat + "");
             hp = mj_hp_3(job + "");
         }
         if (PhotonNetwork.room != null && hp <= 0 &&
-            (int)PhotonNetwork.room.customProperties["roomState"] == 1 &&
+            (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play &&
             ChatObj[1].active)
         {
             Chat_dead.GetInst().dead_chat_sync(info.sender.name, value1, value2);
@@ -437,7 +437,7 @@ public class Chat : Photon.MonoBehaviour
         if (PhotonNetwork.room == null)
             return;
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             int nT = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
 
@@ -494,7 +494,7 @@ public class Chat : Photon.MonoBehaviour
         if (PhotonNetwork.room == null)
             return;
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             int nT = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
 
