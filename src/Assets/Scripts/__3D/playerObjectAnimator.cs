@@ -34,7 +34,7 @@ public class playerObjectAnimator : MonoBehaviour {
 
     void Update()
     {
-        if ((int)state != (int)stateTemp)
+        if (state != stateTemp)
         {
             stateTemp = state;
             at.SetInteger("State", (int)state);

@@ -89,8 +89,7 @@ public class Chat : Photon.MonoBehaviour
 
         if (chatListObj.Count > 15)
         {
-            int max = System.Convert.ToInt32((System.Convert.ToSingle
-                                    (chatListObj.Count - 15) *
+            int max = System.Convert.ToInt32(((chatListObj.Count - 15) *
                                      (1 - chatSlider.value)).ToString("#0"));
 
             for (int i = 0; i < chatListObj.Count - (15 + max); i++)

@@ -121,7 +121,7 @@ public class ChatCliant : MonoBehaviour
 
                 if (value == 0)
                 {
-                    Invoke("t2", System.Convert.ToSingle(t));
+                    Invoke("t2", t);
                 }
             }
         }
