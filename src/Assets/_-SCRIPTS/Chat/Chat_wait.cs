@@ -94,9 +94,9 @@ public class Chat_wait : MonoBehaviour
 
         string[] temp = Regex.Split(pList.chatLabel[0].text, "번");
 
-        int temp2 = System.Convert.ToInt32(temp[0]) - 1;
+        int index = System.Convert.ToInt32(temp[0]) - 1;
         pList.jobSprite.spriteName =
-            playerList.GetInst().list_7[temp2].playSprite[0].spriteName;
+            playerList.GetInst().list_7[index].playSprite[0].spriteName;
 
         grid.Reposition();
     }
@@ -121,9 +121,9 @@ public class Chat_wait : MonoBehaviour
 
         string[] temp = Regex.Split(pList.chatLabel[0].text, "번");
 
-        int temp2 = System.Convert.ToInt32(temp[0]) - 1;
+        int index = System.Convert.ToInt32(temp[0]) - 1;
         pList.jobSprite.spriteName =
-            playerList.GetInst().list_7[temp2].playSprite[0].spriteName;
+            playerList.GetInst().list_7[index].playSprite[0].spriteName;
 
         grid.Reposition();
     }
