@@ -10,11 +10,11 @@ public class playerList_3D : MonoBehaviour {
 	void Start () {
 		for (int i = 0; i < list.GetLength (0); i++)
 		{
-			GameObject g = (GameObject)Instantiate(rObj, Vector3.zero, Quaternion.identity);
-			g.transform.parent = grid.transform;
-			g.transform.localScale = new Vector3(1, 1, 1);
-			g.transform.localPosition = Vector3.zero;
-			list[i] =  g.GetComponent<playerList_list_3D>();
+			GameObject row = (GameObject)Instantiate(rObj, Vector3.zero, Quaternion.identity);
+			row.transform.parent = grid.transform;
+			row.transform.localScale = new Vector3(1, 1, 1);
+			row.transform.localPosition = Vector3.zero;
+			list[i] =  row.GetComponent<playerList_list_3D>();
 		}
 		StartCoroutine (playerListSyncLoop ());
 	}

@@ -43,20 +43,20 @@ public class player_Manager : Photon.MonoBehaviour {
 	void Start () {
 		if (PhotonNetwork.connected)
 		{
-			GameObject g = (GameObject)Instantiate(obj[0], Vector3.zero, Quaternion.identity);
-			g.transform.parent = Manager_3D.GetInst().obj[1].transform;
-			g.transform.localScale = new Vector3(1, 1, 1);
+			GameObject namePlate = (GameObject)Instantiate(obj[0], Vector3.zero, Quaternion.identity);
+			namePlate.transform.parent = Manager_3D.GetInst().obj[1].transform;
+			namePlate.transform.localScale = new Vector3(1, 1, 1);
 			
-			g.transform.GetComponent<playerName_3D>().label[0].text = PhotonNetwork.room.customProperties[photonView.viewID + "NM"].ToString();
-			g.transform.GetComponent<playerName_3D>().sprite[0].GetComponent<nameLabel>().lc = PhotonNetwork.room.customProperties[photonView.viewID + "LB"].ToString();
+			namePlate.transform.GetComponent<playerName_3D>().label[0].text = PhotonNetwork.room.customProperties[photonView.viewID + "NM"].ToString();
+			namePlate.transform.GetComponent<playerName_3D>().sprite[0].GetComponent<nameLabel>().lc = PhotonNetwork.room.customProperties[photonView.viewID + "LB"].ToString();
 
-			talk = g.transform.GetComponent<playerTalk_3D>();
-			talk.label[0].text = g.transform.GetComponent<playerName_3D>().label[0].text;
+			talk = namePlate.transform.GetComponent<playerTalk_3D>();
+			talk.label[0].text = namePlate.transform.GetComponent<playerName_3D>().label[0].text;
 			talk.player = this.gameObject;
 
-			g.transform.GetComponent<playerName_3D>().follow.target = obj[1].transform;
-			g.transform.GetComponent<playerName_3D>().follow.gameCamera = Manager_3D.GetInst().camera[0];
-			g.transform.GetComponent<playerName_3D>().follow.uiCamera =  Manager_3D.GetInst().camera[1];
+			namePlate.transform.GetComponent<playerName_3D>().follow.target = obj[1].transform;
+			namePlate.transform.GetComponent<playerName_3D>().follow.gameCamera = Manager_3D.GetInst().camera[0];
+			namePlate.transform.GetComponent<playerName_3D>().follow.uiCamera =  Manager_3D.GetInst().camera[1];
 			
 			skin.renderer.material.mainTexture = texture[(int)PhotonNetwork.room.customProperties[photonView.viewID + "SK"]];
 		}
