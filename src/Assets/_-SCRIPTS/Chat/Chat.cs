@@ -48,7 +48,7 @@ public class Chat : Photon.MonoBehaviour
         cCount.text = (Manager.GetInst().d(stTemp[0]) + " / " + Manager.GetInst().d(stTemp[1]));
     }
 
-    public IEnumerator str()
+    public IEnumerator chatCountRefill()
     {
         cCount.text = (Manager.GetInst().d(stTemp[0]) + " / " + Manager.GetInst().d(stTemp[1]));
 
@@ -313,7 +313,7 @@ public class Chat : Photon.MonoBehaviour
                                              System.Convert.ToInt32
                                                 (Manager.GetInst().d
                                                 (Manager.GetInst().en[1]))).ToString());
-                StartCoroutine(str());
+                StartCoroutine(chatCountRefill());
 
                 if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait ||
                     (int)PhotonNetwork.room.customProperties["roomState"] == roomState.End)
