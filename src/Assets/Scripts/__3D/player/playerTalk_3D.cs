@@ -8,7 +8,7 @@ public class playerTalk_3D : Photon.MonoBehaviour {
 	public GameObject player;
 	// Use this for initialization
 	void Start () {
-		StartCoroutine (fp ());
+		StartCoroutine (playerCheckLoop ());
 	}
 	
 	public void show_chat()
@@ -36,7 +36,7 @@ public class playerTalk_3D : Photon.MonoBehaviour {
 		}
 	}
 	
-	IEnumerator fp()
+	IEnumerator playerCheckLoop()
 	{
 		yield return new WaitForSeconds(1f);
 		
@@ -46,7 +46,7 @@ public class playerTalk_3D : Photon.MonoBehaviour {
 		}
 		else
 		{
-			StartCoroutine (fp ());
+			StartCoroutine (playerCheckLoop ());
 		}
 	}
 }
