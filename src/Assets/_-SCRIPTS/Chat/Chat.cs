@@ -48,7 +48,7 @@ public class Chat : Photon.MonoBehaviour
         cCount.text = (Manager.GetInst().d(stTemp[0]) + " / " + Manager.GetInst().d(stTemp[1]));
     }
 
-    public IEnumerator str()
+    public IEnumerator chatCountRefill()
     {
         cCount.text = (Manager.GetInst().d(stTemp[0]) + " / " + Manager.GetInst().d(stTemp[1]));
 
@@ -89,8 +89,7 @@ public class Chat : Photon.MonoBehaviour
 
         if (chatListObj.Count > 15)
         {
-            int max = System.Convert.ToInt32((System.Convert.ToSingle
-                                    (chatListObj.Count - 15) *
+            int max = System.Convert.ToInt32(((chatListObj.Count - 15) *
                                      (1 - chatSlider.value)).ToString("#0"));
 
             for (int i = 0; i < chatListObj.Count - (15 + max); i++)
@@ -139,7 +138,7 @@ public class Chat : Photon.MonoBehaviour
     public IEnumerator chatBtnSyncLoop()
     {
         if (PhotonNetwork.room != null &&
-            (int)PhotonNetwork.room.customProperties["roomState"] == 2)
+            (int)PhotonNetwork.room.customProperties["roomState"] == roomState.End)
         {
             chatBtnObj[0].alpha = 1;
 
@@ -185,7 +184,7 @@ public class Chat : Photon.MonoBehaviour
         StartCoroutine(chatBtnSyncLoop());
 
         if (PhotonNetwork.room != null &&
-            (int)PhotonNetwork.room.customProperties["roomState"] == 1)
+            (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             int ppt = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
             int pjt = mj_hp_2(ppt + "");
@@ -258,7 +257,7 @@ public class Chat : Photon.MonoBehaviour
             return;
         }
         if (PhotonNetwork.room != null &&
-            (int)PhotonNetwork.room.customProperties["roomState"] == 0 &&
+            (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait &&
             (int)PhotonNetwork.room.customProperties["roomMode"] == 2)
         {
             Chat_wait.GetInst().system_sync
@@ -266,15 +265,15 @@ public class Chat : Photon.MonoBehaviour
         }
         else
         {
-            int temp1 = 0;
-            int temp2 = 0;
-            int temp3 = 0;
+            int seat = 0;
+            int job = 0;
+            int hp = 0;
 
-            if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+            if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
             {
-                temp1 = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
-                temp2 = mj_hp_2(temp1 + "");
-                temp3 = mj_hp_3(temp2 + "");
+                seat = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
+                job = mj_hp_2(seat + "");
+                hp = mj_hp_3(job + "");
             }
 
             if (chatBtnObj[0].alpha == 0.49f)
@@ -292,8 +291,8 @@ public class Chat : Photon.MonoBehaviour
                 Chat_wait.GetInst().system_sync
                 ("최후의 발언 대상자만 전체 채팅이 가능 합니다.");
             }
-            else if ((int)PhotonNetwork.room.customProperties["roomState"] == 1 &&
-                            temp3 <= 0)
+            else if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play &&
+                            hp <= 0)
             {
                 Chat_wait.GetInst().system_sync
                         ("죽은 플레이어는 전체 채팅이 불가능 합니다.");
@@ -314,16 +313,16 @@ public class Chat : Photon.MonoBehaviour
                                              System.Convert.ToInt32
                                                 (Manager.GetInst().d
                                                 (Manager.GetInst().en[1]))).ToString());
-                StartCoroutine(str());
+                StartCoroutine(chatCountRefill());
 
-                if ((int)PhotonNetwork.room.customProperties["roomState"] == 0 ||
-                    (int)PhotonNetwork.room.customProperties["roomState"] == 2)
+                if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait ||
+                    (int)PhotonNetwork.room.customProperties["roomState"] == roomState.End)
                 {
                     photonView.RPC("Send_All_Wait", PhotonTargets.All, 
                                                                 chatInput.value);
                 }
                 else if ((int)PhotonNetwork.room.customProperties
-                                ["roomState"] == 1)
+                                ["roomState"] == roomState.Play)
                 {
                     photonView.RPC("Send_All_Play", PhotonTargets.All,
                         chatInput.value,
@@ -350,24 +349,24 @@ public class Chat : Photon.MonoBehaviour
 
     public void chatInput_dead_Excute()
     {
-        int temp1 = 0;
-        int temp2 = 0;
-        int temp3 = 0;
+        int seat = 0;
+        int job = 0;
+        int hp = 0;
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
-            temp1 = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
-            temp2 = mj_hp_2(temp1 + "");
-            temp3 = mj_hp_3(temp2 + "");
+            seat = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
+            job = mj_hp_2(seat + "");
+            hp = mj_hp_3(job + "");
         }
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1 && temp3 > 0)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play && hp > 0)
         {
             Chat_wait.GetInst().system_sync("죽은 플레이어만 채팅이 가능합니다.");
         }
         else
         {
-            if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+            if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
             {
                 photonView.RPC("Send_Dead", PhotonTargets.All, chatInput.value,
                 PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"] + "");
@@ -379,7 +378,7 @@ public class Chat : Photon.MonoBehaviour
 
     public void dead_notice()
     {
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             photonView.RPC("Send_Dead", PhotonTargets.All, "...",
             PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"] + "");
@@ -389,18 +388,18 @@ public class Chat : Photon.MonoBehaviour
     [RPC]
     private void Send_Dead(string value1, string value2, PhotonMessageInfo info)
     {
-        int temp1 = 0;
-        int temp2 = 0;
-        int temp3 = 0;
+        int seat = 0;
+        int job = 0;
+        int hp = 0;
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
-            temp1 = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
-            temp2 = mj_hp_2(temp1 + "");
-            temp3 = mj_hp_3(temp2 + "");
+            seat = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
+            job = mj_hp_2(seat + "");
+            hp = mj_hp_3(job + "");
         }
-        if (PhotonNetwork.room != null && temp3 <= 0 &&
-            (int)PhotonNetwork.room.customProperties["roomState"] == 1 &&
+        if (PhotonNetwork.room != null && hp <= 0 &&
+            (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play &&
             ChatObj[1].active)
         {
             Chat_dead.GetInst().dead_chat_sync(info.sender.name, value1, value2);
@@ -437,7 +436,7 @@ public class Chat : Photon.MonoBehaviour
         if (PhotonNetwork.room == null)
             return;
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             int nT = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
 
@@ -494,7 +493,7 @@ public class Chat : Photon.MonoBehaviour
         if (PhotonNetwork.room == null)
             return;
 
-        if ((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+        if ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
         {
             int nT = (int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0] + "P"];
 
