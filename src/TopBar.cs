@@ -69,13 +69,13 @@ public class TopBar : MonoBehaviour {
 	}
 
 	IEnumerator waitBarSyncLoop() {
-		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==0) {
+		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==roomState.Wait) {
 			waitBarOpen();
 		}
 
 		yield return new WaitForSeconds(0.5f);
 
-		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==0) {
+		if(PhotonNetwork.room!=null && (int)PhotonNetwork.room.customProperties["roomState"]==roomState.Wait) {
 			StartCoroutine(waitBarSyncLoop());
 		}
 	}

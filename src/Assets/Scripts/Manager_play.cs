@@ -106,8 +106,8 @@ public class Manager_play : MonoBehaviour
 	IEnumerator timeCheckLoop()
 	{
 		if(PhotonNetwork.room != null && 
-		   ((int)PhotonNetwork.room.customProperties["roomState"] == 1 || 
-		    (int)PhotonNetwork.room.customProperties["roomState"] == 2 && !wsw[0] && !wsw[1] && !wsw[2]))
+		   ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play || 
+		    (int)PhotonNetwork.room.customProperties["roomState"] == roomState.End && !wsw[0] && !wsw[1] && !wsw[2]))
 		{
 			string myNumber = PhotonNetwork.room.customProperties[GetInst().rcTemp[0] + "P"].ToString();
 			string myJob = PhotonNetwork.room.customProperties[myNumber].ToString();
@@ -203,7 +203,7 @@ public class Manager_play : MonoBehaviour
 		{
 			TopBar.GetInst().endBarOpen();
 
-			if((int)PhotonNetwork.room.customProperties["roomState"] != 2)
+			if((int)PhotonNetwork.room.customProperties["roomState"] != roomState.End)
 			{
 				Manager.GetInst().setInfo("roomState", roomState.End);
 			}
@@ -325,11 +325,11 @@ public class Manager_play : MonoBehaviour
 
 			if((int)PhotonNetwork.room.customProperties[job + "HP"] > 0)
 			{
-				if((int)PhotonNetwork.room.customProperties[job + "T"] == 1)
+				if((int)PhotonNetwork.room.customProperties[job + "T"] == Team.Human)
 				{
 					teamCount[0]++;
 				}
-				else if((int)PhotonNetwork.room.customProperties[job + "T"] == 2 && job != System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().en[2])))
+				else if((int)PhotonNetwork.room.customProperties[job + "T"] == Team.Wolf && job != System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().en[2])))
 				{
 					teamCount[1]++;
 				}
@@ -524,11 +524,11 @@ public class Manager_play : MonoBehaviour
 		{
 			if(PhotonNetwork.room != null)
 			{
-				if((int)PhotonNetwork.room.customProperties["roomState"] == 0)
+				if((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait)
 				{
 					PhotonNetwork.Disconnect();
 				}
-				else if(PhotonNetwork.isMasterClient && (int)PhotonNetwork.room.customProperties["roomState"] == 1)
+				else if(PhotonNetwork.isMasterClient && (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
 				{
 					bool switched = false;
 
@@ -543,7 +543,7 @@ public class Manager_play : MonoBehaviour
 				}
 			}
 		}
-		else if(PhotonNetwork.room != null && (int)PhotonNetwork.room.customProperties["roomState"] != 0)
+		else if(PhotonNetwork.room != null && (int)PhotonNetwork.room.customProperties["roomState"] != roomState.Wait)
 		{
 			returnSW = true;
 
@@ -588,7 +588,7 @@ public class Manager_play : MonoBehaviour
 	{
 		if(PhotonNetwork.room != null)
 		{
-			if((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+			if((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
 			{
 				string viewId = PhotonNetwork.room.customProperties[player.name + "vi"].ToString();
 				int number = (int)PhotonNetwork.room.customProperties[viewId + "P"];
@@ -604,7 +604,7 @@ public class Manager_play : MonoBehaviour
 					StartCoroutine(dcManager(Manager.GetInst().e(number.ToString()), Manager.GetInst().e(job.ToString())));
 				}
 			}
-			else if((int)PhotonNetwork.room.customProperties["roomState"] == 0 && (int)PhotonNetwork.room.customProperties["startBtn"] == 1)
+			else if((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait && (int)PhotonNetwork.room.customProperties["startBtn"] == 1)
 			{
 				Manager.GetInst().setInfo("startBtn", 2);
 
