@@ -29,20 +29,20 @@ public class TopBar : MonoBehaviour {
 
 	public void waitBarOpen () {
 		waitBarLabel[0].text = PhotonNetwork.room.name;
-		waitBarLabel[1].text = ((object)PhotonNetwork.room.customProperties["roomMaker"]).ToString();
+		waitBarLabel[1].text = PhotonNetwork.room.customProperties["roomMaker"].ToString();
 		waitBarLabel[2].text = PhotonNetwork.masterClient.name;
-		waitBarLabel[3].text = Manager.GetInst().modeName[System.Convert.ToInt32(((object)PhotonNetwork.room.customProperties["roomMode"]).ToString())];
-		waitBarLabel[3].color = Manager.GetInst().modeColor[System.Convert.ToInt32(((object)PhotonNetwork.room.customProperties["roomMode"]).ToString())];
+		waitBarLabel[3].text = Manager.GetInst().modeName[System.Convert.ToInt32(PhotonNetwork.room.customProperties["roomMode"].ToString())];
+		waitBarLabel[3].color = Manager.GetInst().modeColor[System.Convert.ToInt32(PhotonNetwork.room.customProperties["roomMode"].ToString())];
 
-		if(((object)PhotonNetwork.room.customProperties["roomSecret"]).ToString().Length==0) { 
+		if(PhotonNetwork.room.customProperties["roomSecret"].ToString().Length==0) { 
 			waitBarLabel[4].text = "공개방";
 		}
 		else { 
-			waitBarLabel[4].text = "비밀방 - "+((object)PhotonNetwork.room.customProperties["roomSecret"]).ToString();
+			waitBarLabel[4].text = "비밀방 - "+PhotonNetwork.room.customProperties["roomSecret"].ToString();
 		}
 
-		playInfoLabel[1].text = Manager.GetInst().modeName[System.Convert.ToInt32(((object)PhotonNetwork.room.customProperties["roomMode"]).ToString())];
-		playInfoLabel[1].color = Manager.GetInst().modeColor[System.Convert.ToInt32(((object)PhotonNetwork.room.customProperties["roomMode"]).ToString())];
+		playInfoLabel[1].text = Manager.GetInst().modeName[System.Convert.ToInt32(PhotonNetwork.room.customProperties["roomMode"].ToString())];
+		playInfoLabel[1].color = Manager.GetInst().modeColor[System.Convert.ToInt32(PhotonNetwork.room.customProperties["roomMode"].ToString())];
 
 		if((int)PhotonNetwork.room.customProperties["roomMode"]!=2) { 
 			barObj[0].active = true;
@@ -56,7 +56,7 @@ public class TopBar : MonoBehaviour {
 		barObj[2].active = false;
 		barObj[3].active = false;
 
-		if(PhotonNetwork.isMasterClient && ((object)PhotonNetwork.room.customProperties["roomSecret"]).ToString().Length>0) { 
+		if(PhotonNetwork.isMasterClient && PhotonNetwork.room.customProperties["roomSecret"].ToString().Length>0) { 
 			publicBtn.active = true;
 		}
 		else { 

@@ -244,12 +244,12 @@ public class Manager_play : MonoBehaviour
 
 	public void timeSync_2()
 	{
-		resultTime = System.Convert.ToDouble(upCount - downCount) * 10d;
+		resultTime = (upCount - downCount) * 10d;
 	}
 
 	public void timeSync_3()
 	{
-		skipTime = System.Convert.ToDouble(skipTimeTemp);
+		skipTime = skipTimeTemp;
 		skipCount = 0d;
 	}
 
@@ -572,7 +572,7 @@ public class Manager_play : MonoBehaviour
 		WWWForm sendData = new WWWForm();
 		sendData.AddField("i1", Manager.GetInst().ui[0]);
 		sendData.AddField("i2", Manager.GetInst().ui[1]);
-		sendData.AddField("i3", value1.ToString());
+		sendData.AddField("i3", value1);
 
 		WWW webSite = new WWW(U.R().L[16], sendData);
 
