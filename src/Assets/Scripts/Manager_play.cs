@@ -370,16 +370,14 @@ public class Manager_play : MonoBehaviour
 		return alive;
 	}
 
-	public int pj(int nest)
+	public int pj(int pos)
 	{
-		int job = (int)PhotonNetwork.room.customProperties[nest.ToString()];
-		return job;
+		return (int)PhotonNetwork.room.customProperties[pos.ToString()];
 	}
 
 	public int mj()
 	{
-		int job = (int)PhotonNetwork.room.customProperties[PhotonNetwork.room.customProperties[GetInst().rcTemp[0] + "P"].ToString()];
-		return job;
+		return (int)PhotonNetwork.room.customProperties[PhotonNetwork.room.customProperties[GetInst().rcTemp[0] + "P"].ToString()];
 	}
 
 	public void am(roomState state)
@@ -616,14 +614,14 @@ public class Manager_play : MonoBehaviour
 		}
 	}
 
-	public IEnumerator dcManager(string p, string j)
+	public IEnumerator dcManager(string pos, string job)
 	{
 		yield return new WaitForSeconds(60f);
 
-		if((bool)PhotonNetwork.room.customProperties[Manager.GetInst().d(p) + "dc"] && (int)PhotonNetwork.room.customProperties[Manager.GetInst().d(j) + "HP"] > 0)
+		if((bool)PhotonNetwork.room.customProperties[Manager.GetInst().d(pos) + "dc"] && (int)PhotonNetwork.room.customProperties[Manager.GetInst().d(job) + "HP"] > 0)
 		{
-			Chat_wait.GetInst().system_sync(Manager.GetInst().d(p) + "번 플레이어의 접속이 끊어졌습니다.");
-			Manager.GetInst().setInfo(Manager.GetInst().d(j) + "HP", 0);
+			Chat_wait.GetInst().system_sync(Manager.GetInst().d(pos) + "번 플레이어의 접속이 끊어졌습니다.");
+			Manager.GetInst().setInfo(Manager.GetInst().d(job) + "HP", 0);
 		}
 	}
 
