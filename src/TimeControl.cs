@@ -29,11 +29,11 @@ public class TimeControl : MonoBehaviour {
 
 	public void TCOpen() {
 
-		int a = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
-		int b = mj_hp_2(a.ToString());
-		int c = mj_hp_3(b.ToString());
+		int myPos = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
+		int myJob = mj_hp_2(myPos.ToString());
+		int myHp = mj_hp_3(myJob.ToString());
 
-		if(c<=0) { return; }
+		if(myHp<=0) { return; }
 
 		timeBtn[0].gameObject.active = true;
 		timeBtn[1].gameObject.active = true;
@@ -111,25 +111,22 @@ public class TimeControl : MonoBehaviour {
 	}
 
 	private int mj_hp_1 (string value) { 
-		int hp = (int)PhotonNetwork.room.customProperties[value+"P"];
-		return hp;
+		return (int)PhotonNetwork.room.customProperties[value+"P"];
 	}
 	private int mj_hp_2 (string value) { 
-		int hp = (int)PhotonNetwork.room.customProperties[value];
-		return hp;
+		return (int)PhotonNetwork.room.customProperties[value];
 	}
 	private int mj_hp_3 (string value) { 
-		int hp = (int)PhotonNetwork.room.customProperties[value+"HP"];
-		return hp;
+		return (int)PhotonNetwork.room.customProperties[value+"HP"];
 	}
 
 	public void buttonState() {
 
-		int a = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
-		int b = mj_hp_2(a.ToString());
-		int c = mj_hp_3(b.ToString());
+		int myPos = mj_hp_1(Manager_play.GetInst().rcTemp[0]);
+		int myJob = mj_hp_2(myPos.ToString());
+		int myHp = mj_hp_3(myJob.ToString());
 
-		if(c<=0) { //플레이어 사망시
+		if(myHp<=0) { //플레이어 사망시
 			TCObj.active = false;
 			return;
 		}
