@@ -24,23 +24,23 @@ public class play_Job_select : MonoBehaviour
 
 	void OnEnable()
 	{
-		int[] iArray = new int[(int)PhotonNetwork.room.customProperties["roomMax"]];
+		int[] jobs = new int[(int)PhotonNetwork.room.customProperties["roomMax"]];
 		
 		for(int i = 1 ; i < (int)PhotonNetwork.room.customProperties["roomMax"]+1 ; i++)
 		{
-			iArray[i-1] = (int)PhotonNetwork.room.customProperties[i.ToString()];
+			jobs[i-1] = (int)PhotonNetwork.room.customProperties[i.ToString()];
 		}
 		
 		
-		for(int i = 0 ; i < iArray.GetLength(0) ; i++)
+		for(int i = 0 ; i < jobs.GetLength(0) ; i++)
 		{
-			for(int j = i+1 ; j < iArray.GetLength(0) ; j++)
+			for(int j = i+1 ; j < jobs.GetLength(0) ; j++)
 			{
-				if(iArray[i] > iArray[j])
+				if(jobs[i] > jobs[j])
 				{
-					int tCha = iArray[i];
-					iArray[i] = iArray[j]; 
-					iArray[j] = tCha; 
+					int temp = jobs[i];
+					jobs[i] = jobs[j]; 
+					jobs[j] = temp; 
 				}
 			}
 		}
@@ -48,11 +48,11 @@ public class play_Job_select : MonoBehaviour
 
 		int count = 0;
 
-		for(int i = 0 ; i < iArray.GetLength(0) ; i++)
+		for(int i = 0 ; i < jobs.GetLength(0) ; i++)
 		{
-			if(iArray[i] != 8 && iArray[i] != 11)
+			if(jobs[i] != 8 && jobs[i] != 11)
 			{
-				iconSprite[count].spriteName = iArray[i].ToString();
+				iconSprite[count].spriteName = jobs[i].ToString();
 				count++;
 			}
 		}
