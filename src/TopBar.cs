@@ -120,11 +120,11 @@ public class TopBar : MonoBehaviour {
 								]];
 
 		//낮 - 밤 - 낮 - 밤 변경
-		int a = Manager_play.GetInst().time;
+		int time = Manager_play.GetInst().time;
 
-		if(playDayObj[a]!=null) {
+		if(playDayObj[time]!=null) {
 			for(int i=0;i<playDayObj.GetLength(0);i++) {
-				if(i==a) { 
+				if(i==time) { 
 					playDayObj[i].active = true;
 				}
 				else if(playDayObj[i]!=null) { 
@@ -139,10 +139,10 @@ public class TopBar : MonoBehaviour {
 		//4 : 아침 확인 시간
 		//5 : 밤
 		//8 : 밤 시간
-		if(a==0 || a==2 || a==4 || a==5 || a==8) {
+		if(time==0 || time==2 || time==4 || time==5 || time==8) {
 			playInfoLabel[0].text = "남은 시간 : "+Manager_play.GetInst().cTime+"초";
 
-			if(a==0) {
+			if(time==0) {
 				if(tsw[0]==false) { 
 					//시간 조절 버튼 출력
 					tsw[0] = true;
@@ -150,7 +150,7 @@ public class TopBar : MonoBehaviour {
 				}
 			}
 
-			if(a==2) {
+			if(time==2) {
 				if(tsw[2]==false) { 
 					//투표 오브젝트 오픈
 					tsw[2] = true;
@@ -159,7 +159,7 @@ public class TopBar : MonoBehaviour {
 				//투표 결과 확인
 				Vote.GetInst().voteSync();
 			}
-			if(a==5) {
+			if(time==5) {
 				if(tsw[5]==false) { 
 					//투표 오브젝트 오픈
 					tsw[5] = true;
@@ -168,7 +168,7 @@ public class TopBar : MonoBehaviour {
 				//투표 결과 확인
 				Vote.GetInst().yesornoDisplay();
 			}
-			if(a==8) {
+			if(time==8) {
 				if(tsw[8]==false) { 
 					//오브젝트 오픈
 					tsw[8] = true;
@@ -176,28 +176,28 @@ public class TopBar : MonoBehaviour {
 				}
 			}
 		}
-		else if(a==1) { //투표 알림
+		else if(time==1) { //투표 알림
 			if(!playInfoLabel[0].text.Equals("잠시후 투표시간 입니다.")) {
 				playInfoLabel[0].text = "잠시후 투표시간 입니다.";
 				Manager_play.GetInst().bgColorStart(2); //배경색 변경
 				Chat_wait.GetInst().system_sync("[00DD00]잠시후 투표시간 입니다.[sub]("+Manager_play.GetInst().day+")");
 			}
 		}
-		else if(a==3) { //투표 결과 확인중
+		else if(time==3) { //투표 결과 확인중
 			if(!playInfoLabel[0].text.Equals("투표 결과 확인중...")) {
 				playInfoLabel[0].text = "투표 결과 확인중...";
 				Chat_wait.GetInst().system_sync("[00DD00]투표 결과 확인중...[sub]("+Manager_play.GetInst().day+")");
 				Vote.GetInst().Invoke_voteResultSync();
 			}
 		}
-		else if(a==6) { //찬반투표 결과 확인중
+		else if(time==6) { //찬반투표 결과 확인중
 			if(!playInfoLabel[0].text.Equals("찬반 투표 결과 확인중...")) {
 				playInfoLabel[0].text = "찬반 투표 결과 확인중...";
 				Chat_wait.GetInst().system_sync("[00DD00]찬반 투표 결과 확인중...[sub]("+Manager_play.GetInst().day+")");
 				Vote.GetInst().Invoke_yesornoSync();
 			}
 		}
-		else if(a==7) { //밤 알림
+		else if(time==7) { //밤 알림
 			if(!playInfoLabel[0].text.Equals("잠시후 밤이 됩니다.")) {
 				playInfoLabel[0].text = "잠시후 밤이 됩니다.";
 				Manager_play.GetInst().bgColorStart(0); //배경색 변경
@@ -228,7 +228,7 @@ public class TopBar : MonoBehaviour {
 				}
 			}
 		}
-		else if(a==9) { //아침 알림
+		else if(time==9) { //아침 알림
 			if(!playInfoLabel[0].text.Equals("잠시후 아침이 됩니다.")) {
 				playInfoLabel[0].text = "잠시후 아침이 됩니다.";
 				Manager_play.GetInst().bgColorStart(1); //배경색 변경
@@ -236,37 +236,37 @@ public class TopBar : MonoBehaviour {
 				Skill.GetInst().Invoke_skillSync();
 
 				//능력 사용 오브젝트 강제 닫기
-				GameObject[] g = GameObject.FindGameObjectsWithTag("play_Job_select");
-				for(int i=0;i<g.GetLength(0);i++) {
-					g[i].active = false;
+				GameObject[] jobSelects = GameObject.FindGameObjectsWithTag("play_Job_select");
+				for(int i=0;i<jobSelects.GetLength(0);i++) {
+					jobSelects[i].active = false;
 				}
 			}
 		}
 
 		/////////////////////////////////////////////////
 
-		if(a!=0) { //시간 버튼 닫기
+		if(time!=0) { //시간 버튼 닫기
 			if(tsw[0]==true) { 
 				tsw[0] = false;
 				TimeControl.GetInst().TCClose();
 			}
 		}
 
-		if(a!=2) { //투표창 닫기
+		if(time!=2) { //투표창 닫기
 			if(tsw[2]==true) { 
 				tsw[2] = false;
 				Vote.GetInst().voteClose();
 			}
 		}
 
-		if(a!=5) { //찬반투표창 닫기
+		if(time!=5) { //찬반투표창 닫기
 			if(tsw[5]==true) { 
 				tsw[5] = false;
 				Vote.GetInst().yesornoClose();
 			}
 		}
 
-		if(a!=8) { //능력창 닫기
+		if(time!=8) { //능력창 닫기
 			if(tsw[8]==true) { 
 				tsw[8] = false;
 				Skill.GetInst().skillClose();
