@@ -106,8 +106,8 @@ public class Manager_play : MonoBehaviour
 	IEnumerator timeCheckLoop()
 	{
 		if(PhotonNetwork.room != null && 
-		   ((int)PhotonNetwork.room.customProperties["roomState"] == 1 || 
-		    (int)PhotonNetwork.room.customProperties["roomState"] == 2 && !wsw[0] && !wsw[1] && !wsw[2]))
+		   ((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play || 
+		    (int)PhotonNetwork.room.customProperties["roomState"] == roomState.End && !wsw[0] && !wsw[1] && !wsw[2]))
 		{
 			string myNumber = PhotonNetwork.room.customProperties[GetInst().rcTemp[0] + "P"].ToString();
 			string myJob = PhotonNetwork.room.customProperties[myNumber].ToString();
@@ -203,7 +203,7 @@ public class Manager_play : MonoBehaviour
 		{
 			TopBar.GetInst().endBarOpen();
 
-			if((int)PhotonNetwork.room.customProperties["roomState"] != 2)
+			if((int)PhotonNetwork.room.customProperties["roomState"] != roomState.End)
 			{
 				Manager.GetInst().setInfo("roomState", roomState.End);
 			}
@@ -244,12 +244,12 @@ public class Manager_play : MonoBehaviour
 
 	public void timeSync_2()
 	{
-		resultTime = System.Convert.ToDouble(upCount - downCount) * 10d;
+		resultTime = (upCount - downCount) * 10d;
 	}
 
 	public void timeSync_3()
 	{
-		skipTime = System.Convert.ToDouble(skipTimeTemp);
+		skipTime = skipTimeTemp;
 		skipCount = 0d;
 	}
 
@@ -325,11 +325,11 @@ public class Manager_play : MonoBehaviour
 
 			if((int)PhotonNetwork.room.customProperties[job + "HP"] > 0)
 			{
-				if((int)PhotonNetwork.room.customProperties[job + "T"] == 1)
+				if((int)PhotonNetwork.room.customProperties[job + "T"] == Team.Human)
 				{
 					teamCount[0]++;
 				}
-				else if((int)PhotonNetwork.room.customProperties[job + "T"] == 2 && job != System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().en[2])))
+				else if((int)PhotonNetwork.room.customProperties[job + "T"] == Team.Wolf && job != System.Convert.ToInt32(Manager.GetInst().d(Manager.GetInst().en[2])))
 				{
 					teamCount[1]++;
 				}
@@ -370,16 +370,14 @@ public class Manager_play : MonoBehaviour
 		return alive;
 	}
 
-	public int pj(int nest)
+	public int pj(int pos)
 	{
-		int job = (int)PhotonNetwork.room.customProperties[nest.ToString()];
-		return job;
+		return (int)PhotonNetwork.room.customProperties[pos.ToString()];
 	}
 
 	public int mj()
 	{
-		int job = (int)PhotonNetwork.room.customProperties[PhotonNetwork.room.customProperties[GetInst().rcTemp[0] + "P"].ToString()];
-		return job;
+		return (int)PhotonNetwork.room.customProperties[PhotonNetwork.room.customProperties[GetInst().rcTemp[0] + "P"].ToString()];
 	}
 
 	public void am(roomState state)
@@ -524,11 +522,11 @@ public class Manager_play : MonoBehaviour
 		{
 			if(PhotonNetwork.room != null)
 			{
-				if((int)PhotonNetwork.room.customProperties["roomState"] == 0)
+				if((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait)
 				{
 					PhotonNetwork.Disconnect();
 				}
-				else if(PhotonNetwork.isMasterClient && (int)PhotonNetwork.room.customProperties["roomState"] == 1)
+				else if(PhotonNetwork.isMasterClient && (int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
 				{
 					bool switched = false;
 
@@ -543,7 +541,7 @@ public class Manager_play : MonoBehaviour
 				}
 			}
 		}
-		else if(PhotonNetwork.room != null && (int)PhotonNetwork.room.customProperties["roomState"] != 0)
+		else if(PhotonNetwork.room != null && (int)PhotonNetwork.room.customProperties["roomState"] != roomState.Wait)
 		{
 			returnSW = true;
 
@@ -572,7 +570,7 @@ public class Manager_play : MonoBehaviour
 		WWWForm sendData = new WWWForm();
 		sendData.AddField("i1", Manager.GetInst().ui[0]);
 		sendData.AddField("i2", Manager.GetInst().ui[1]);
-		sendData.AddField("i3", value1.ToString());
+		sendData.AddField("i3", value1);
 
 		WWW webSite = new WWW(U.R().L[16], sendData);
 
@@ -588,7 +586,7 @@ public class Manager_play : MonoBehaviour
 	{
 		if(PhotonNetwork.room != null)
 		{
-			if((int)PhotonNetwork.room.customProperties["roomState"] == 1)
+			if((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Play)
 			{
 				string viewId = PhotonNetwork.room.customProperties[player.name + "vi"].ToString();
 				int number = (int)PhotonNetwork.room.customProperties[viewId + "P"];
@@ -604,7 +602,7 @@ public class Manager_play : MonoBehaviour
 					StartCoroutine(dcManager(Manager.GetInst().e(number.ToString()), Manager.GetInst().e(job.ToString())));
 				}
 			}
-			else if((int)PhotonNetwork.room.customProperties["roomState"] == 0 && (int)PhotonNetwork.room.customProperties["startBtn"] == 1)
+			else if((int)PhotonNetwork.room.customProperties["roomState"] == roomState.Wait && (int)PhotonNetwork.room.customProperties["startBtn"] == 1)
 			{
 				Manager.GetInst().setInfo("startBtn", 2);
 
@@ -616,14 +614,14 @@ public class Manager_play : MonoBehaviour
 		}
 	}
 
-	public IEnumerator dcManager(string p, string j)
+	public IEnumerator dcManager(string pos, string job)
 	{
 		yield return new WaitForSeconds(60f);
 
-		if((bool)PhotonNetwork.room.customProperties[Manager.GetInst().d(p) + "dc"] && (int)PhotonNetwork.room.customProperties[Manager.GetInst().d(j) + "HP"] > 0)
+		if((bool)PhotonNetwork.room.customProperties[Manager.GetInst().d(pos) + "dc"] && (int)PhotonNetwork.room.customProperties[Manager.GetInst().d(job) + "HP"] > 0)
 		{
-			Chat_wait.GetInst().system_sync(Manager.GetInst().d(p) + "번 플레이어의 접속이 끊어졌습니다.");
-			Manager.GetInst().setInfo(Manager.GetInst().d(j) + "HP", 0);
+			Chat_wait.GetInst().system_sync(Manager.GetInst().d(pos) + "번 플레이어의 접속이 끊어졌습니다.");
+			Manager.GetInst().setInfo(Manager.GetInst().d(job) + "HP", 0);
 		}
 	}
 
