@@ -35,27 +35,27 @@ public class Community : MonoBehaviour {
 	{
 		if(M_Chat.GetInst().connecting && obj.activeSelf)
 		{
-			int num = this.Community_list.GetLength(0) - 1;
-			for(int i = M_Chat.GetInst().allChat.Count - 1; i >= 0 && num >= 0; num--, i--)
+			int boardCNT = this.Community_list.GetLength(0) - 1;
+			for(int i = M_Chat.GetInst().allChat.Count - 1; i >= 0 && boardCNT >= 0; boardCNT--, i--)
 			{
 				string[] temp = Regex.Split(M_Chat.GetInst().allChat[i], Manager.GetInst().unit[2]);
-				this.Community_list[num].label[0].text = temp[0];
-				this.Community_list[num].label[1].text = temp[1];
-				this.Community_list[num].sprite[2].spriteName = "0";
-				this.Community_list[num].sprite[1].GetComponent<nameLabel>().lc = "1";
+				this.Community_list[boardCNT].label[0].text = temp[0];
+				this.Community_list[boardCNT].label[1].text = temp[1];
+				this.Community_list[boardCNT].sprite[2].spriteName = "0";
+				this.Community_list[boardCNT].sprite[1].GetComponent<nameLabel>().lc = "1";
 				if(temp.GetLength(0) > 2)
 				{
-					this.Community_list[num].sprite[2].spriteName = temp[2];
+					this.Community_list[boardCNT].sprite[2].spriteName = temp[2];
 				}
 				if(temp.GetLength(0) > 3)
 				{
-					this.Community_list[num].sprite[1].GetComponent<nameLabel>().lc = temp[3];
+					this.Community_list[boardCNT].sprite[1].GetComponent<nameLabel>().lc = temp[3];
 				}
-				this.Community_list[num].sprite[0].alpha = 1f;
-				this.Community_list[num].sprite[1].alpha = 1f;
-				this.Community_list[num].sprite[2].alpha = 1f;
+				this.Community_list[boardCNT].sprite[0].alpha = 1f;
+				this.Community_list[boardCNT].sprite[1].alpha = 1f;
+				this.Community_list[boardCNT].sprite[2].alpha = 1f;
 			}
-			for(int i = 0; i <= num; i++)
+			for(int i = 0; i <= boardCNT; i++)
 			{
 				this.Community_list[i].label[0].text = string.Empty;
 				this.Community_list[i].label[1].text = string.Empty;
