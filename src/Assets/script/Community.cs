@@ -18,11 +18,11 @@ public class Community : MonoBehaviour {
 		//create
 		for(int i = 0; i < this.Community_list.GetLength(0); i++)
 		{
-			GameObject ccb = (GameObject)Instantiate(Community_list_obj, Vector3.zero, Quaternion.identity);
-			ccb.transform.parent = grid.transform;
-			ccb.transform.localScale = new Vector3(1f, 1f, 1f);
-			ccb.transform.localPosition = Vector3.zero;
-			this.Community_list[i] = ccb.GetComponent<Community_list>();
+			GameObject box = (GameObject)Instantiate(Community_list_obj, Vector3.zero, Quaternion.identity);
+			box.transform.parent = grid.transform;
+			box.transform.localScale = new Vector3(1f, 1f, 1f);
+			box.transform.localPosition = Vector3.zero;
+			this.Community_list[i] = box.GetComponent<Community_list>();
 			this.Community_list[i].sprite[0].alpha = 0.01f;
 			this.Community_list[i].sprite[1].alpha = 0.01f;
 			this.Community_list[i].sprite[2].alpha = 0.01f;
