@@ -48,8 +48,8 @@ public class Messenger : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {	
-		GameObject[] m = GameObject.FindGameObjectsWithTag("Messenger");
-		if(m.GetLength(0) == 0) Instantiate(mObj, Vector3.zero, Quaternion.identity);
+		GameObject[] messenger = GameObject.FindGameObjectsWithTag("Messenger");
+		if(messenger.GetLength(0) == 0) Instantiate(mObj, Vector3.zero, Quaternion.identity);
 		
 		for(int i=0; i<friend_chat.GetLength(0); i++){
 			GameObject box = (GameObject) Instantiate(lobj, Vector3.zero, Quaternion.identity);

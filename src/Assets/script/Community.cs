@@ -191,8 +191,8 @@ public class Community : MonoBehaviour {
 		}
 		lsw = true;
 
-		GameObject[] msg = GameObject.FindGameObjectsWithTag("Messenger");
-		if(msg.GetLength(0) > 0)
+		GameObject[] messenger = GameObject.FindGameObjectsWithTag("Messenger");
+		if(messenger.GetLength(0) > 0)
 		{
 			M_Chat.GetInst().allChat.Clear();
 		}
