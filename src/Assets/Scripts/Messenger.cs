@@ -138,8 +138,7 @@ public class Messenger : MonoBehaviour {
 	}
 	
 	public void tabSwap(string value){
-		int temp = System.Convert.ToInt32(value);
-		tab = temp;
+		tab = System.Convert.ToInt32(value);
 		tabManager();
 		if(tab == 0) open();
 		else if(tab == 1) frTab();
