@@ -55,17 +55,17 @@ public class Player_detail : MonoBehaviour {
 				string[] temp = Regex.Split(webSite.text.Trim().ToString().Substring(2),Manager.GetInst().unit[2]);
 				
 				if(temp.GetLength(0)>0){
-					string[] t = Regex.Split(temp[0],Manager.GetInst().unit[1]);
-					if(t[0].Length==0){	t[0]= Manager.GetInst().en[1];	}
-					sprite[0].GetComponent<nameLabel>().lc = Manager.GetInst().d(t[0]);
-					string lvIcon = Manager.GetInst().lv_func(t[5]).ToString();
-					if(Manager.GetInst().maxLvCheck(t[5])){	lvIcon = Manager.GetInst().lvicon_func(t[8]);	}
+					string[] info = Regex.Split(temp[0],Manager.GetInst().unit[1]);
+					if(info[0].Length==0){	info[0]= Manager.GetInst().en[1];	}
+					sprite[0].GetComponent<nameLabel>().lc = Manager.GetInst().d(info[0]);
+					string lvIcon = Manager.GetInst().lv_func(info[5]).ToString();
+					if(Manager.GetInst().maxLvCheck(info[5])){	lvIcon = Manager.GetInst().lvicon_func(info[8]);	}
 					sprite[1].spriteName = lvIcon;
 					label[0].text = value;
-					label[1].text = Manager.GetInst().d(t[1])+"승 "+Manager.GetInst().d(t[2])+"패";
-					label[2].text = Manager.GetInst().d(t[3])+"승 "+Manager.GetInst().d(t[4])+"패";
-					label[4].text = Manager.GetInst().d(t[6]);
-					sprite[2].spriteName = Manager.GetInst().d(t[7]);
+					label[1].text = Manager.GetInst().d(info[1])+"승 "+Manager.GetInst().d(info[2])+"패";
+					label[2].text = Manager.GetInst().d(info[3])+"승 "+Manager.GetInst().d(info[4])+"패";
+					label[4].text = Manager.GetInst().d(info[6]);
+					sprite[2].spriteName = Manager.GetInst().d(info[7]);
 					if(sprite[2].spriteName.Equals("0") ||sprite[2].spriteName.Equals(string.Empty)){	sprite[2].alpha = 0.2f;	} else {	sprite[2].alpha = 1f;	}
 
 					for(int i = 1; i<temp.GetLength(0)-1; i++){
