@@ -30,7 +30,7 @@ public class Attend : MonoBehaviour {
 			return;
 		}
 		asw = true;
-		StartCoroutine(a());
+		StartCoroutine(attend());
 	}
 
 	#region CONNECT
@@ -58,7 +58,7 @@ public class Attend : MonoBehaviour {
 			StartCoroutine(attend_info());
 		}
 	}
-	public IEnumerator a()
+	public IEnumerator attend()
 	{
 		WWWForm sendData = new WWWForm();
 		sendData.AddField("i1", Manager.GetInst().ui[0]);
@@ -84,7 +84,7 @@ public class Attend : MonoBehaviour {
 		}
 		else
 		{
-			StartCoroutine(a());
+			StartCoroutine(attend());
 		}
 	}
 	#endregion
