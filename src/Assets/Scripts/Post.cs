@@ -59,7 +59,7 @@ public class Post : MonoBehaviour {
 			if(webSite.text.Trim().ToString().Substring(0,2).Equals("ok")){
 				string[] temp = Regex.Split(webSite.text.Trim().ToString().Substring(2),Manager.GetInst().unit[2]);
 				for(int i = 0; i< postList.GetLength(0); i++){
-					(postList[i]).gameObject.active = false;
+					postList[i].gameObject.active = false;
 				}
 				for(int i = 0; i < temp.GetLength(0)-2; i++){
 					string[] temp2 = Regex.Split(temp[i+1],Manager.GetInst().unit[1]);
@@ -80,8 +80,8 @@ public class Post : MonoBehaviour {
 					for(int j =0; j<postList[i].typeList.GetLength(0); j++){
 						postList[i].typeList[j].gameObject.active = false;
 					}
-					(postList[i].typeList[System.Convert.ToInt32(Manager.GetInst().d(temp2[1]))]).gameObject.active = true;
-					(postList[i]).gameObject.active = true;
+					postList[i].typeList[System.Convert.ToInt32(Manager.GetInst().d(temp2[1]))].gameObject.active = true;
+					postList[i].gameObject.active = true;
 					
 				}
 			}else{	Manager.GetInst().Message("Error(pl)");	}
