@@ -48,8 +48,8 @@ public class Messenger : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {	
-		GameObject[] m = GameObject.FindGameObjectsWithTag("Messenger");
-		if(m.GetLength(0) == 0) Instantiate(mObj, Vector3.zero, Quaternion.identity);
+		GameObject[] messenger = GameObject.FindGameObjectsWithTag("Messenger");
+		if(messenger.GetLength(0) == 0) Instantiate(mObj, Vector3.zero, Quaternion.identity);
 		
 		for(int i=0; i<friend_chat.GetLength(0); i++){
 			GameObject box = (GameObject) Instantiate(lobj, Vector3.zero, Quaternion.identity);
@@ -138,8 +138,7 @@ public class Messenger : MonoBehaviour {
 	}
 	
 	public void tabSwap(string value){
-		int temp = System.Convert.ToInt32(value);
-		tab = temp;
+		tab = System.Convert.ToInt32(value);
 		tabManager();
 		if(tab == 0) open();
 		else if(tab == 1) frTab();
