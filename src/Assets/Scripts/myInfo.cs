@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Text.RegularExpressions;
-using LitJson;
 
 public class myInfo : MonoBehaviour {
 
