@@ -47,16 +47,16 @@ public class Gstate : MonoBehaviour {
 			Manager.GetInst().setInfo("endTime",PhotonNetwork.time);
 		}
 
-		string Temp1 = Manager.GetInst().e((Manager_play.GetInst().endTime-Manager_play.GetInst().initTime).ToString("#0"));
-		string Temp2 = Manager.GetInst().e(value.ToString());
-		string Temp3 = Manager.GetInst().e(
+		string playTime = Manager.GetInst().e((Manager_play.GetInst().endTime-Manager_play.GetInst().initTime).ToString("#0"));
+		string winner = Manager.GetInst().e(value.ToString());
+		string myJob = Manager.GetInst().e(
 			(int)PhotonNetwork.room.customProperties[
 				((int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0]+"P"]).ToString()
 			]
 		);
-		string Temp4 = Manager.GetInst().e(PhotonNetwork.room.customProperties["roomMax"].ToString());
+		string roomMax = Manager.GetInst().e(PhotonNetwork.room.customProperties["roomMax"].ToString());
 
-		StartCoroutine(rs(Temp1,Temp2,Temp3,Temp4));
+		StartCoroutine(rs(playTime,winner,myJob,roomMax));
 
 		//승패소리 재생
 		if(value<=1) { 
@@ -171,7 +171,7 @@ public class Gstate : MonoBehaviour {
 				rwLabel[2].text = (pt/60).ToString("#00")+" : "+(pt%60).ToString("#00");
 
 				if(System.Convert.ToInt32(Manager.GetInst().d(value2))==0 && //결과지 딜레이
-					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(value3)+"T"]==1) { //승리
+					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(value3)+"T"]==Team.Human) { //승리
 
 					if(value4.Equals(Manager.GetInst().en[7])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[8])+"승(+1) "+Manager.GetInst().d(Manager.GetInst().ui[9])+"패";
@@ -185,7 +185,7 @@ public class Gstate : MonoBehaviour {
 					Chat_wait.GetInst().system_sync("게임에서 [DDDD00]승리[-]하였습니다!");
 				}
 				else if(System.Convert.ToInt32(Manager.GetInst().d(value2))==1 && //결과지 딜레이
-					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(value3)+"T"]==2) { //승리
+					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(value3)+"T"]==Team.Wolf) { //승리
 
 					if(value4.Equals(Manager.GetInst().en[7])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[8])+"승(+1) "+Manager.GetInst().d(Manager.GetInst().ui[9])+"패";
@@ -199,7 +199,7 @@ public class Gstate : MonoBehaviour {
 					Chat_wait.GetInst().system_sync("게임에서 [DDDD00]승리[-]하였습니다!");
 				}
 				else if(System.Convert.ToInt32(Manager.GetInst().d(value2))==2 && //결과지 딜레이
-					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(value3)+"T"]==3) { //승리
+					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(value3)+"T"]==Team.Neutral) { //승리
 
 					if(value4.Equals(Manager.GetInst().en[7])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[8])+"승(+1) "+Manager.GetInst().d(Manager.GetInst().ui[9])+"패";
