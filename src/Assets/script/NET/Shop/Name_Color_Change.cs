@@ -24,16 +24,16 @@ public class name_Color_Change : MonoBehaviour {
 
         sprite[0].GetComponent<nameLabel>().lc = Manager.GetInst().d(Manager.GetInst().ui[6]);
         label[0].color = new Color(slider[0].value, slider[1].value, slider[2].value);
-        float colorId = label[0].color.r;
+        float cTemp = label[0].color.r;
 
-        if(colorId < label[0].color.g)
-            colorId = label[0].color.g;
+        if(cTemp < label[0].color.g)
+            cTemp = label[0].color.g;
 
-        if(colorId < label[0].color.b)
-            colorId = label[0].color.b;
+        if(cTemp < label[0].color.b)
+            cTemp = label[0].color.b;
 
-        colorId = 1 - colorId;
-        label[0].effectColor = new Color(colorId, colorId, colorId);
+        cTemp = 1 - cTemp;
+        label[0].effectColor = new Color(cTemp, cTemp, cTemp);
 
         obj[0].active = true;
         Gem.GetInst().objList[0].active = false;
@@ -59,16 +59,16 @@ public class name_Color_Change : MonoBehaviour {
             label[3].text = (value2 * 255).ToString("#0");
 
         label[0].color = new Color(slider[0].value, slider[1].value, slider[2].value);
-        float colorId = label[0].color.r;
+        float cTemp = label[0].color.r;
 
-        if(colorId < label[0].color.g)
-            colorId = label[0].color.g;
+        if(cTemp < label[0].color.g)
+            cTemp = label[0].color.g;
 
-        if(colorId < label[0].color.b)
-            colorId = label[0].color.b;
+        if(cTemp < label[0].color.b)
+            cTemp = label[0].color.b;
 
-        colorId = 1 - colorId;
-        label[0].effectColor = new Color(colorId, colorId, colorId);
+        cTemp = 1 - cTemp;
+        label[0].effectColor = new Color(cTemp, cTemp, cTemp);
     }
 
     public void colorChange() {
