@@ -38,7 +38,7 @@ public class inven_label : MonoBehaviour
     void OnEnable()
     {
         myLabel.label[0].text = PhotonNetwork.playerName;
-        myLabel.sprite[0].GetComponent<nameLabel>().lc = ((Manager.GetInst().d(Manager.GetInst().ui[6])));
+        myLabel.sprite[0].GetComponent<nameLabel>().lc = Manager.GetInst().d(Manager.GetInst().ui[6]);
         for (int i = 0; i < ill.GetLength(0); i++)
         {
             ill[i].label[0].text = PhotonNetwork.playerName;

@@ -102,8 +102,7 @@ public class Ranking : MonoBehaviour {
 	}
 	
 	public void tab_swap(string value){//swap tab (value is page type)
-		int type = Convert.ToInt32(value);
-		tab = type;
+		tab = Convert.ToInt32(value);
 		page = 0;
 		pageBtnManager();
 		receive_rr();
