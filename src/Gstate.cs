@@ -35,7 +35,7 @@ public class Gstate : MonoBehaviour {
 		}
 	}
 
-	public void rsOpen (int value,int wj) { //게임 결과 화면 열기
+	public void rsOpen (int value,int winJob) { //게임 결과 화면 열기
 
 		if(rsw==true) { return; }
 		rsw = true;
@@ -63,7 +63,7 @@ public class Gstate : MonoBehaviour {
 			wSoundIndex = value;
 			Invoke("wSoundExcute",1.0f);
 		}
-		else if(wj==12) { 
+		else if(winJob==12) { 
 			wSoundIndex = 15;
 			Invoke("wSoundExcute2",1.0f);
 		}
@@ -135,15 +135,15 @@ public class Gstate : MonoBehaviour {
 		obj[1].active = false;
 	}
 
-	public IEnumerator rs(string value1,string value2,string value3,string value4) {
+	public IEnumerator rs(string playTime,string winner,string myJob,string roomMax) {
 
 		WWWForm sendData = new WWWForm();
 		sendData.AddField("i1",Manager.GetInst().ui[0]);
 		sendData.AddField("i2",Manager.GetInst().ui[1]);
-		sendData.AddField("i3",value1);
-		sendData.AddField("i4",value2);
-		sendData.AddField("i5",value3);
-		sendData.AddField("i6",value4);
+		sendData.AddField("i3",playTime);
+		sendData.AddField("i4",winner);
+		sendData.AddField("i5",myJob);
+		sendData.AddField("i6",roomMax);
 
 		WWW webSite = new WWW(U.R().L[9],sendData);
 		yield return webSite;
@@ -167,16 +167,16 @@ public class Gstate : MonoBehaviour {
 								((int)PhotonNetwork.room.customProperties[Manager_play.GetInst().rcTemp[0]+"P"]).ToString()
 								]).ToString();
 				rwLabel[0].text = Manager.GetInst().d(Manager.GetInst().ui[2]);
-				int pt = System.Convert.ToInt32(Manager.GetInst().d(value1));
+				int pt = System.Convert.ToInt32(Manager.GetInst().d(playTime));
 				rwLabel[2].text = (pt/60).ToString("#00")+" : "+(pt%60).ToString("#00");
 
-				if(System.Convert.ToInt32(Manager.GetInst().d(value2))==0 && //결과지 딜레이
-					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(value3)+"T"]==Team.Human) { //승리
+				if(System.Convert.ToInt32(Manager.GetInst().d(winner))==0 && //결과지 딜레이
+					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(myJob)+"T"]==Team.Human) { //승리
 
-					if(value4.Equals(Manager.GetInst().en[7])) {
+					if(roomMax.Equals(Manager.GetInst().en[7])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[8])+"승(+1) "+Manager.GetInst().d(Manager.GetInst().ui[9])+"패";
 					}
-					else if(value4.Equals(Manager.GetInst().en[11])) {
+					else if(roomMax.Equals(Manager.GetInst().en[11])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[10])+"승(+1) "+Manager.GetInst().d(Manager.GetInst().ui[11])+"패";
 					}
 
@@ -184,13 +184,13 @@ public class Gstate : MonoBehaviour {
 
 					Chat_wait.GetInst().system_sync("게임에서 [DDDD00]승리[-]하였습니다!");
 				}
-				else if(System.Convert.ToInt32(Manager.GetInst().d(value2))==1 && //결과지 딜레이
-					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(value3)+"T"]==Team.Wolf) { //승리
+				else if(System.Convert.ToInt32(Manager.GetInst().d(winner))==1 && //결과지 딜레이
+					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(myJob)+"T"]==Team.Wolf) { //승리
 
-					if(value4.Equals(Manager.GetInst().en[7])) {
+					if(roomMax.Equals(Manager.GetInst().en[7])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[8])+"승(+1) "+Manager.GetInst().d(Manager.GetInst().ui[9])+"패";
 					}
-					else if(value4.Equals(Manager.GetInst().en[11])) {
+					else if(roomMax.Equals(Manager.GetInst().en[11])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[10])+"승(+1) "+Manager.GetInst().d(Manager.GetInst().ui[11])+"패";
 					}
 
@@ -198,13 +198,13 @@ public class Gstate : MonoBehaviour {
 
 					Chat_wait.GetInst().system_sync("게임에서 [DDDD00]승리[-]하였습니다!");
 				}
-				else if(System.Convert.ToInt32(Manager.GetInst().d(value2))==2 && //결과지 딜레이
-					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(value3)+"T"]==Team.Neutral) { //승리
+				else if(System.Convert.ToInt32(Manager.GetInst().d(winner))==2 && //결과지 딜레이
+					(int)PhotonNetwork.room.customProperties[Manager.GetInst().d(myJob)+"T"]==Team.Neutral) { //승리
 
-					if(value4.Equals(Manager.GetInst().en[7])) {
+					if(roomMax.Equals(Manager.GetInst().en[7])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[8])+"승(+1) "+Manager.GetInst().d(Manager.GetInst().ui[9])+"패";
 					}
-					else if(value4.Equals(Manager.GetInst().en[11])) {
+					else if(roomMax.Equals(Manager.GetInst().en[11])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[10])+"승(+1) "+Manager.GetInst().d(Manager.GetInst().ui[11])+"패";
 					}
 
@@ -213,10 +213,10 @@ public class Gstate : MonoBehaviour {
 					Chat_wait.GetInst().system_sync("게임에서 [DDDD00]승리[-]하였습니다!");
 				}
 				else {
-					if(value4.Equals(Manager.GetInst().en[7])) {
+					if(roomMax.Equals(Manager.GetInst().en[7])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[8])+"승 "+Manager.GetInst().d(Manager.GetInst().ui[9])+"패(+1)";
 					}
-					else if(value4.Equals(Manager.GetInst().en[11])) {
+					else if(roomMax.Equals(Manager.GetInst().en[11])) {
 						rwLabel[1].text = Manager.GetInst().d(Manager.GetInst().ui[10])+"승 "+Manager.GetInst().d(Manager.GetInst().ui[11])+"패(+1)";
 					}
 
@@ -228,7 +228,7 @@ public class Gstate : MonoBehaviour {
 				Chat.GetInst().chatBtnObj[3].active = false;
 
 				obj[0].active = true;
-				rsobj[System.Convert.ToInt32(Manager.GetInst().d(value2))].active = true;
+				rsobj[System.Convert.ToInt32(Manager.GetInst().d(winner))].active = true;
 
 				//경험치,재화 수령
 				StartCoroutine(Manager.GetInst().update_xp());
@@ -237,12 +237,12 @@ public class Gstate : MonoBehaviour {
 
 				//다시 플레이 통계 기록
 				if((int)PhotonNetwork.room.customProperties["roomMode"]==1 && PhotonNetwork.isMasterClient) { 
-					StartCoroutine(rt(value2));
+					StartCoroutine(rt(winner));
 				}
 			}
 		}
 		else {
-			StartCoroutine(rs(value1,value2,value3,value4));
+			StartCoroutine(rs(playTime,winner,myJob,roomMax));
 		}
 	}
 
