@@ -53,7 +53,7 @@ public class Label_store : MonoBehaviour {
 
                 for(int a = 0; a < temp.GetLength(0) - 1; a++) {
                     string[] temp2 = Regex.Split(temp[a], Manager.GetInst().unit[1]);
-                    label_list[a].listSprite[0].GetComponent<nameLabel>().lc = Manager.GetInst().d(temp2[0]);
+                    (label_list[a].listSprite[0]).GetComponent<nameLabel>().lc = Manager.GetInst().d(temp2[0]);
                     label_list[a].listLabel[1].text = Manager.GetInst().d(temp2[1]);
                 }
 
