@@ -142,18 +142,14 @@ public class Trial : MonoBehaviour {
 					count[Convert.ToInt32(Manager.GetInst().d(riTemp[1]))]++;//business++
 				}
 				for(int i = 1; i < label.GetLength(0); i++){
-					string cTemp1 = "[ffffff]";
-					string cTemp2 = "[ffff00]";
-					string cTemp3 = "[ff8800]";
-					string cTemp4 = "[ff0000]";
 					if(count[i] >= 0 && count[i] < 5){
-						label[i].text = cTemp1 + count[i] + "[-]건";
+						label[i].text = "[ffffff]" + count[i] + "[-]건";
 					}else if(count[i] >= 5 && count[i] < 10){
-						label[i].text = cTemp2 + count[i] + "[-]건";
+						label[i].text = "[ffff00]" + count[i] + "[-]건";
 					}else if(count[i] >= 10 && count[i] < 20){
-						label[i].text = cTemp3 + count[i] + "[-]건";
+						label[i].text = "[ff8800]" + count[i] + "[-]건";
 					}else{
-						label[i].text = cTemp4 + count[i] + "[-]건";
+						label[i].text = "[ff0000]" + count[i] + "[-]건";
 					}
 				}
 				grid[0].Reposition();
