@@ -246,18 +246,18 @@ public class Gstate : MonoBehaviour {
 		}
 	}
 
-	public IEnumerator rt(string value1) { //다시 플레이 통계 기록
+	public IEnumerator rt(string winner) { //다시 플레이 통계 기록
 
 		WWWForm sendData = new WWWForm();
 		sendData.AddField("i1",Manager.GetInst().ui[0]);
 		sendData.AddField("i2",Manager.GetInst().ui[1]);
-		sendData.AddField("i3",value1);
+		sendData.AddField("i3",winner);
 
 		WWW webSite = new WWW(U.R().L[55],sendData);
 		yield return webSite;
 
 		if(webSite.error!=null) {
-			StartCoroutine(rt(value1));
+			StartCoroutine(rt(winner));
 		}
 	}
 }
