@@ -20,7 +20,7 @@ public class Label_store : MonoBehaviour {
 
     void Update() {
         if(timeTemp.Length > 0) {
-            updateLabel.text = (((float.Parse(Manager.GetInst().d(timeTemp))) / 60)).ToString("#00") + " 분";
+            updateLabel.text = (float.Parse(Manager.GetInst().d(timeTemp)) / 60).ToString("#00") + " 분";
         timeTemp = Manager.GetInst().e((float.Parse(Manager.GetInst().d(timeTemp)) - Time.deltaTime * 0.75f).ToString());
         }
     }
