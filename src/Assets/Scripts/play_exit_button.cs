@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using ExitGames.Client.Photon;
-using UnityEngine.UI;
 
 public class play_exit_button : MonoBehaviour {
 	//버튼에 관한 정보

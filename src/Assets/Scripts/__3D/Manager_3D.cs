@@ -1,6 +1,5 @@
 using UnityEngine;
 using ExitGames.Client.Photon;
-using UnityEngine.UI;
 
 public class Manager_3D : MonoBehaviour
 {
